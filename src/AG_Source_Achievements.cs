@@ -1,0 +1,36 @@
+using UnityEngine;
+
+/// <summary>
+/// Plays acheivementEvent whenever SocialManager reports an unlocked achievement, whatever its id.
+/// </summary>
+public class AG_Source_Achievements : AG_Source {
+
+	public string acheivementEvent;
+
+	public string AcheivementProperties = "========================";
+	
+	// Use this for initialization
+	public override void OnEnable()
+	{
+		base.OnEnable();
+
+        // Subscribes on each enable but unsubscribes only on destroy.
+        SocialManager.instance.AchivementUnlocked += achievementUnlocked;
+	}
+
+    public override void OnDestroy()
+    {
+        base.OnDestroy();
+
+        SocialManager.instance.AchivementUnlocked -= achievementUnlocked;
+    }
+
+
+	void achievementUnlocked (string id)
+	{
+        if (acheivementEvent != null)
+        {
+            play_audio_event(acheivementEvent);
+        }
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class AchievementTriggerable : Triggerable {
+	
+	/// <summary>
+	/// Fixed id; each instance unlocks the same achievement.
+	/// </summary>
+	private string achivementId = "com.melvifen.ACHIEVEMENT_00";
+
+    protected void Awake() {
+        subscribeOn = true;
+    }
+	
+    protected override void OnTriggerOn(Collider collider) {
+		SocialManager.instance.UnlockAchievement(achivementId);
+        base.OnTriggerOn(collider);
+    }
+}

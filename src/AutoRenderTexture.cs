@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class AutoRenderTexture : MonoBehaviour 
+{
+	RenderTexture renderTexture;
+
+	void Start()
+	{
+		// The texture matches the screen size at Start. A later resolution change keeps the old
+		// size.
+		renderTexture = new RenderTexture(Screen.width, Screen.height, 0);
+		camera.targetTexture = renderTexture;
+	}
+
+	void OnDestroy()
+	{
+		// Detaches the texture so the camera renders to the screen again.
+		camera.targetTexture = null;
+	}
+}

@@ -1,0 +1,55 @@
+using UnityEngine;
+
+public class FullScreenScript : MonoBehaviour {
+
+	Resolution startResolution;
+
+    public static event System.Action ResolutionChanged;
+
+	bool _lastFullScreen;
+
+	void Start () {
+		// Captures the desktop resolution at start so windowed mode can be restored to it.
+		startResolution = Screen.currentResolution;
+		_lastFullScreen = Screen.fullScreen;
+	}
+
+	void OnClick()
+	{
+		GoFullScreen();
+	}
+
+	void Update()
+	{
+        // Fires once when the mode changes from any source, not only from this button.
+        if (_lastFullScreen != Screen.fullScreen && ResolutionChanged != null)
+            ResolutionChanged();
+
+		_lastFullScreen = Screen.fullScreen;
+	}
+
+	public void GoFullScreen()
+	{
+		if(Screen.fullScreen == false)
+		{
+			Resolution bestResolution = BestResolution();
+			Screen.SetResolution(bestResolution.width,bestResolution.height,true);
+		}
+		else
+		{
+			Screen.SetResolution(startResolution.width,startResolution.height,false);
+		}
+	}
+
+	Resolution BestResolution()
+	{
+		Resolution bestResolution = startResolution;
+		foreach(Resolution resolution in Screen.resolutions)
+		{
+			// Both dimensions must be strictly larger; if none is, the start resolution is kept.
+			if(resolution.width > bestResolution.width && resolution.height > bestResolution.height)
+				bestResolution = resolution;
+		}
+		return bestResolution;
+	}
+}

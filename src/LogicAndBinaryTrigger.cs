@@ -1,0 +1,156 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Fires on when both A and B are on; with _onOneCollider the same collider must be inside both.
+/// </summary>
+public class LogicAndBinaryTrigger : TriggerTR
+{
+	public TriggerTR triggerA; 
+	public TriggerTR triggerB;
+
+	private bool stateA = false;
+	private bool stateB = false;
+	private bool stateASave;
+	private bool stateBSave;
+
+	public bool _onOneCollider = false;
+	private List<Collider> _colliderInA = new List<Collider>();
+	private List<Collider> _colliderInB = new List<Collider>();
+	private List<Collider> _colliderInASave;
+	private List<Collider> _colliderInBSave;
+
+	void Start()
+	{
+		Subscribe();
+	}
+	
+	protected void Subscribe()
+	{
+		triggerA.listenersOn += OnTriggerOnA;
+		triggerA.listenersOff += OnTriggerOffA;
+		triggerB.listenersOn += OnTriggerOnB;
+		triggerB.listenersOff += OnTriggerOffB;
+	}
+
+	protected void Unsubscribe()
+	{
+		triggerA.listenersOn -= OnTriggerOnA;
+		triggerA.listenersOff -= OnTriggerOffA;
+		triggerB.listenersOn -= OnTriggerOnB;
+		triggerB.listenersOff -= OnTriggerOffB;
+	}
+
+	void OnTriggerOnA(Collider collider)
+	{
+		// In per-collider mode, a collider is only counted when it is inside both A and B, so
+		// separate bodies touching A and B never fire.
+		if (_onOneCollider)
+		{
+			_colliderInA.Add(collider);
+			if (_colliderInB.Contains(collider))
+			{
+				TriggerOn(collider);
+			}
+		}
+		else
+		{
+			stateA = true;
+			if (stateB){
+				TriggerOn(collider);
+			}
+		}
+	}
+
+
+	void OnTriggerOffA(Collider collider)
+	{
+		if (_onOneCollider)
+		{
+			bool removed = _colliderInA.Remove(collider);
+			// Off fires only if the leaving collider was still in B, meaning the AND had held for
+			// it.
+			if (_colliderInB.Contains(collider))
+			{
+				TriggerOff(collider);
+			}
+		}
+		else
+		{
+			stateA = false;
+			if (stateB){
+				TriggerOff(collider);
+			}
+		}
+	}
+
+	void OnTriggerOnB(Collider collider)
+	{
+		if (_onOneCollider)
+		{
+			_colliderInB.Add(collider);
+			if (_colliderInA.Contains(collider))
+			{
+				TriggerOn(collider);
+			}
+		}
+		else
+		{
+			stateB = true;
+			if (stateA){
+				TriggerOn(collider);
+			}
+		}
+	}
+
+	void OnTriggerOffB(Collider collider)
+	{
+		if (_onOneCollider)
+		{
+			bool removed = _colliderInB.Remove(collider);
+			if (_colliderInA.Contains(collider))
+			{
+				TriggerOff(collider);
+			}
+		}
+		else
+		{
+			stateB = false;
+			if (stateA){
+				TriggerOff(collider);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The saved lists are the same instances as the live ones, so later adds and removes also
+	/// change the saved state.
+	/// </summary>
+	protected override void Save()
+	{
+		if (_onOneCollider)
+		{
+			_colliderInASave = _colliderInA;
+			_colliderInBSave = _colliderInB;
+		}
+		else
+		{
+			stateASave = stateA;
+			stateBSave = stateB;
+		}
+	}
+
+	protected override void ResetSt()
+	{
+		if (_onOneCollider)
+		{
+			_colliderInA = _colliderInASave;
+			_colliderInB = _colliderInBSave;
+		}
+		else
+		{
+			stateB = stateBSave;
+			stateA = stateASave;
+		}
+	}
+}
