@@ -30,6 +30,6 @@ public class AchieveButton : MonoBehaviour
 			// statistics.
 			LumosEvents.Post("TR_Abort_NbDeaths", levelStats._deathCount);
 		}
-		LevelsManager.Instance.LoadLevel("10_COMICSANS");
+		LevelsManager.Instance.LoadChapter("10_COMICSANS");
     }
 }

@@ -463,7 +463,7 @@ public class Book : MonoBehaviour
 
             // Opens when more chapters are complete than needed, or exactly as many when no new
             // chapter was just completed; debug mode skips the check.
-            if (totalComplete > needed || (!LevelsManager.Instance.NewChapterComplete && totalComplete == needed) || DebugMode.state == DebugMode.State.Debug)
+            if (totalComplete > needed || (!LevelsManager.Instance.NewChapterComplete && totalComplete == needed) || DebugMode.state == DebugMode.State.On)
             {
                 Open();
             }

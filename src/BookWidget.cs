@@ -39,7 +39,7 @@ public abstract class BookWidget : BookContent
     protected void UpdateLockState(PauseAccessType pauseAccessType)
     {
         // Index 0 is always unlocked.
-        bool isUnlocked = DebugMode.state == DebugMode.State.Debug || _indexAsterisk == 0 || Savegame.Instance.IsCollectedStar(_chapter.chapter, _indexAsterisk);
+        bool isUnlocked = DebugMode.state == DebugMode.State.On || _indexAsterisk == 0 || Savegame.Instance.IsCollectedStar(_chapter.chapter, _indexAsterisk);
 
         if (isUnlocked)
         {

@@ -19,7 +19,7 @@ public class InputManager : MonoBehaviour
 
     /// <summary>
     /// Change it through CurrentMode so ModeChanged listeners hear about it. Start writes the field
-    /// directly, so that first Keyboard assignment raises no event.
+    /// directly, so the saved mode from Settings raises no event.
     /// </summary>
     private InputManager.InputMode _currentMode;
     public System.Action<InputManager.InputMode> ModeChanged;
@@ -137,7 +137,8 @@ public class InputManager : MonoBehaviour
     {
         // Keeps the manager across scene loads so the mode and button state survive level changes.
         DontDestroyOnLoad(instance);
-        _currentMode = InputMode.Keyboard;
+        _currentMode = Settings.instance._inputMode;
+        ModeChanged += Settings.instance.OnInputModeChanged;
     }
 
     void Update()

@@ -114,7 +114,7 @@ public class KeyboardManager : MonoBehaviour
                     // during a scroll does nothing.
                     if (Book.openedBook == null && ResumeButton.instance != null && ResumeButton.instance.gameObject.activeInHierarchy && !_lockBookNavigation)
                     {
-                        Transform __closest = BookSetting.bookDraggablePanel.GetClosest();
+                        Transform __closest = BookSetting.bookDraggablePanel.GetClosest(MyDraggablePanel.KindOfClosest.ClosestAbsolute);
                         if (__closest != null)
                         {
                             BookSetting __bookSetting = __closest.GetComponent<BookSetting>();

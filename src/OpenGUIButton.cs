@@ -39,6 +39,6 @@ public class OpenGUIButton : MonoBehaviour
 	private void HandleTransitionComplete()
 	{
 		BookListCamera.OnBookCameraTransitionComplete -= HandleTransitionComplete;
-		_book.GoToPage(2, d:2.5f);
+		_book.GoToPage(2, time:2.5f);
 	}
 }

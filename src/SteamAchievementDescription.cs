@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-using Steamworks;
+using static Steamworks;
 
 /// <summary>
 /// Unity serializes only id, hidden and points. Title and descriptions are read from Steam when the

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-using Steamworks;
+using static Steamworks;
 
 /// <summary>
 /// Snapshot of the Steam user taken at construction; id, name and login state are not refreshed.

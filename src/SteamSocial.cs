@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
-using Steamworks;
+using static Steamworks;
 
 /// <summary>
 /// Unity Social platform backed by Steam. Only achievements are real; leaderboards, scores, users

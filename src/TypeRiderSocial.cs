@@ -45,6 +45,7 @@ public class TypeRiderSocial : ISocialPlatform {
 
 	public void ReportProgress (string achievementID, double progress, Action<bool> callback)
 	{
+		if(_achievementData == null) LoadAchievements(delegate(IAchievement[] a) {});
 		if(_achievementData != null){
 			TypeRiderAchievement achievement = null;
 

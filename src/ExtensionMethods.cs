@@ -1,0 +1,7 @@
+// Imported by ResetTransform and Respawner, which call nothing from it.
+namespace ExtensionMethods
+{
+	public static class ExtensionMethods
+	{
+	}
+}

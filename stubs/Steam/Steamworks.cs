@@ -1,0 +1,19 @@
+// Stand-in for the Steamworks component: holds the Steam session (SteamInterface), null unless a caller starts it.
+using ManagedSteam;
+using UnityEngine;
+
+public class Steamworks : MonoBehaviour
+{
+    public static Steam SteamInterface { get; private set; }
+
+    public static Steam StartSteam(ulong userId = 76561197960287930UL, string userName = "Player")
+    {
+        SteamInterface = Steam.Instance = new Steam(userId, userName);
+        return SteamInterface;
+    }
+
+    public static void StopSteam()
+    {
+        SteamInterface = Steam.Instance = null;
+    }
+}

@@ -1,0 +1,49 @@
+// Plays the engine host's part for the tests: a fresh engine and data folder for each test.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Host
+{
+	/// <summary>
+	/// Destroys everything, points the persistent data path at a new empty folder and drops the
+	/// settings read from the last one.
+	/// </summary>
+	public static void Fresh()
+	{
+		Engine.Reset();
+		string path = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(path);
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", path);
+		Settings.instance.Reboot();
+		Engine.exceptions.Clear();
+	}
+
+	/// <summary>
+	/// Fresh, then what the start program's boot scene holds.
+	/// </summary>
+	public static void Boot()
+	{
+		Fresh();
+		Program.BootScene();
+	}
+
+	/// <summary>
+	/// A new object holding the component, built inactive so its values can be set before Awake
+	/// when it is activated.
+	/// </summary>
+	public static T Make<T>(string name, bool active = true) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		T component = go.AddComponent<T>();
+		if (active)
+		{
+			go.SetActive(true);
+		}
+		return component;
+	}
+}
