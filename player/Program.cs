@@ -10,7 +10,6 @@ public static class Program
 		// Runs until Application.Quit, or for the number of frames given.
 		int frames = args.Length > 0 ? int.Parse(args[0]) : 0;
 		Engine.Reset();
-		Engine.sceneBuilder = delegate(string name) { Debug.Log("Scene loaded: " + name); };
 		BootScene();
 		Debug.Log("Boot: quality " + QualityManager.instance.quality + ", language " + LanguageManager.instance.language);
 
@@ -25,6 +24,8 @@ public static class Program
 	/// </summary>
 	public static void BootScene()
 	{
+		// The host builds what each scene holds as it loads.
+		Engine.sceneBuilder = BuildScene;
 
 		// The audio object the game finds by its tag, kept across levels.
 		GameObject audio = new GameObject("SND_AlwaysLoaded");
@@ -43,5 +44,19 @@ public static class Program
 		managers.AddComponent<GameStateManager>();
 		managers.AddComponent<Savegame>();
 		managers.AddComponent<SocialManager>();
+		managers.AddComponent<GameStream>();
+	}
+
+	/// <summary>
+	/// What a scene holds as it loads: only the loading screen's scene holds anything, its level loader.
+	/// </summary>
+	public static void BuildScene(string name)
+	{
+		Debug.Log("Scene loaded: " + name);
+		if (name == "LevelLoader")
+		{
+			LevelLoader loader = new GameObject("LevelLoader").AddComponent<LevelLoader>();
+			loader._progressBars = new WWWProgressBar[0];
+		}
 	}
 }

@@ -60,6 +60,20 @@ public class GameStream : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Reads the manifest that lies beside the bundles, then streams the bundles.
+	/// </summary>
+	IEnumerator Start()
+	{
+		WWW request = new WWW("./GameStreamData.xml");
+		yield return request;
+
+		_data = SerializationUtils.LoadXMLData<GameStreamData>(request.text);
+		_data.RemoveFilesPaths();
+		_bundlesToLoad = new List<string>(_data._bundles.Keys).ToArray();
+		StartCoroutine(StoryLoader());
+	}
+
 	private IEnumerator LoadBundle(string name, System.Action<string, bool> callback)
 	{
 		// A second request for a bundle already downloading waits on the same WWW rather than

@@ -127,6 +127,19 @@ public class LevelLoader : MonoBehaviour
     IEnumerator LoadAsync2()
     {
         yield return null;
+
+        // The needed bundles come first; then the queued level's own bundle is asked for.
+        while (!GameStream.Instance.RequierementReady)
+        {
+            yield return null;
+        }
+        GameStream.Instance.DownloadScene(_levelToLoad, OnBundleReady);
+
+        GameStream.Instance.LoadingBundle.TryGetValue(GameStream.Instance.GetBundle(_levelToLoad), out _request);
+        foreach (WWWProgressBar progressBar in _progressBars)
+        {
+            progressBar._request = _request;
+        }
     }
 
     void OnBundleReady(string bundle, bool success)
@@ -191,14 +204,23 @@ public class LevelLoader : MonoBehaviour
 
 	public static void LevelToLoad(string name, bool isFirstTime = false, bool changeQuality = false, QualityManager.Quality targetQuality = QualityManager.Quality.Good)
 	{
+        _levelToLoad = name;
+        _isFirstTime = isFirstTime;
+        _targetQuality = changeQuality ? targetQuality : QualityManager.instance.quality;
+        _loadChapter = false;
         GameStateManager.Instance.UnPauseGame();
-        Application.LoadLevel(name);
+        Application.LoadLevel("LevelLoader");
 	}
 
+    /// <summary>
+    /// Queues the level on the chapter's own loading scene, which waits for the play button.
+    /// </summary>
     public static void ChapterToLoad(string chapter, string level)
     {
         _loadChapter = true;
         _levelToLoad = level;
+        _targetQuality = QualityManager.instance.quality;
+        Application.LoadLevel(LevelsManager.Instance.GetChapterInfo(chapter)._chapterLoader);
     }
 
 	private IEnumerator ColorAsterisk(UISprite sprite, Color from, Color to, float startDelay, float time)

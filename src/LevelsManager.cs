@@ -476,7 +476,15 @@ public class LevelsManager : MonoBehaviour
             yield return null;
             _firstTime = false;
         }
-		LevelLoader.LevelToLoad(name, false, false, QualityManager.Quality.Good);
+        // A chapter with its own loading scene waits there for the play button.
+        if (string.IsNullOrEmpty(_currentChapter._chapterLoader))
+        {
+            LevelLoader.LevelToLoad(name, false, false, QualityManager.Quality.Good);
+        }
+        else
+        {
+            LevelLoader.ChapterToLoad(_currentChapter._name, name);
+        }
 	}
 
     private IEnumerator LoadEndLevel(string name)
@@ -533,11 +541,12 @@ public class LevelsManager : MonoBehaviour
         public string _chapterEndScreen;
 
         /// <summary>
-        /// Display name is not assigned here, so _displayName and _font stay at their defaults.
+        /// The font is not assigned here, so _font stays at its default.
         /// </summary>
         public ChapterInfo(string name, string displayName, int nbNeededToUnlock, List<LevelInfo> levelsList, int spacesCollectibles = 1)
         {
 			_name = name;
+            _displayName = displayName;
             _levelsList = levelsList;
 			_nbNeededToUnlock = nbNeededToUnlock;
             _spacesCollectibles = spacesCollectibles;
