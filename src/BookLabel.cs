@@ -14,11 +14,9 @@ public class BookLabel : BookWidget
 
     private UILabel _label;
 
-    /// <summary>
-    /// _label is assigned only when changeAtlasAtStart is set, yet the asterisk step uses it too.
-    /// </summary>
     void Awake()
     {
+        _label = GetComponent<UILabel>();
         if (changeAtlasAtStart)
         {
             UIFont font;
@@ -40,7 +38,6 @@ public class BookLabel : BookWidget
             }
 
 
-            _label = GetComponent<UILabel>();
             _label.font = font;
         }
 

@@ -99,7 +99,7 @@ public class DraggableLabel : MonoBehaviour
 		}
 		else 
 		{
-			_velocityAsked = 0f;
+			_velocityAsked = _down ? buttonDragSpeed : _up ? -buttonDragSpeed : 0f;
 		}
 
 		// The axis overrides the wheel; the wheel flag makes sure wheel velocity is cleared the
@@ -131,6 +131,7 @@ public class DraggableLabel : MonoBehaviour
  
 	void HandleListenerDownOnPress (GameObject go, bool state)
 	{
+		_down = state;
 		if(state == true) 
 		{
 			_velocityAsked = buttonDragSpeed;
@@ -143,6 +144,7 @@ public class DraggableLabel : MonoBehaviour
 
 	void HandleListenerUpOnPress (GameObject go, bool state)
 	{
+		_up = state;
         if (state == true)
         {
 			_velocityAsked = -buttonDragSpeed;

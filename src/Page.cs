@@ -54,14 +54,14 @@ public class Page : MonoBehaviour {
     }
 
 
-    IEnumerator WaitAndFlip(bool forward, float delay, float time) {
+    IEnumerator WaitAndFlip(bool forward, float delay, float time, OnFlipCompleteHandler callback) {
         // Waits on wall-clock time rather than Time, so the delay still runs while the game is
         // paused, like the tween's ignoretimescale.
         DateTime timeToShowNextElement = DateTime.Now.AddSeconds(delay);
         while (DateTime.Now < timeToShowNextElement) {
             yield return new WaitForEndOfFrame();
         }
-        Flip(forward, 0, time);
+        Flip(forward, 0, time, callback);
     }
 
     public void Flip(bool forward, float delay = 0, float time = 1f, OnFlipCompleteHandler callback = null) {
@@ -71,7 +71,7 @@ public class Page : MonoBehaviour {
             // ambiguous shortest path.
             iTween.RotateTo(gameObject, iTween.Hash("y", forward ? 179.9f : 0, "onupdate", "OnFlipUpdate", "oncomplete", "OnFlipComplete", "time", time, "ignoretimescale", true, "easetype", iTween.EaseType.easeInOutQuad));
         } else {
-            StartCoroutine(WaitAndFlip(forward, delay, time));
+            StartCoroutine(WaitAndFlip(forward, delay, time, callback));
         }
     }
 

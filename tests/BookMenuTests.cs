@@ -1,0 +1,341 @@
+using System.Collections.Generic;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+public class BookMenuTests
+{
+	[Fact]
+	public void CollectedStarOpensTheChaptersBookAtItsPageAndCloseResumes()
+	{
+		Host.Boot();
+		LevelsManager.Instance.LoadChapter("01_GOTHIC");
+		Engine.Step(10);
+		try
+		{
+			MyDraggablePanel shelf = Shelf();
+			Book valley = AddBook(shelf, "VALLEY", 0f, 3);
+			Book gothic = AddBook(shelf, "01_GOTHIC", 500f, 5);
+			UISprite page3Image = Widget<BookSprite, UISprite>(gothic.pages[3].leftSide);
+			UISprite page4Image = Widget<BookSprite, UISprite>(gothic.pages[4].leftSide);
+			new GameObject("BookCamera").AddComponent<BookListCamera>();
+			GoToContentButton content = Host.Make<GoToContentButton>("GoToContent", false);
+			content.title = Localized(content.gameObject);
+			CloseBookButton close = Host.Make<CloseBookButton>("Close", false);
+			close._chapter = gothic._chapter;
+			close.sprite = close.gameObject.AddComponent<UISprite>();
+			close.label = Localized(close.gameObject);
+			int pageChanged = 0;
+			Book.OnPageChanged += () => pageChanged++;
+			Activate(shelf.gameObject, content.gameObject, close.gameObject);
+			Engine.Step();
+
+			Host.Make<Collecter>("Vehicle").Release(2);
+			content.SendMessage("OnClick");
+
+			Assert.Equal(GameState.Pause, GameStateManager.Instance.CurrentState);
+			Assert.True(gothic._chapter.IsOnCenter());
+			Assert.Equal("play", close.sprite.spriteName);
+			Assert.Same(GameStateManager.Instance.TextureRender, gothic._chapter.renderTexture.GetComponent<UITexture>().mainTexture);
+			Assert.False(gothic._chapter.medallion.gameObject.activeSelf);
+			Play(300);
+			Assert.Same(gothic, Book.openedBook);
+			Assert.Equal(3, gothic.currentIndex);
+			Assert.Equal(1, pageChanged);
+			Assert.Equal(1f, page3Image.alpha);
+			Assert.Equal(0.07f, page4Image.alpha, 3);
+			Assert.Equal(0.4f, valley._chapter.coverSprite.color.r, 3);
+
+			close.SendMessage("OnClick");
+			Play(150);
+			Assert.Null(Book.openedBook);
+			Assert.Equal(0, gothic.currentIndex);
+			Assert.Equal("Croix", close.sprite.spriteName);
+			Assert.Equal(GameState.InGame, GameStateManager.Instance.CurrentState);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { Reboot(); }
+	}
+
+	[Fact]
+	public void ClickCentresABookThenOpensItOnlyOnceEnoughChaptersAreComplete()
+	{
+		Host.Boot();
+		try
+		{
+			MyDraggablePanel shelf = Shelf();
+			AddBook(shelf, "VALLEY", 0f, 3);
+			Book gothic = AddBook(shelf, "01_GOTHIC", 500f, 3);
+			Activate(shelf.gameObject);
+			Engine.Step();
+			Assert.Equal("Medallion_lock", gothic._chapter.medallion.spriteName);
+			Assert.False(gothic._chapter.title.gameObject.activeSelf);
+
+			gothic.SendMessage("OnClick");
+			Assert.False(gothic._chapter.IsOnCenter());
+			Play(30);
+			Assert.True(gothic._chapter.IsOnCenter());
+			gothic.SendMessage("OnClick");
+			Play(5);
+			Assert.Null(Book.openedBook);
+
+			Savegame.Instance.CompleteChapter("VALLEY");
+			gothic.SendMessage("OnClick");
+			Assert.Same(gothic, Book.openedBook);
+			Assert.Equal(1, gothic.currentIndex);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { Reboot(); }
+	}
+
+	[Theory]
+	[InlineData(1, 4)]
+	[InlineData(4, 1)]
+	public void MultiPageMoveTurnsEachPageAndRaisesThePageChangeOnce(int from, int to)
+	{
+		Host.Boot();
+		try
+		{
+			Book book = OpenBook("01_GOTHIC", 6, from);
+			var changes = new List<string>();
+			Book.OnPageChange += (page, previous) => changes.Add(previous + ">" + page);
+			Book.OnPageChanged += () => changes.Add("done");
+
+			book.GoToPage(to);
+			Play(150);
+
+			Assert.Equal(new[] { from + ">" + to, "done" }, changes);
+			for (int i = 0; i < book.pages.Count; i++)
+				Assert.Equal(i < to ? 179.9f : 0f, book.pages[i].transform.eulerAngles.y, 1);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { Reboot(); }
+	}
+
+	[Fact]
+	public void PageMovesPastTheEndsOnlyHintAndOutOfRangeIndicesAreIgnored()
+	{
+		Host.Boot();
+		try
+		{
+			Book book = OpenBook("01_GOTHIC", 3, 2);
+			int last = 0, first = 0, changes = 0;
+			Book.OnLastPageHalfFlip += () => last++;
+			Book.OnFirstPageHalfFlip += () => first++;
+			Book.OnPageChange += (page, previous) => changes++;
+
+			book.NextPage();
+			book.GoToPage(-1);
+			book.GoToPage(book.pages.Count + 1);
+			new GameObject("Portrait").AddComponent<PortraitButton>().SendMessage("OnClick");
+			book.PreviousPage();
+			Play(60);
+
+			Assert.Equal(new[] { 1, 1, 0, 2 }, new[] { last, first, changes, book.currentIndex });
+			new GameObject("Landscape").AddComponent<PortraitCloseButton>().SendMessage("OnClick");
+			book.PreviousPage();
+			Assert.Equal(1, book.currentIndex);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { Reboot(); }
+	}
+
+	[Fact]
+	public void BookWidgetsStayLockedUntilTheirPagesStarIsCollected()
+	{
+		Host.Boot();
+		LevelsManager.Instance.LoadChapter("01_GOTHIC");
+		Engine.Step(10);
+		try
+		{
+			MyDraggablePanel shelf = Shelf();
+			Book book = AddBook(shelf, "01_GOTHIC", 0f, 3);
+			BookLabel text = Child(book.pages[2].leftSide.gameObject, "Text").AddComponent<BookLabel>();
+			text._chapter = book._chapter;
+			text.changeAtlasAtStart = false;
+			text.colliderToLock = text.gameObject.AddComponent<BoxCollider>();
+			BookSprite hint = Child(book.pages[1].rightSide.gameObject, "LockIcon").AddComponent<BookSprite>();
+			hint._chapter = book._chapter;
+			hint.hiddenWhenUnlocked = true;
+			Activate(shelf.gameObject);
+			Engine.Step();
+			UILabel label = text.GetComponent<UILabel>();
+			UISprite icon = hint.GetComponent<UISprite>();
+
+			Pause();
+			Assert.Equal(new[] { 0.07f, 1f }, new[] { label.alpha, icon.alpha });
+			Assert.False(text.colliderToLock.enabled);
+
+			GameStateManager.Instance.UnPauseGame();
+			Host.Make<Collecter>("Vehicle").Release(1);
+			Pause();
+			Assert.Equal(new[] { 1f, 0f }, new[] { label.alpha, icon.alpha });
+			Assert.True(text.colliderToLock.enabled);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { Reboot(); }
+	}
+
+	[Fact]
+	public void DraggableLabelScrollsWhileItsButtonIsHeldWithinItsTextAndResetsOnPageChange()
+	{
+		Host.Boot();
+		try
+		{
+			Book book = OpenBook("01_GOTHIC", 4, 2, page =>
+			{
+				DraggableLabel drag = Child(page.leftSide.gameObject, "Scroll").AddComponent<DraggableLabel>();
+				drag.buttonDragSpeed = 60f;
+				drag.buttonDown = Child(page.leftSide.gameObject, "Down").AddComponent<BoxCollider>();
+				UILabel l = drag.GetComponent<UILabel>();
+				l.text = "a" + new string('\n', 19);
+				l.labelHeight = 5f;
+				drag.transform.localScale = new Vector3(10f, 10f, 1f);
+			}, 2);
+			DraggableLabel label = book.pages[2].GetComponentsInChildren<DraggableLabel>(true)[0];
+			UILabel text = label.GetComponent<UILabel>();
+
+			label.buttonDown.SendMessage("OnPress", true);
+			Engine.Step(31);
+			Assert.InRange(text.dragOffset, 25f, 35f);
+			Engine.Step(300);
+			Assert.Equal(165f, text.dragOffset, 2);
+			Assert.Equal(165f, label.transform.localPosition.y, 2);
+			label.buttonDown.SendMessage("OnPress", false);
+
+			book.NextPage();
+			Play(70);
+			Assert.Equal(0f, text.dragOffset);
+			Assert.Equal(0f, label.transform.localPosition.y, 2);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { Reboot(); }
+	}
+
+	// Steps frames with a little wall-clock time between them: the page flips wait on the wall clock.
+	static void Play(int frames)
+	{
+		for (int i = 0; i < frames; i++)
+		{
+			Thread.Sleep(1);
+			Engine.Step();
+		}
+	}
+
+	static void Pause()
+	{
+		GameStateManager.Instance.PauseGame();
+		Engine.Step();
+	}
+
+	// A reboot clears the books' registry by chapter, which outlives the objects.
+	static void Reboot()
+	{
+		new GameObject("Reboot").AddComponent<RebootButton>().SendMessage("OnClick");
+	}
+
+	static void Activate(params GameObject[] objects)
+	{
+		if (Camera.main == null)
+			new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+		foreach (GameObject go in objects)
+			go.SetActive(true);
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		go.transform.localPosition = Vector3.zero;
+		return go;
+	}
+
+	static UILabel Localized(GameObject parent)
+	{
+		GameObject go = Child(parent, "Label");
+		go.AddComponent<UILocalize>();
+		return go.AddComponent<UILabel>();
+	}
+
+	static TWidget Widget<TBook, TWidget>(PageSide side) where TBook : BookWidget where TWidget : UIWidget
+	{
+		TBook widget = Child(side.gameObject, typeof(TBook).Name).AddComponent<TBook>();
+		widget._chapter = side.page.book._chapter;
+		return widget.GetComponent<TWidget>();
+	}
+
+	// A book opened on the menu's shelf at the given page (the callback dresses one page first).
+	static Book OpenBook(string chapter, int pages, int index, System.Action<Page> dress = null, int dressed = 0)
+	{
+		MyDraggablePanel shelf = Shelf();
+		Book book = AddBook(shelf, chapter, 0f, pages);
+		if (dress != null)
+			dress(book.pages[dressed]);
+		Activate(shelf.gameObject);
+		Engine.Step();
+		Savegame.Instance.CompleteChapter("VALLEY");
+		book.SendMessage("OnClick");
+		book.GoToPage(index);
+		Play(150);
+		Assert.Equal(index, book.currentIndex);
+		return book;
+	}
+
+	// The menu's shelf: a draggable panel whose centring grid holds one chapter object per book.
+	static MyDraggablePanel Shelf()
+	{
+		GameObject panel = new GameObject("Books");
+		panel.SetActive(false);
+		panel.AddComponent<UIPanel>();
+		MyDraggablePanel shelf = panel.AddComponent<MyDraggablePanel>();
+		shelf.centerer = Child(panel, "Grid").AddComponent<UICenterOnChild>();
+		return shelf;
+	}
+
+	// A chapter's book as its prefab holds it: the setting with cover, medallion and atlases, and
+	// the book with its pages, each side with a background widget.
+	static Book AddBook(MyDraggablePanel shelf, string chapter, float x, int pageCount)
+	{
+		GameObject root = Child(shelf.centerer.gameObject, chapter);
+		root.transform.localPosition = new Vector3(x, 0f, 0f);
+		BookSetting setting = root.AddComponent<BookSetting>();
+		setting.chapter = chapter;
+		setting.panel = shelf.GetComponent<UIDraggablePanel>();
+		setting.cover = Child(root, "Cover").AddComponent<UIWidgetAlphaTweenable>();
+		setting.coverSprite = setting.cover.gameObject.AddComponent<UISprite>();
+		setting.renderTexture = Child(root, "Snapshot").AddComponent<UpdateTextureToRender>();
+		setting.renderTexture.gameObject.AddComponent<UITexture>();
+		setting.medallion = Child(root, "Medallion").AddComponent<UISprite>();
+		setting.title = Child(root, "Title").AddComponent<UISprite>();
+		setting.atlasCover = Child(root, "AtlasCover").AddComponent<UIAtlas>();
+		setting.atlasInside = Child(root, "AtlasInside").AddComponent<UIAtlas>();
+		setting.atlasInside.spriteMaterial = new Material((Shader)null);
+		setting.atlasInsidePath = "Atlases/" + chapter;
+		setting.font = setting.fontTitle = setting.fontHand = Child(root, "Font").AddComponent<UIFont>();
+		Book book = setting.book = Child(root, "book").AddComponent<Book>();
+		book._chapter = setting;
+		book.bookWidth = 200f;
+		book.bookHeight = 300f;
+		book.flipDelay = 0.001f;
+		book.pages = new List<Page>();
+		for (int i = 0; i < pageCount; i++)
+		{
+			Page page = Child(book.gameObject, "Page" + i).AddComponent<Page>();
+			page.book = book;
+			page.leftSide = Side(page, "Left");
+			page.rightSide = Side(page, "Right");
+			book.pages.Add(page);
+		}
+		return book;
+	}
+
+	static PageSide Side(Page page, string name)
+	{
+		PageSide side = Child(page.gameObject, name).AddComponent<PageSide>();
+		side.page = page;
+		side.widgetsOnBottomFromBottomToTop = new List<UIWidget>();
+		side.widgetsOnTopFromBottomToTop = new List<UIWidget>();
+		Child(side.gameObject, "Background").AddComponent<UISprite>();
+		return side;
+	}
+}
