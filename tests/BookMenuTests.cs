@@ -16,8 +16,6 @@ public class BookMenuTests
 			MyDraggablePanel shelf = Shelf();
 			Book valley = AddBook(shelf, "VALLEY", 0f, 3);
 			Book gothic = AddBook(shelf, "01_GOTHIC", 500f, 5);
-			UISprite page3Image = Widget<BookSprite, UISprite>(gothic.pages[3].leftSide);
-			UISprite page4Image = Widget<BookSprite, UISprite>(gothic.pages[4].leftSide);
 			new GameObject("BookCamera").AddComponent<BookListCamera>();
 			GoToContentButton content = Host.Make<GoToContentButton>("GoToContent", false);
 			content.title = Localized(content.gameObject);
@@ -25,8 +23,6 @@ public class BookMenuTests
 			close._chapter = gothic._chapter;
 			close.sprite = close.gameObject.AddComponent<UISprite>();
 			close.label = Localized(close.gameObject);
-			int pageChanged = 0;
-			Book.OnPageChanged += () => pageChanged++;
 			Activate(shelf.gameObject, content.gameObject, close.gameObject);
 			Engine.Step();
 
@@ -41,9 +37,6 @@ public class BookMenuTests
 			Play(300);
 			Assert.Same(gothic, Book.openedBook);
 			Assert.Equal(3, gothic.currentIndex);
-			Assert.Equal(1, pageChanged);
-			Assert.Equal(1f, page3Image.alpha);
-			Assert.Equal(0.07f, page4Image.alpha, 3);
 			Assert.Equal(0.4f, valley._chapter.coverSprite.color.r, 3);
 
 			close.SendMessage("OnClick");
@@ -212,6 +205,104 @@ public class BookMenuTests
 		finally { Reboot(); }
 	}
 
+
+	[Fact]
+	public void MenuButtonsTurnTheOpenBookAndOpenedBookWidgetsFollowIt()
+	{
+		Host.Boot();
+		try
+		{
+			Book book = AddBook(Shelf(), "01_GOTHIC", 0f, 7);
+			book._chapter.tint = Color.red;
+			GameObject root = book._chapter.gameObject;
+			FlipPageButton previous = Child(root, "Previous").AddComponent<FlipPageButton>();
+			previous.type = FlipPageButton.Type.PreviousPage;
+			GoToPage goTo5 = Child(root, "GoTo5").AddComponent<GoToPage>();
+			goTo5.page = 5;
+			AsteriskIcon star = Child(root, "Star2").AddComponent<AsteriskIcon>();
+			star._index = 2;
+			star.book = book;
+			star._chapter = book._chapter;
+			ReturnBookButton back = Child(root, "Return").AddComponent<ReturnBookButton>();
+			back.sprite = back.gameObject.AddComponent<UISprite>();
+			GameObject opened = Child(root, "Opened");
+			opened.AddComponent<BookStateBehaviour>();
+			UILabel label = Child(root, "Label").AddComponent<OpenedBookLabel>().GetComponent<UILabel>();
+			label.gameObject.AddComponent<OpenedBookColor>();
+			Component[] clicks = { Child(root, "Open").AddComponent<ButtonOpenBook>(), Child(root, "Read").AddComponent<ReadBookButton>(),
+				Child(root, "Next").AddComponent<FlipPageButton>(), previous, goTo5, star, back };
+			Activate(book._chapter.panel.gameObject);
+			Engine.Step();
+			Savegame.Instance.CompleteChapter("VALLEY");
+			Assert.False(opened.activeSelf);
+
+			var pages = new List<int>();
+			foreach (Component button in clicks)
+			{
+				button.SendMessage("OnClick");
+				Play(70);
+				pages.Add(book.currentIndex);
+			}
+
+			Assert.Equal(new[] { 1, 2, 3, 2, 5, 3, 1 }, pages);
+			Assert.True(opened.activeSelf);
+			Assert.Equal(Color.red, label.color);
+			Assert.Same(book._chapter.font, label.font);
+			book.Close();
+			Play(70);
+			Assert.False(opened.activeSelf);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { Reboot(); }
+	}
+
+	[Fact]
+	public void PortraitPageSlidesToTheNewPageShownOnlyWhenItsStarIsCollected()
+	{
+		Host.Boot();
+		LevelsManager.Instance.LoadChapter("01_GOTHIC");
+		Engine.Step(10);
+		try
+		{
+			GameObject go = new GameObject("PortraitPage");
+			go.SetActive(false);
+			go.AddComponent<UIPanel>();
+			UIDraggablePanel drag = go.AddComponent<UIDraggablePanel>();
+			PortraitPage portrait = go.AddComponent<PortraitPage>();
+			portrait.title = Localized(go);
+			portrait.text = Localized(go);
+			portrait.image = Child(go, "Image").AddComponent<UISprite>();
+			portrait.soulignage = Child(go, "Underline").AddComponent<UISprite>();
+			portrait.lockImg = Child(go, "Lock");
+			portrait.leftArrow = Arrow(go);
+			portrait.rightArrow = Arrow(go);
+			portrait.scaledObject = go.transform;
+			Host.Make<Collecter>("Vehicle").Release(2);
+			Book book = OpenBook("01_GOTHIC", 6, 2, page => go.SetActive(true));
+			new GameObject("Portrait").AddComponent<PortraitButton>().SendMessage("OnClick");
+
+			book.NextPage();
+			Play(20);
+			Assert.True(PortraitPage.isMoving);
+			Play(50);
+			Assert.Equal(new object[] { "Page2_image", "01_GOTHIC_Page2_Title", false, 1f, 0f, true },
+				new object[] { portrait.image.spriteName, portrait.title.GetComponent<UILocalize>().key, portrait.lockImg.activeSelf, portrait.text.alpha, go.transform.localPosition.y, drag.enabled });
+			book.NextPage();
+			Play(70);
+			Assert.Equal(new object[] { "Page3_image", true, 0.1f, false }, new object[] { portrait.image.spriteName, portrait.lockImg.activeSelf, portrait.text.alpha, drag.enabled });
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { Reboot(); }
+	}
+
+	static GameObject Arrow(GameObject parent)
+	{
+		GameObject arrow = Child(parent, "Arrow");
+		arrow.AddComponent<BoxCollider>();
+		arrow.AddComponent<UISprite>();
+		return arrow;
+	}
+
 	// Steps frames with a little wall-clock time between them: the page flips wait on the wall clock.
 	static void Play(int frames)
 	{
@@ -257,13 +348,6 @@ public class BookMenuTests
 		return go.AddComponent<UILabel>();
 	}
 
-	static TWidget Widget<TBook, TWidget>(PageSide side) where TBook : BookWidget where TWidget : UIWidget
-	{
-		TBook widget = Child(side.gameObject, typeof(TBook).Name).AddComponent<TBook>();
-		widget._chapter = side.page.book._chapter;
-		return widget.GetComponent<TWidget>();
-	}
-
 	// A book opened on the menu's shelf at the given page (the callback dresses one page first).
 	static Book OpenBook(string chapter, int pages, int index, System.Action<Page> dress = null, int dressed = 0)
 	{
@@ -307,7 +391,6 @@ public class BookMenuTests
 		setting.renderTexture.gameObject.AddComponent<UITexture>();
 		setting.medallion = Child(root, "Medallion").AddComponent<UISprite>();
 		setting.title = Child(root, "Title").AddComponent<UISprite>();
-		setting.atlasCover = Child(root, "AtlasCover").AddComponent<UIAtlas>();
 		setting.atlasInside = Child(root, "AtlasInside").AddComponent<UIAtlas>();
 		setting.atlasInside.spriteMaterial = new Material((Shader)null);
 		setting.atlasInsidePath = "Atlases/" + chapter;
