@@ -29,13 +29,10 @@ public class LogicAndMultiaryTrigger : LogicAndBinaryTrigger
 			LogicAndMultiaryTrigger newTrigger = gameObject.AddComponent<LogicAndMultiaryTrigger>();
 			List<TriggerTR> newTriggers = new List<TriggerTR>(triggers);
 			newTriggers.RemoveAt(0);
+			// The nested trigger builds and subscribes itself in its own Start.
 			newTrigger.triggers = newTriggers;
-			newTrigger.BuildTriggers();
-			newTrigger.Subscribe();
 			
 			triggerB = newTrigger;
-			// This is copied after the nested trigger has already built and subscribed, but it is
-			// read only when events arrive.
 			newTrigger._onOneCollider = _onOneCollider;
 		}
 	}

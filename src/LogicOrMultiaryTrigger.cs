@@ -29,9 +29,8 @@ public class LogicOrMultiaryTrigger : LogicOrBinaryTrigger
 			LogicOrMultiaryTrigger newTrigger = gameObject.AddComponent<LogicOrMultiaryTrigger>();
 			List<TriggerTR> newTriggers = new List<TriggerTR>(triggers);
 			newTriggers.RemoveAt(0);
+			// The nested trigger builds and subscribes itself in its own Start.
 			newTrigger.triggers = newTriggers;
-			newTrigger.BuildTriggers();
-			newTrigger.Subscribe();
 			
 			triggerB = newTrigger;
 			newTrigger._onOneCollider = _onOneCollider;
