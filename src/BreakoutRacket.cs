@@ -29,12 +29,11 @@ public class BreakoutRacket : MonoBehaviour
 
             float actualSpeedMagnitude = speed.magnitude;
 
-            // Asin returns radians while angleMax defaults to 70, so with the default this clamp
-            // never fires.
-            float actualAngle = Mathf.Asin(speed.x / actualSpeedMagnitude);
-            if (actualAngle > angleMax)
+            // angleMax is in degrees and limits the deflection on either side.
+            float actualAngle = Mathf.Asin(speed.x / actualSpeedMagnitude) * Mathf.Rad2Deg;
+            if (Mathf.Abs(actualAngle) > angleMax)
             {
-                speed.x = (speed.x > 0 ? 1 : -1) * actualSpeedMagnitude * Mathf.Sin(angleMax);
+                speed.x = (speed.x > 0 ? 1 : -1) * actualSpeedMagnitude * Mathf.Sin(angleMax * Mathf.Deg2Rad);
             }
 
             // Rescales to the speed from before the bounce so deflection changes direction only.

@@ -82,7 +82,7 @@ public class TRFluidEmitter : MonoBehaviour {
 								// Casts eight rays at 45-degree steps around the velocity and
 								// keeps the nearest hit as the force point.
 								for(int j = 0; j < 8; j++){							
-									Vector3 forward = Quaternion.Euler (Vector3.forward * j * Mathf.PI * 0.25f) * _particles[i].velocity;
+									Vector3 forward = Quaternion.Euler (Vector3.forward * j * Mathf.PI * 0.25f * Mathf.Rad2Deg) * _particles[i].velocity;
 									Ray ray = new Ray(_particles[i].position, forward);
 									RaycastHit h = new RaycastHit();
 									

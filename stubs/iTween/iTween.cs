@@ -139,6 +139,7 @@ public class iTween : MonoBehaviour
     Vector3 Override(Vector3 v, string whole)
     {
         if (args[whole] is Vector3 w) v = w;
+        if (args[whole] is Transform tr && whole == "position") v = tr.position;
         if (args.Contains("x")) v.x = F(args["x"]);
         if (args.Contains("y")) v.y = F(args["y"]);
         if (args.Contains("z")) v.z = F(args["z"]);

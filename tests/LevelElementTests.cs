@@ -1,0 +1,305 @@
+using UnityEngine;
+using Xunit;
+
+public class LevelElementTests
+{
+	// The vehicle as a level holds it: the tagged root with its parts and two wheels, on the
+	// surfaces' manager.
+	internal static VehicleStructure Vehicle(Vector3 at, bool player = true)
+	{
+		SurfaceManager surfaces = Host.Make<SurfaceManager>("Surfaces", false);
+		surfaces._surfaces = new[] { new Surface() };
+		surfaces.gameObject.SetActive(true);
+		GameObject root = new GameObject("Vehicle");
+		root.SetActive(false);
+		root.layer = LayerMask.NameToLayer("Vehicle");
+		root.transform.position = at;
+		root.AddComponent<Rigidbody>().useGravity = false;
+		VehicleStructure structure = root.AddComponent<VehicleStructure>();
+		structure._wheel1 = Wheel("Wheel1", root.transform, new Vector3(-1f, 0f, 0f));
+		structure._wheel2 = Wheel("Wheel2", root.transform, new Vector3(1f, 0f, 0f));
+		root.AddComponent<VehicleMotor>();
+		root.AddComponent<VehicleJumper>();
+		root.AddComponent<VehicleBalance>();
+		if (player)
+		{
+			root.tag = "Player";
+			root.AddComponent<VehicleController>();
+			root.AddComponent<VehicleAspect>();
+		}
+		root.SetActive(true);
+		return structure;
+	}
+
+	internal static GameObject Wheel(string name, Transform parent, Vector3 at)
+	{
+		GameObject wheel = new GameObject(name);
+		wheel.layer = parent.gameObject.layer;
+		wheel.transform.parent = parent;
+		wheel.transform.localPosition = at;
+		wheel.AddComponent<SphereCollider>();
+		wheel.AddComponent<Rigidbody>().useGravity = false;
+		wheel.AddComponent<ContactInformation>();
+		return wheel;
+	}
+
+	static void Send(Component target, string message, object arg)
+	{
+		target.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+	}
+
+	static MineCart Cart(out TriggerEnterExit start, out TriggerEnterExit end)
+	{
+		TriggerEnterExit startZone = TriggerTests.Zone<TriggerEnterExit>("CartStart");
+		start = startZone;
+		end = TriggerTests.Zone<TriggerEnterExit>("CartEnd");
+		GameObject cart = new GameObject("MineCart");
+		cart.SetActive(false);
+		cart.AddComponent<Rigidbody>().isKinematic = true;
+		MineCart mineCart = cart.AddComponent<MineCart>();
+		mineCart.triggers = new TriggerTR[] { startZone };
+		mineCart._triggerEnd = end;
+		mineCart._wheel1 = Wheel("CartWheel1", cart.transform, Vector3.left).GetComponent<ContactInformation>();
+		mineCart._wheel2 = Wheel("CartWheel2", cart.transform, Vector3.right).GetComponent<ContactInformation>();
+		cart.SetActive(true);
+		return mineCart;
+	}
+
+	[Fact]
+	public void MineCartCarriesTheVehicleToItsEnd()
+	{
+		Host.Boot();
+		VehicleStructure vehicle = Vehicle(Vector3.zero);
+		MineCart cart = Cart(out TriggerEnterExit start, out TriggerEnterExit end);
+		Engine.Step();
+
+		Send(start, "OnTriggerEnter", vehicle._wheel1.collider);
+		Engine.Step(2);
+		Assert.False(cart.rigidbody.isKinematic);
+		Assert.Equal(-25f, cart._wheel1.rigidbody.angularVelocity.z, 3);
+
+		// A jump from the ground while riding.
+		Send(cart._wheel1, "OnCollisionStay", new Collision { contacts = new[] { new ContactPoint { normal = Vector3.up } } });
+		Input.SetButton("Jump", true);
+		Engine.Step(2);
+		Input.SetButton("Jump", false);
+		Assert.True(cart.rigidbody.velocity.y > 5f);
+
+		Send(end, "OnTriggerEnter", vehicle._wheel1.collider);
+		Engine.Step();
+		Assert.True(vehicle.rigidbody.velocity.x > 50f && vehicle.rigidbody.velocity.y > 50f);
+		Assert.Equal(Vector3.zero, cart._wheel1.rigidbody.angularVelocity);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void MineCartRidesOnceFromItsStartAndTheCheckpointUndoesTheRide()
+	{
+		Host.Boot();
+		VehicleStructure vehicle = Vehicle(Vector3.zero);
+		MineCart cart = Cart(out TriggerEnterExit start, out TriggerEnterExit end);
+		Collider wheel = vehicle._wheel1.collider, sensor = TriggerTests.Body("Sensor");
+		sensor.isTrigger = true;
+		Engine.Step();
+
+		// The end counts only during a ride, and only for solid bodies.
+		Send(end, "OnTriggerEnter", wheel);
+		Send(end, "OnTriggerExit", wheel);
+		ResetState.SaveAll();
+		Send(start, "OnTriggerEnter", wheel);
+		Send(end, "OnTriggerEnter", sensor);
+		Engine.Step(2);
+		Assert.Equal(Vector3.zero, vehicle.rigidbody.velocity);
+		Assert.Equal(-25f, cart._wheel1.rigidbody.angularVelocity.z, 3);
+
+		ResetState.ResetAll();
+		Assert.True(cart.rigidbody.isKinematic);
+		Send(start, "OnTriggerExit", wheel);
+		Send(start, "OnTriggerEnter", wheel);
+		Assert.False(cart.rigidbody.isKinematic);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	static GameObject MainCamera()
+	{
+		GameObject camera = new GameObject("Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		camera.transform.position = new Vector3(0f, 0f, -10f);
+		return camera;
+	}
+
+	[Fact]
+	public void GunReloadsAimsFocusesAndShootsTheVehicle()
+	{
+		Host.Boot();
+		MainCamera();
+		VehicleStructure vehicle = Vehicle(Vector3.zero);
+		GunTrigger target = vehicle._wheel1.AddComponent<GunTrigger>();
+		int hits = 0, shots = 0;
+		target.listenersOn += c => hits++;
+		GunManager.OnShootHandler onShoot = ok => shots += ok ? 1 : 100;
+		GunManager.OnShoot += onShoot;
+		try
+		{
+			GunManager gun = Host.Make<GunManager>("Gun", false);
+			gun._aim = new GameObject("Aim");
+			gun._aimCenter = new GameObject("AimCenter");
+			gun._aimCenter.AddComponent<iTweenEvent>().tweenName = "ToShoot";
+			gun._aim.SetActive(false);
+			gun._aimCenter.SetActive(false);
+			gun._bulletHole = new GameObject("BulletHole");
+			gun._targets = 1 << LayerMask.NameToLayer("Vehicle");
+			gun._timeToReload = 0.5f;
+			gun._timeToFocus = 1f;
+			gun._timeToShoot = 0.5f;
+			gun.gameObject.SetActive(true);
+
+			Engine.Step(29);
+			Assert.False(gun._aim.activeSelf);
+			Engine.Step(3);
+			Assert.True(gun._aim.activeSelf && !gun._aimCenter.activeSelf);
+			Engine.Step(60);
+			Assert.True(gun._aimCenter.activeSelf);
+			Engine.Step(30);
+			Assert.False(gun._aim.activeSelf || gun._aimCenter.activeSelf);
+			Assert.Equal(1, hits);
+			Assert.Equal(1, shots);
+			Assert.NotNull(GameObject.Find("BulletHole(Clone)"));
+
+			// Back to aiming after the reload; a disabled gun lets its timers pass.
+			Engine.Step(32);
+			Assert.True(gun._aim.activeSelf);
+			gun.enabled = false;
+			Engine.Step(90);
+			Assert.Equal(1, shots);
+			Assert.False(gun._aimCenter.activeSelf);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally
+		{
+			GunManager.OnShoot -= onShoot;
+		}
+	}
+
+	[Fact]
+	public void TeleporterFadesTheVehicleOutMovesItToTheExitAndFadesItIn()
+	{
+		Host.Boot();
+		GameObject camera = MainCamera();
+		VehicleStructure vehicle = Vehicle(Vector3.zero);
+		TriggerEnterExit zone = TriggerTests.Zone<TriggerEnterExit>("TeleportZone", t => t._useCount = false);
+		Teleporter teleporter = Host.Make<Teleporter>("Teleporter", false);
+		teleporter.triggers = new TriggerTR[] { zone };
+		teleporter._exit = new GameObject("Exit").transform;
+		teleporter._exit.position = new Vector3(20f, 5f, 0f);
+		teleporter._timeBeforeTeleportation = 0.5f;
+		teleporter._timeAfterTeleporation = 0.5f;
+		teleporter.gameObject.SetActive(true);
+		Collider crate = TriggerTests.Body("Crate");
+		Engine.Step();
+
+		// Any part of the vehicle teleports the whole vehicle, once.
+		Send(zone, "OnTriggerEnter", vehicle._wheel1.collider);
+		Send(zone, "OnTriggerEnter", vehicle._wheel2.collider);
+		Send(zone, "OnTriggerEnter", crate);
+		Engine.Step(15);
+		Assert.True(vehicle.aspect.VehicleColor.a < 1f);
+		Assert.Equal(Vector3.zero, vehicle.transform.position);
+		// Leaving before the fade ends cancels the teleport.
+		Send(zone, "OnTriggerExit", crate);
+		Engine.Step(20);
+		Assert.Equal(new Vector3(20f, 5f, 0f), vehicle.transform.position);
+		Assert.Equal(new Vector3(20f, 5f, -10f), camera.transform.position);
+		Assert.Equal(Vector3.zero, crate.transform.position);
+		Engine.Step(35);
+		Assert.Equal(1f, vehicle.aspect.VehicleColor.a);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Theory]
+	[InlineData(ParamOut.X, false, 5f, 50f)]
+	[InlineData(ParamOut.X, false, -5f, 0f)]
+	[InlineData(ParamOut.X, true, -5f, 50f)]
+	[InlineData(ParamOut.Size, false, 2.5f, 25f)]
+	[InlineData(ParamOut.Alpha, false, 2.5f, 25f)]
+	public void RailMapsItsInputRangeOntoItsOutput(ParamOut output, bool symetric, float input, float expected)
+	{
+		Host.Fresh();
+		Transform handle = new GameObject("Handle").transform;
+		ProgrammableRail rail = Host.Make<ProgrammableRail>("Rail", false);
+		rail.gameObject.AddComponent<MeshRenderer>().material = new Material((Shader)null);
+		rail.targetIn = handle;
+		rail.paramIn = ParamIn.Y;
+		rail.paramOut = output;
+		rail.symetric = symetric;
+		rail.endIn = 10f;
+		rail.endOut = 100f;
+		rail.gameObject.SetActive(true);
+		Engine.Step();
+
+		handle.localPosition = new Vector3(0f, input, 0f);
+		Engine.Step();
+		float actual = output == ParamOut.X ? rail.transform.localPosition.x
+			: output == ParamOut.Size ? rail.transform.localScale.y : rail.renderer.material.color.a;
+		Assert.Equal(expected, actual, 3);
+	}
+
+	[Theory]
+	[InlineData(true, 3)]
+	[InlineData(false, 0)]
+	public void PipeCarriesTheVehicleThroughItsCornersFromEitherEnd(bool wayIn, int lastCorner)
+	{
+		Host.Boot();
+		VehicleStructure vehicle = Vehicle(new Vector3(10f, 0f, 0f));
+		Pipe pipe = Host.Make<Pipe>("Pipe", false);
+		pipe.triggerIn = TriggerTests.Zone<TriggerEnterExit>("In");
+		pipe.triggerOut = TriggerTests.Zone<TriggerEnterExit>("Out");
+		pipe._corners = new Transform[4];
+		for (int i = 0; i < 4; i++)
+		{
+			pipe._corners[i] = new GameObject("Corner" + i).transform;
+			pipe._corners[i].position = new Vector3(i * 2f, i % 2, 0f);
+		}
+		pipe.speed = 10f;
+		pipe.gameObject.SetActive(true);
+		Engine.Step();
+
+		foreach (Rigidbody body in vehicle.GetComponentsInChildren<Rigidbody>())
+			body.useGravity = true;
+		Send(wayIn ? pipe.triggerIn : pipe.triggerOut, "OnTriggerEnter", vehicle._wheel1.collider);
+		Engine.Step(10);
+		Assert.False(vehicle._wheel1.rigidbody.useGravity);
+		Engine.Step(120);
+		// Out of the last corner, under gravity again.
+		Assert.Equal(pipe._corners[lastCorner].position.x, vehicle.transform.position.x, 3);
+		Assert.True(vehicle.rigidbody.useGravity && vehicle._wheel2.rigidbody.useGravity);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void FluidPushesABodyAtThePointItsNearestRayHits()
+	{
+		Host.Boot();
+		MainCamera();
+		TRFluidEmitter fluid = Host.Make<TRFluidEmitter>("Fluid", false);
+		ParticleSystem particles = fluid.gameObject.AddComponent<ParticleSystem>();
+		particles.playOnAwake = false;
+		fluid._particleColliderRadius = 0.2f;
+		fluid.gameObject.SetActive(true);
+		Collider body = TriggerTests.Body("Body");
+		body.transform.position = new Vector3(0f, 5f, 0f);
+		Rigidbody rigidbody = body.gameObject.AddComponent<Rigidbody>();
+		rigidbody.useGravity = false;
+		Engine.Step();
+
+		// A particle just right of the body flowing up: the ray turned a quarter turn hits the
+		// body's right side, so the push turns it anticlockwise.
+		particles.SetParticles(new[] { new ParticleSystem.Particle { position = new Vector3(0.6f, 5f, 0f), velocity = Vector3.up, lifetime = 10f } }, 1);
+		Send(fluid, "OnTriggerEnter", body);
+		Engine.Step(2);
+		Assert.True(rigidbody.velocity.y > 0f);
+		Assert.True(rigidbody.angularVelocity.z > 0.1f);
+		Assert.Empty(Engine.exceptions);
+	}
+}
