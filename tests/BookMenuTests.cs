@@ -184,7 +184,7 @@ public class BookMenuTests
 				l.text = "a" + new string('\n', 19);
 				l.labelHeight = 5f;
 				drag.transform.localScale = new Vector3(10f, 10f, 1f);
-			}, 2);
+			});
 			DraggableLabel label = book.pages[2].GetComponentsInChildren<DraggableLabel>(true)[0];
 			UILabel text = label.GetComponent<UILabel>();
 
@@ -204,7 +204,6 @@ public class BookMenuTests
 		}
 		finally { Reboot(); }
 	}
-
 
 	[Fact]
 	public void MenuButtonsTurnTheOpenBookAndOpenedBookWidgetsFollowIt()
@@ -278,7 +277,8 @@ public class BookMenuTests
 			portrait.rightArrow = Arrow(go);
 			portrait.scaledObject = go.transform;
 			Host.Make<Collecter>("Vehicle").Release(2);
-			Book book = OpenBook("01_GOTHIC", 6, 2, page => go.SetActive(true));
+			Book book = OpenBook("01_GOTHIC", 6, 2);
+			go.SetActive(true);
 			new GameObject("Portrait").AddComponent<PortraitButton>().SendMessage("OnClick");
 
 			book.NextPage();
@@ -348,13 +348,13 @@ public class BookMenuTests
 		return go.AddComponent<UILabel>();
 	}
 
-	// A book opened on the menu's shelf at the given page (the callback dresses one page first).
-	static Book OpenBook(string chapter, int pages, int index, System.Action<Page> dress = null, int dressed = 0)
+	// A book opened on the menu's shelf at the given page (the callback dresses that page first).
+	static Book OpenBook(string chapter, int pages, int index, System.Action<Page> dress = null)
 	{
 		MyDraggablePanel shelf = Shelf();
 		Book book = AddBook(shelf, chapter, 0f, pages);
 		if (dress != null)
-			dress(book.pages[dressed]);
+			dress(book.pages[index]);
 		Activate(shelf.gameObject);
 		Engine.Step();
 		Savegame.Instance.CompleteChapter("VALLEY");
