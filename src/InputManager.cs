@@ -139,6 +139,25 @@ public class InputManager : MonoBehaviour
         DontDestroyOnLoad(instance);
         _currentMode = Settings.instance._inputMode;
         ModeChanged += Settings.instance.OnInputModeChanged;
+
+        // The touch areas: a left and a right button below the top band, which is the reload area.
+        float buttonsWidth = Screen.width * buttonsWidthPourcents / 100f;
+        buttonLeft = new Rect(0f, 0f, buttonsWidth, Screen.height - buttonsTopOffset);
+        buttonRight = new Rect(Screen.width - buttonsWidth, 0f, buttonsWidth, Screen.height - buttonsTopOffset);
+        buttonReload = new Rect(0f, Screen.height - buttonsTopOffset, Screen.width, buttonsTopOffset);
+
+        GameplayButton.LeftChanged += LeftReceiver;
+        GameplayButton.RightChanged += RightReceiver;
+        GameplayButton.JumpChanged += JumpReceiver;
+        FingerGestures.OnFingerSwipe += SwipeReceiver;
+    }
+
+    void OnDestroy()
+    {
+        GameplayButton.LeftChanged -= LeftReceiver;
+        GameplayButton.RightChanged -= RightReceiver;
+        GameplayButton.JumpChanged -= JumpReceiver;
+        FingerGestures.OnFingerSwipe -= SwipeReceiver;
     }
 
     void Update()
@@ -254,7 +273,7 @@ public class InputManager : MonoBehaviour
                         if (startPosition != Vector3.zero)
                         {
                             _padPosition = startPosition;
-                            myInput = Mathf.Clamp((touch.position.x - _padPosition.x) / _padSize * Screen.width, -1, 1);
+                            myInput = Mathf.Clamp((touch.position.x - _padPosition.x) / (_padSize * Screen.width), -1, 1);
                             _consideredFinger2 = touch.position;
                             _consideredFinger1 = _padPosition;
                         }
@@ -306,7 +325,8 @@ public class InputManager : MonoBehaviour
 
                 // Dead zone of _minAngleForDirection out of 180. With 10 the threshold is about
                 // 0.056, and past it the value is rescaled and negated again: raw 0.5 becomes
-                // -((0.5 - 0.056) / 0.944), about -0.47, and raw 1 becomes -1.
+                // -((0.5 - 0.056) / 0.944), about -0.47, and raw 1 becomes -1; inside it the
+                // direction is 0.
                 myInput = -Mathf.Clamp((Input.acceleration.x - _baseXGravity) / (maxAngleForBalance / 180f), -1f, 1f);
                 if (myInput > _minAngleForDirection / 180)
                 {
@@ -315,6 +335,10 @@ public class InputManager : MonoBehaviour
                 else if (myInput < -_minAngleForDirection / 180)
                 {
                     myInput = -((myInput + _minAngleForDirection / 180) / (1f - (_minAngleForDirection / 180f)));
+                }
+                else
+                {
+                    myInput = 0f;
                 }
 
                 foreach (Touch touch in Input.touches)
@@ -355,6 +379,13 @@ public class InputManager : MonoBehaviour
                 }
                 break;
 
+        }
+
+        // A swipe up holds the jump until its end time.
+        if (_jumpSwipe)
+        {
+            myJump = true;
+            _jumpSwipe = Time.timeSinceLevelLoad < _endSwipeTime;
         }
 
         myInput = Mathf.Clamp(myInput, -1f, 1f);

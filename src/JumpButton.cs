@@ -5,11 +5,19 @@ public class JumpButton : MonoBehaviour
     UIButton _button;
 
     /// <summary>
-    /// Hidden at start, like ControlButton.
+    /// Hidden at start, like ControlButton; shown again by a change to a mode other than HalfScreen.
     /// </summary>
     void Start()
     {
+        InputManager.Instance.ModeChanged += CheckMode;
+        InputManager.Instance.JumpOnSwipeChanged += SetButtonSprite;
         gameObject.SetActive(false);
+    }
+
+    void OnDestroy()
+    {
+        InputManager.Instance.ModeChanged -= CheckMode;
+        InputManager.Instance.JumpOnSwipeChanged -= SetButtonSprite;
     }
 
     void OnClick()

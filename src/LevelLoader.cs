@@ -86,7 +86,23 @@ public class LevelLoader : MonoBehaviour
 		{
 			_playButton.OnClickEvent += OnPlayClick;
 		}
+
+		if (string.IsNullOrEmpty(_levelToLoad) && _firstTime != null)
+		{
+			// The boot's loading screen: the first-run quality and control choices come first (each
+			// passes at once after a first run), then the first chapter loads.
+			FirstTimeSettings firstTimeSettings = _firstTime.GetComponentInChildren<FirstTimeSettings>();
+			firstTimeSettings.SettingsReady += _firstTime.GetComponentInChildren<FirstTimeControl>().OpenControlPanel;
+			FirstTimeControl.ControlSelected += HandleControlSelected;
+			firstTimeSettings.CheckSettings();
+		}
 	}
+
+    void HandleControlSelected()
+    {
+        FirstTimeControl.ControlSelected -= HandleControlSelected;
+        LevelsManager.Instance.LoadChapter(0);
+    }
 
     void HandleReboot()
     {
@@ -187,6 +203,7 @@ public class LevelLoader : MonoBehaviour
         // away.
         if (_operation != null)
             _operation.allowSceneActivation = true;
+        FirstTimeControl.ControlSelected -= HandleControlSelected;
     }
 
 	public static void LevelToLoad(string name, bool isFirstTime = false, bool changeQuality = false, QualityManager.Quality targetQuality = QualityManager.Quality.Good)

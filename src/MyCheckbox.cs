@@ -123,6 +123,7 @@ public class MyCheckbox : MonoBehaviour
 		// state afterwards therefore counts as a change and goes through the notify path.
 		mChecked = !startsChecked;
 		mStarted = true;
+		Set(startsChecked);
 	}
 
 	private void OnClick()
