@@ -92,16 +92,19 @@ public class ConfirmationPopup : MonoBehaviour {
 		cancel.gameObject.SetActive(!oneButton);
 		if (oneButton)
 		{
-			// Awake already subscribed every button, so each += here adds another handler and one
-			// click can run HandleOKClick more than once.
+			// Awake already subscribed every button, so each += here comes after a -= and a
+			// button never holds its handler twice.
 			ok.OnClickEvent -= HandleOKClick;
+			okCenter.OnClickEvent -= HandleOKClick;
 			okCenter.OnClickEvent += HandleOKClick;
-			cancel.OnClickEvent -= HandleOKClick;
+			cancel.OnClickEvent -= HandleCancelClick;
 		}
 		else
 		{
+			ok.OnClickEvent -= HandleOKClick;
 			ok.OnClickEvent += HandleOKClick;
 			okCenter.OnClickEvent -= HandleOKClick;
+			cancel.OnClickEvent -= HandleCancelClick;
 			cancel.OnClickEvent += HandleCancelClick;
 		}
 		// pos 0 means OK is highlighted and pos 1 means Cancel is highlighted; Validate acts on

@@ -19,8 +19,7 @@ public class PauseButton : MonoBehaviour
 
     bool _isPaused = false;
     /// <summary>
-    /// Restored on unpause but never set in this class, so unpausing sets timeScale to 0 unless
-    /// something else assigns it.
+    /// The time scale before the pause, restored on unpause.
     /// </summary>
     float _prevTimeScale;
 
@@ -34,11 +33,18 @@ public class PauseButton : MonoBehaviour
         instance = this;
         _transform = transform;
         TriggerablePauseButton.OnChangeState += HandleTriggerablePauseButtonOnChangeState;
+        GameStateManager.OnUnPause += HandleGameStateManagerOnUnPause;
     }
 
     void OnDestroy()
     {
         TriggerablePauseButton.OnChangeState -= HandleTriggerablePauseButtonOnChangeState;
+        GameStateManager.OnUnPause -= HandleGameStateManagerOnUnPause;
+    }
+
+    void HandleGameStateManagerOnUnPause(bool loadingLevel)
+    {
+        DisablePause();
     }
 
     void HandleTriggerablePauseButtonOnChangeState(bool show)
@@ -89,8 +95,6 @@ public class PauseButton : MonoBehaviour
             }
             sprite.spriteName = SPRITE_PAUSE;
 
-            // _origPos is never assigned in this class, so this puts the button at its default of
-            // zero before the anchor repositions it.
             _transform.localPosition = _origPos;
             anchor.side = UIAnchor.Side.TopLeft;
             anchor.UpdatePosition();
@@ -111,8 +115,15 @@ public class PauseButton : MonoBehaviour
             b._chapter.PutOnCenter(null, 0);
         }
 
-        // _isPaused is not set here, so OnClick keeps going the pause route until something else
-        // sets it.
+        _prevTimeScale = Time.timeScale;
+        _origPos = _transform.localPosition;
         GameStateManager.Instance.PauseGame(PauseAccessType.PauseButton);
+        _isPaused = true;
+        sprite.spriteName = SPRITE_PLAY;
+        BGFog.SetActive(true);
+        if (OnGamePaused != null)
+        {
+            OnGamePaused();
+        }
 	}
 }
