@@ -205,7 +205,7 @@ public class AG_AudioEngine : MonoBehaviour
 	}
 		
 	public void play_event_source( string event_name, AG_Source ag_source, ulong delay) {
-		play_event_source( event_name, ag_source, delay, ag_source.followOriginalSource);
+		play_event_source( event_name, ag_source, delay, ag_source != null && ag_source.followOriginalSource);
 	}
 
 	/// <summary>

@@ -49,8 +49,7 @@ public class AGp_PlayingSourcePool  {
   }
   public void Update (){
 
-    // Finished sources are removed before updating, so Update only runs on sources still playing
-    // or with a null audiosource.
+    // Finished sources are removed before updating, so Update only runs on sources still playing.
     remove_source_not_playing();
 
     // update
@@ -64,9 +63,9 @@ public class AGp_PlayingSourcePool  {
     List<AGp_PlayingSource> playing_sources_to_remove = new List<AGp_PlayingSource>();  
 
     foreach (AGp_PlayingSource playing_source in playing_sources_list) {
-      // Sources whose audiosource is already destroyed are skipped here and only leave the list
-      // through StopEvents.
+      // A source whose audiosource is already destroyed (after its fade-out) is finished too.
       if (playing_source.audiosource == null) {
+        playing_sources_to_remove.Add(playing_source);
         continue;
       }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AudioSource and AudioClip: keep their state; a playing source's time advances with the frames' real time and stops at the clip's end unless looping; no sound is made.
+// Stand-in for UnityEngine.AudioSource and AudioClip: keep their state (a clip its sample data); a playing source's time advances with the frames' real time and stops at the clip's end unless looping; no sound is made.
 using System;
 
 namespace UnityEngine
@@ -14,7 +14,21 @@ namespace UnityEngine
             this.name = name; this.length = length; this.frequency = frequency;
         }
 
-        public bool GetData(float[] data, int offsetSamples) { Array.Clear(data, 0, data.Length); return true; }
+        float[] _data = new float[0];
+
+        public bool GetData(float[] data, int offsetSamples)
+        {
+            Array.Clear(data, 0, data.Length);
+            if (offsetSamples < _data.Length) Array.Copy(_data, offsetSamples, data, 0, Math.Min(data.Length, _data.Length - offsetSamples));
+            return true;
+        }
+
+        public bool SetData(float[] data, int offsetSamples)
+        {
+            if (_data.Length < offsetSamples + data.Length) Array.Resize(ref _data, offsetSamples + data.Length);
+            Array.Copy(data, 0, _data, offsetSamples, data.Length);
+            return true;
+        }
     }
 
     public class AudioSource : Behaviour
