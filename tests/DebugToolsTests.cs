@@ -11,8 +11,7 @@ public class DebugToolsTests
 	void Level()
 	{
 		Host.Boot();
-		LevelsManager.Instance.LoadChapter("00_ORIGINS");
-		Engine.Step(5);
+		Host.Play("00_ORIGINS");
 		Debugger.Logs.Clear();
 		Debugger.Inspector.Clear();
 		_panel = new GameObject("DebugPanel");

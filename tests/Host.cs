@@ -32,6 +32,21 @@ public static class Host
 	}
 
 	/// <summary>
+	/// Loads the chapter through the game's own level loading and plays frames until its first
+	/// level is the loaded one.
+	/// </summary>
+	public static void Play(string chapter)
+	{
+		LevelsManager.Instance.LoadChapter(chapter);
+		string level = LevelsManager.Instance.CurrentChapter._levelsList[0]._name;
+		for (int frame = 0; frame < 300 && Application.loadedLevelName != level; frame++)
+		{
+			Engine.Step();
+		}
+		Engine.Step();
+	}
+
+	/// <summary>
 	/// A new object holding the component, built inactive so its values can be set before Awake
 	/// when it is activated.
 	/// </summary>

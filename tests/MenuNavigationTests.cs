@@ -12,7 +12,12 @@ public class MenuNavigationTests
 		PausableScene();
 		Host.Make<MenuInputManager>("MenuInput");
 		Host.Make<KeyboardManager>("Keyboard");
-		Made<PauseButton>(p => p.BGFog = new GameObject("Fog"));
+		Made<PauseButton>(p =>
+		{
+			p.BGFog = new GameObject("Fog");
+			p.sprite = p.gameObject.AddComponent<UISprite>();
+			p.anchor = p.gameObject.AddComponent<UIAnchor>();
+		});
 		StaticButtonKeyboard menu = Made<StaticButtonKeyboard>(m =>
 		{
 			m._resumeButton = Item("Resume");

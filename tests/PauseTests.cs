@@ -17,8 +17,7 @@ public class PauseTests
 	void Level(string chapter)
 	{
 		Host.Boot();
-		LevelsManager.Instance.LoadChapter(chapter);
-		Engine.Step(5);
+		Host.Play(chapter);
 		PauseScene.MainCamera();
 		_book = PauseScene.Book(chapter, 2);
 		_snapshot = _book._chapter.renderTexture;

@@ -158,6 +158,7 @@ public class SettingsTests
 		control._continueButton.SendMessage("OnClick");
 		Engine.Step(70);
 		Assert.Equal(0f, panel.alpha);
+		StepUntil(() => Application.loadedLevelName == "Valley");
 		Assert.Equal("Valley", Application.loadedLevelName);
 
 		Restart();
@@ -166,7 +167,7 @@ public class SettingsTests
 		Engine.Step();
 		Assert.False(loader._firstTime.GetComponentInChildren<FirstTimeSettings>()._popup.gameObject.activeSelf);
 		Assert.Equal(0f, loader._firstTime.GetComponentInChildren<UIPanelAlpha>().alpha);
-		Engine.Step(3);
+		StepUntil(() => Application.loadedLevelName == "Valley");
 		Assert.Equal("Valley", Application.loadedLevelName);
 		Assert.Empty(Engine.exceptions);
 	}

@@ -14,8 +14,7 @@ public class TutorialTests
 	void Level(TutorialMenu.Type type)
 	{
 		Host.Boot();
-		LevelsManager.Instance.LoadChapter("00_ORIGINS");
-		Engine.Step(5);
+		Host.Play("00_ORIGINS");
 		PauseScene.MainCamera();
 		_book = PauseScene.Book("00_ORIGINS", 3);
 		_hidden = PauseScene.Child<UISprite>(new GameObject("HUD"), "Widget");
