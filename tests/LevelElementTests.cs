@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static TriggerTests;
 
 public class LevelElementTests
 {
@@ -43,16 +44,11 @@ public class LevelElementTests
 		return wheel;
 	}
 
-	static void Send(Component target, string message, object arg)
-	{
-		target.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
-	}
-
 	static MineCart Cart(out TriggerEnterExit start, out TriggerEnterExit end)
 	{
-		TriggerEnterExit startZone = TriggerTests.Zone<TriggerEnterExit>("CartStart");
+		TriggerEnterExit startZone = Zone<TriggerEnterExit>("CartStart");
 		start = startZone;
-		end = TriggerTests.Zone<TriggerEnterExit>("CartEnd");
+		end = Zone<TriggerEnterExit>("CartEnd");
 		GameObject cart = new GameObject("MineCart");
 		cart.SetActive(false);
 		cart.AddComponent<Rigidbody>().isKinematic = true;
@@ -98,7 +94,7 @@ public class LevelElementTests
 		Host.Boot();
 		VehicleStructure vehicle = Vehicle(Vector3.zero);
 		MineCart cart = Cart(out TriggerEnterExit start, out TriggerEnterExit end);
-		Collider wheel = vehicle._wheel1.collider, sensor = TriggerTests.Body("Sensor");
+		Collider wheel = vehicle._wheel1.collider, sensor = Body("Sensor");
 		sensor.isTrigger = true;
 		Engine.Step();
 
@@ -188,7 +184,7 @@ public class LevelElementTests
 		Host.Boot();
 		GameObject camera = MainCamera();
 		VehicleStructure vehicle = Vehicle(Vector3.zero);
-		TriggerEnterExit zone = TriggerTests.Zone<TriggerEnterExit>("TeleportZone", t => t._useCount = false);
+		TriggerEnterExit zone = Zone<TriggerEnterExit>("TeleportZone", t => t._useCount = false);
 		Teleporter teleporter = Host.Make<Teleporter>("Teleporter", false);
 		teleporter.triggers = new TriggerTR[] { zone };
 		teleporter._exit = new GameObject("Exit").transform;
@@ -196,7 +192,7 @@ public class LevelElementTests
 		teleporter._timeBeforeTeleportation = 0.5f;
 		teleporter._timeAfterTeleporation = 0.5f;
 		teleporter.gameObject.SetActive(true);
-		Collider crate = TriggerTests.Body("Crate");
+		Collider crate = Body("Crate");
 		Engine.Step();
 
 		// Any part of the vehicle teleports the whole vehicle, once.
@@ -253,8 +249,8 @@ public class LevelElementTests
 		Host.Boot();
 		VehicleStructure vehicle = Vehicle(new Vector3(10f, 0f, 0f));
 		Pipe pipe = Host.Make<Pipe>("Pipe", false);
-		pipe.triggerIn = TriggerTests.Zone<TriggerEnterExit>("In");
-		pipe.triggerOut = TriggerTests.Zone<TriggerEnterExit>("Out");
+		pipe.triggerIn = Zone<TriggerEnterExit>("In");
+		pipe.triggerOut = Zone<TriggerEnterExit>("Out");
 		pipe._corners = new Transform[4];
 		for (int i = 0; i < 4; i++)
 		{
@@ -287,7 +283,7 @@ public class LevelElementTests
 		particles.playOnAwake = false;
 		fluid._particleColliderRadius = 0.2f;
 		fluid.gameObject.SetActive(true);
-		Collider body = TriggerTests.Body("Body");
+		Collider body = Body("Body");
 		body.transform.position = new Vector3(0f, 5f, 0f);
 		Rigidbody rigidbody = body.gameObject.AddComponent<Rigidbody>();
 		rigidbody.useGravity = false;
@@ -300,6 +296,253 @@ public class LevelElementTests
 		Engine.Step(2);
 		Assert.True(rigidbody.velocity.y > 0f);
 		Assert.True(rigidbody.angularVelocity.z > 0.1f);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	static Rigidbody Crate(string name, Vector3 at)
+	{
+		Rigidbody body = Body(name).gameObject.AddComponent<Rigidbody>();
+		body.useGravity = false;
+		body.transform.position = at;
+		return body;
+	}
+
+	static GameObject Prefab<T>(string name) where T : Component
+	{
+		GameObject prefab = new GameObject(name);
+		prefab.SetActive(false);
+		prefab.AddComponent<T>();
+		Engine.AddAsset(prefab);
+		prefab.SetActive(true);
+		return prefab;
+	}
+
+	[Fact]
+	public void ForceElementsPushTheBodiesTheyTouch()
+	{
+		Host.Fresh();
+		Rigidbody crate = Crate("Crate", Vector3.zero), link = Crate("Link", Vector3.up);
+		crate.gameObject.AddComponent<ConfigurableJoint>().connectedBody = link;
+		ContactPoint[] up = { new ContactPoint { normal = Vector3.up } };
+
+		// The bouncer reflects the body and what is jointed to it.
+		Send(Host.Make<Bouncy>("Bouncy"), "OnCollisionEnter", new Collision { collider = crate.collider, relativeVelocity = new Vector3(2f, -5f, 0f), contacts = up });
+		Assert.Equal(new Vector3(2f, 5f, 0f), crate.velocity);
+		Assert.Equal(new Vector3(2f, 5f, 0f), link.velocity);
+
+		ConveyorBelt belt = Host.Make<ConveyorBelt>("Belt");
+		belt._speed = 2f;
+		belt._conveyorBeltForce = 5f;
+		crate.velocity = Vector3.zero;
+		Send(belt, "OnCollisionStay", new Collision { collider = crate.collider, contacts = up });
+		Assert.Equal(0.2f, crate.velocity.x, 4);
+
+		// The dynamite blows its fragments away on the physics step after its trigger.
+		Dynamite dynamite = Host.Make<Dynamite>("Dynamite", false);
+		GunTrigger fuse = Zone<GunTrigger>("Fuse");
+		dynamite.triggers = new TriggerTR[] { fuse };
+		dynamite._fragments = new[] { link };
+		dynamite._force = 100f;
+		dynamite._radius = 10f;
+		dynamite.gameObject.SetActive(true);
+		link.velocity = Vector3.zero;
+		fuse.Shoot(crate.collider);
+		Assert.Equal(Vector3.zero, link.velocity);
+		Engine.Step(3);
+		Assert.True(link.velocity.y > 1f);
+
+		// A rolling prop turns only while active.
+		Prop prop = crate.gameObject.AddComponent<Prop>();
+		prop.activeProp = false;
+		crate.gameObject.AddComponent<Rolling>().moveForce = 10f;
+		crate.angularVelocity = Vector3.zero;
+		Engine.Step(3);
+		Assert.Equal(Vector3.zero, crate.angularVelocity);
+		prop.activeProp = true;
+		Engine.Step(3);
+		Assert.True(crate.angularVelocity.z > 0f);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	static int Copies(string name)
+	{
+		int count = 0;
+		foreach (Transform t in Object.FindObjectsOfType(typeof(Transform)))
+			if (t.name == name + "(Clone)")
+				count++;
+		return count;
+	}
+
+	[Fact]
+	public void SpawnersBuildCopiesAndLimitedThingsGo()
+	{
+		Host.Fresh();
+		Builder builder = Host.Make<Builder>("Builder", false);
+		builder.objectToBuild = Prefab<Rigidbody>("Rock");
+		builder.delay = 0.5f;
+		builder.velocityToApply = Vector3.right;
+		builder.gameObject.SetActive(true);
+		PathFollower follower = Host.Make<PathFollower>("Follower", false);
+		follower._follower = Prefab<LifeTimeLimited>("Cart");
+		follower._path = follower.gameObject.AddComponent<iTweenPath>();
+		follower._path.nodes.Add(Vector3.zero);
+		follower._path.nodes.Add(new Vector3(10f, 0f, 0f));
+		follower._time = 1f;
+		follower._randomSpawnFrom = follower._randomSpawnTo = 0.6f;
+		follower.gameObject.SetActive(true);
+
+		Engine.Step(31);
+		Assert.Equal(2, Copies("Rock"));
+		Assert.Equal(1f, GameObject.Find("Rock(Clone)").rigidbody.velocity.x);
+		builder.enabled = false;
+		Engine.Step(30);
+		Assert.Equal(2, Copies("Rock"));
+		Assert.True(GameObject.Find("Cart(Clone)").transform.position.x > 3f);
+		// Each cart lives as long as its run along the path.
+		Engine.Step(40);
+		Assert.Equal(1, Copies("Cart"));
+
+		// A destroyable goes after its delay plus its destroyer's, and only for a destroyer.
+		Destroyable cactus = Host.Make<Destroyable>("Cactus");
+		cactus.delay = 0.2f;
+		Destroyer destroyer = Body("Destroyer").gameObject.AddComponent<Destroyer>();
+		destroyer.delay = 0.3f;
+		Send(cactus, "OnTriggerEnter", Body("Stone"));
+		Send(cactus, "OnTriggerEnter", destroyer.collider);
+		Engine.Step(28);
+		Assert.True(cactus != null);
+		Engine.Step(4);
+		Assert.True(cactus == null);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void PixelMoversStepByWholeCells()
+	{
+		Host.Fresh();
+		FollowingPixels follower = Host.Make<FollowingPixels>("Follower", false);
+		follower.targetVehicle = false;
+		follower.target = new GameObject("Target").transform;
+		follower.target.position = new Vector3(10f, 0f, 0f);
+		follower.limitRight = 3f;
+		follower.speed = 2f;
+		follower.gameObject.SetActive(true);
+		MovingPixels mover = Host.Make<MovingPixels>("Mover", false);
+		mover.moves = new[] { new MovingPixels.Move { number = 3, direction = MovingPixels.Move.Direction.Right }, new MovingPixels.Move { number = 2, direction = MovingPixels.Move.Direction.Up } };
+		mover.speed = 10f;
+		mover.loopType = iTween.LoopType.none;
+		mover.gameObject.SetActive(true);
+
+		Engine.Step(10);
+		Assert.Equal(Mathf.Round(mover.transform.position.x), mover.transform.position.x);
+		Engine.Step(200);
+		Assert.Equal(new Vector3(3f, 2f, 0f), mover.transform.position);
+		// One cell a tick toward the target; the limit is checked before the step.
+		Assert.Equal(4f, follower.transform.position.x);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Theory]
+	[InlineData(0, true)]
+	[InlineData(1, false)]
+	public void SlotStripWinsOnlyOnItsSprite(int index, bool wins)
+	{
+		Host.Fresh();
+		GunTrigger stop = Zone<GunTrigger>("Stop");
+		Defilement strip = Host.Make<Defilement>("Strip", false);
+		strip.renderer.material = new Material((Shader)null);
+		strip.triggerStop = stop;
+		strip.speed = 0.01f;
+		strip.indexSucceed = index;
+		strip.gameObject.SetActive(true);
+		bool[] result = new bool[2];
+		strip.listenersOn += c => result[0] = true;
+		strip.listenersOff += c => result[1] = true;
+		Engine.Step();
+
+		// Four sprites of inertia from the start: it stops on sprite 0.
+		stop.Shoot(null);
+		Engine.Step(65);
+		Assert.Equal(new[] { wins, !wins }, result);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	static ProgressiveText Line(string text, TriggerTR cue)
+	{
+		ProgressiveText line = Host.Make<ProgressiveText>(text, false);
+		line.GetComponent<TextMesh>().text = text;
+		line.triggers = new[] { cue };
+		line.gameObject.SetActive(true);
+		return line;
+	}
+
+	[Fact]
+	public void TypewriterTypesItsLinesInTurnToItsSound()
+	{
+		Host.Boot();
+		AG_AudioEventPool pool = AG_AudioEngineSingleton.GetInstance().audioevent_pool;
+		foreach (string name in new[] { "TypeStart", "TypeStop" })
+		{
+			AGp_AudioEvent sound = new AGp_AudioEvent { name = name, bus = new AGp_Bus(AG_Mixer.SFX3D_BUS), audio_clips_count = 1, pitch = 1f };
+			sound.audio_clips[0] = new AudioClip(name, 1f);
+			pool.audio_events.Add(sound);
+		}
+		pool.init();
+		NewBehaviourScript voice = Host.Make<NewBehaviourScript>("Voice", false);
+		voice.template_audiosource = Prefab<AudioSource>("VoiceSource");
+		voice.startEvent = "TypeStart";
+		voice.stopEvent = "TypeStop";
+		voice.gameObject.SetActive(true);
+		GunTrigger cue = Zone<GunTrigger>("Cue");
+		ProgressiveText first = Line("Hi", cue), second = Line("Yo", null);
+		first.nextLine = second;
+		Engine.Step();
+
+		Assert.False(first.gameObject.activeSelf || second.gameObject.activeSelf);
+		cue.Shoot(null);
+		Engine.Step(6);
+		Assert.Equal("H", first.GetComponent<TextMesh>().text);
+		Assert.True(GameObject.Find("TypeStart").audio.isPlaying);
+		Assert.Null(GameObject.Find("TypeStop"));
+		Engine.Step(40);
+		Assert.Equal("Hi", first.GetComponent<TextMesh>().text);
+		Assert.Equal("Yo", second.GetComponent<TextMesh>().text);
+		Assert.NotNull(GameObject.Find("TypeStop"));
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void EffectsFollowTheirTriggerOrTheirLinkAndComeBackOnReset()
+	{
+		Host.Fresh();
+		GunTrigger cue = Zone<GunTrigger>("Cue");
+		ParticlesTriggerable smoke = Host.Make<ParticlesTriggerable>("Smoke", false);
+		smoke.triggers = new TriggerTR[] { cue };
+		smoke.playOnEnter = false;
+		smoke.gameObject.SetActive(true);
+		OpenLightTriggerable lamp = Host.Make<OpenLightTriggerable>("Lamp", false);
+		lamp.triggers = smoke.triggers;
+		lamp._endRadius = 5f;
+		lamp._time = 1f;
+		lamp.gameObject.SetActive(true);
+		Transform gear = new GameObject("Gear").transform;
+		gear.localRotation = Quaternion.Euler(0f, 0f, 350f);
+		RotationLink linked = Host.Make<RotationLink>("Linked", false);
+		linked.linkedObject = gear;
+		linked.ratio = 0.5f;
+		linked.gameObject.SetActive(true);
+		Engine.Step();
+
+		ResetState.SaveAll();
+		cue.Shoot(null);
+		// The gear turns 20 degrees across 0: the linked one follows by half, the short way.
+		gear.localRotation = Quaternion.Euler(0f, 0f, 10f);
+		Engine.Step(65);
+		Assert.False(smoke.particleSystem.isPlaying);
+		Assert.Equal(5f, lamp.GetComponent<Light2D>().lightRadius);
+		Assert.Equal(10f, linked.transform.eulerAngles.z, 2);
+		ResetState.ResetAll();
+		Assert.True(smoke.particleSystem.isPlaying);
 		Assert.Empty(Engine.exceptions);
 	}
 }

@@ -1,13 +1,10 @@
 using UnityEngine;
 using Xunit;
+using static TriggerTests;
+using static LevelElementTests;
 
 public class MiniGameTests
 {
-	static void Send(Component target, string message, object arg)
-	{
-		target.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
-	}
-
 	static Rigidbody Ball(Vector3 velocity)
 	{
 		GameObject ball = new GameObject("Ball");
@@ -76,10 +73,10 @@ public class MiniGameTests
 	public void TroisiemeDrivesAndJumpsByScript()
 	{
 		Host.Boot();
-		VehicleStructure troisieme = LevelElementTests.Vehicle(Vector3.zero, false);
+		VehicleStructure troisieme = Vehicle(Vector3.zero, false);
 		troisieme.GetComponent<VehicleJumper>()._verticalWeight = 1f;
 		TroisiemeController controller = troisieme.gameObject.AddComponent<TroisiemeController>();
-		Collider floor = TriggerTests.Body("Floor");
+		Collider floor = Body("Floor");
 		Collision ground = new Collision { collider = floor, contacts = new[] { new ContactPoint { normal = Vector3.up, otherCollider = floor } } };
 		Send(troisieme._wheel1.transform, "OnCollisionStay", ground);
 		Send(troisieme._wheel2.transform, "OnCollisionStay", ground);
@@ -108,7 +105,7 @@ public class MiniGameTests
 		death._explosionParticles = new GameObject("Explosion");
 		death._timeToDeath = 0.5f;
 		death._timeToRespawn = 0.5f;
-		TriggerEnterExit goal = TriggerTests.Zone<TriggerEnterExit>("Goal");
+		TriggerEnterExit goal = Zone<TriggerEnterExit>("Goal");
 		TroisiemeFinishPuzzle finish = ball.AddComponent<TroisiemeFinishPuzzle>();
 		finish.triggers = new TriggerTR[] { goal };
 		finish._explosion = death._explosionParticles;
@@ -120,7 +117,7 @@ public class MiniGameTests
 		finish._troisiemeDesappear.Values["scale"] = Vector3.zero;
 		ball.SetActive(true);
 		KillingZone pit = Host.Make<KillingZone>("Pit", false);
-		pit.triggers = new TriggerTR[] { TriggerTests.Zone<TriggerEnterExit>("PitZone") };
+		pit.triggers = new TriggerTR[] { Zone<TriggerEnterExit>("PitZone") };
 		pit.gameObject.SetActive(true);
 		Engine.Step();
 

@@ -22,7 +22,7 @@ public class TriggerTests
 		return go.AddComponent<SphereCollider>();
 	}
 
-	static void Send(Component target, string message, object arg)
+	internal static void Send(Component target, string message, object arg)
 	{
 		target.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
 	}
