@@ -101,10 +101,8 @@ public class VehicleFXManager : MonoBehaviour {
 		iTweenEvent breathIn = iTweenEvent.GetEvent(_breath.gameObject, "BreathIn");
 		iTweenEvent breathOut = iTweenEvent.GetEvent(_breath.gameObject, "BreathOut");
 		
-		// Waiting zero seconds does not stop the loop below, which still runs with the null
-		// events.
 		if (breathIn == null || breathOut == null)
-			yield return new WaitForSeconds(0);
+			yield break;
 		
 		while(true){
 			// An inactive halo is polled every two seconds instead of playing tweens.

@@ -33,7 +33,7 @@ public class Wind : Zone {
 		
 		_currentAngle = Random.Range(0.1f, 1.4f);
 		_currentAngle += Random.Range(-(_windDispersion + _currentAngle), -(-_windDispersion + _currentAngle)) * _randomnessFactor * Time.deltaTime; 
-		_currentAngle = Mathf.Clamp( _currentDeltaForce, -_windDispersion, _windDispersion);
+		_currentAngle = Mathf.Clamp( _currentAngle, -_windDispersion, _windDispersion);
 		
 		Vector3 wind = Quaternion.Euler(Vector3.forward * _currentAngle) * _windDirection * (_force + _currentDeltaForce);
 		
