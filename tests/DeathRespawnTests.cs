@@ -16,7 +16,8 @@ public class DeathRespawnTests
 		CameraState follow = CameraDirector.Instance._currentState, deathView = Host.Make<CameraState>("Death");
 		Camera.main.gameObject.AddComponent<CameraDeath>()._deathState = deathView;
 		int respawned = 0;
-		VehicleStructure.Respawned += () => respawned++;
+		System.Action count = () => respawned++;
+		VehicleStructure.Respawned += count;
 		Transform crate = Kit.Solid("Crate", new Vector3(3, 0, 0), Vector3.one).transform;
 		crate.gameObject.AddComponent<ResetTransform>();
 		Engine.Step(2);
@@ -39,6 +40,7 @@ public class DeathRespawnTests
 		Assert.InRange(FadeUtils.instance.alpha, 0.3f, 1f);
 
 		Engine.Step(40);
+		VehicleStructure.Respawned -= count;
 		Assert.Equal(1, respawned);
 		Assert.True(v == null);
 		Assert.Equal(new Vector3(5, 0, 0), VehicleStructure.Instance.transform.position);
@@ -61,7 +63,7 @@ public class DeathRespawnTests
 		GameObject lost = null;
 		v.WheelExplosed += wheel => lost = wheel;
 		if (how == "crush")
-			Kit.Solid("Press", new Vector3(-0.6f, 0.8f, 0), Vector3.one, null, "KillingZone");
+			Kit.Solid("Press", new Vector3(-0.6f, 0.8f, 0), Vector3.one, "KillingZone");
 		else if (how == "separate")
 			v._wheel2.transform.position += Vector3.right * 3;
 		else

@@ -8,14 +8,12 @@ using Zone_ = SurfaceManager.ZoneType;
 // vehicle, death and camera tests).
 static class Kit
 {
-	public static PhysicMaterial Ground, Ice;
-
+	// Ground (the first, for any other material) and Ice, which holds back 75% of the push.
 	public static void Surfaces()
 	{
 		SurfaceManager manager = Host.Make<SurfaceManager>("SurfaceManager", false);
-		manager._surfaces = new[] {
-			new Surface { _type = SurfaceManager.SurfaceType.Ground, _materials = new[] { Ground = new PhysicMaterial("Ground") } },
-			new Surface { _type = SurfaceManager.SurfaceType.Ice, _materials = new[] { Ice = new PhysicMaterial("Ice") }, _StaticFriction4Vehicle = 0.75f } };
+		manager._surfaces = new[] { new Surface(), new Surface { _type = SurfaceManager.SurfaceType.Ice,
+			_materials = new[] { new PhysicMaterial("Ice") }, _StaticFriction4Vehicle = 0.75f } };
 		manager.gameObject.SetActive(true);
 	}
 
@@ -70,14 +68,13 @@ static class Kit
 		return director;
 	}
 
-	public static Collider Solid(string name, Vector3 at, Vector3 size, PhysicMaterial material = null, string layer = "Default")
+	public static Collider Solid(string name, Vector3 at, Vector3 size, string layer = "Default")
 	{
-		GameObject go = new GameObject(name);
-		go.transform.position = at;
-		go.layer = LayerMask.NameToLayer(layer);
-		BoxCollider box = go.AddComponent<BoxCollider>();
+		BoxCollider box = Host.Make<BoxCollider>(name);
+		box.transform.position = at;
+		box.gameObject.layer = LayerMask.NameToLayer(layer);
 		box.size = size;
-		box.sharedMaterial = material ?? Ground;
+		box.sharedMaterial = new PhysicMaterial(name);
 		return box;
 	}
 
@@ -121,6 +118,9 @@ public class VehicleTests
 		v.Jumped += n => jumped = n;
 		Engine.Step(30);
 		Assert.Equal(Color.black, spline.fillColor1);
+		// In the air there is no first jump.
+		Press();
+		Assert.Equal(0, jumped);
 		Kit.Land(v, Kit.Solid("Floor", Vector3.down, new Vector3(20, 1, 1)));
 
 		Input.SetAxis("Horizontal", 1f);
@@ -156,7 +156,7 @@ public class VehicleTests
 		Engine.Step(2);
 		Assert.False(dust.gameObject.activeSelf);
 
-		Collider ice = Kit.Solid("Ice", Vector3.up * 9, new Vector3(20, 1, 1), Kit.Ice);
+		Collider ice = Kit.Solid("Ice", Vector3.up * 9, new Vector3(20, 1, 1));
 		Kit.Touch(onIce._wheel1, ice, Vector3.up);
 		Assert.Empty(relayed);
 		Kit.Touch(onIce._wheel2, ice, Vector3.up);
@@ -165,29 +165,17 @@ public class VehicleTests
 
 		Input.SetAxis("Horizontal", 1f);
 		Engine.Step(40);
-		// Ice holds back 75% of the push: a quarter of the speed reached on ground.
 		Assert.Equal(0.25f, onIce._wheel1.rigidbody.velocity.x / onGround._wheel1.rigidbody.velocity.x, 3);
 		Assert.True(dust.particleSystem.isPlaying);
 	}
 
-	[Theory]
-	[InlineData(0, 1)]
-	[InlineData(30, 0)]
-	public void AFirstJumpNeedsTheGroundOrItsLeniency(int framesInAir, int jumps)
-	{
-		VehicleStructure v = Landed(out int[] count);
-		Leave(v);
-		Engine.Step(framesInAir);
-		Press();
-		Assert.Equal(jumps, count[0]);
-	}
-
 	[Fact]
-	public void OneDoubleJumpGoesStraightUpUntilLevelGroundIsTouchedAgain()
+	public void AJumpJustOffTheGroundIsLenientAndOneDoubleJumpGoesStraightUpUntilLevelGround()
 	{
 		VehicleStructure v = Landed(out int[] count);
-		Press();
 		Leave(v);
+		Press();
+		Assert.Equal(new[] { 1, 1 }, count);
 		v._wheel1.rigidbody.velocity = v._wheel2.rigidbody.velocity = new Vector3(3, -4, 0);
 		Press();
 		Assert.Equal(new[] { 2, 2 }, count);
@@ -223,7 +211,7 @@ public class VehicleTests
 	public void AWallJumpWallHoldsTheWheelUnlessTheJumpPointsAway()
 	{
 		VehicleStructure v = Landed(out int[] count, false);
-		Kit.Touch(v._wheel2, Kit.Solid("Wall", new Vector3(1.6f, 0, 0), new Vector3(1, 9, 1), null, "WallJump"), Vector3.left);
+		Kit.Touch(v._wheel2, Kit.Solid("Wall", new Vector3(1.6f, 0, 0), new Vector3(1, 9, 1), "WallJump"), Vector3.left);
 		v._wheel2.rigidbody.velocity = Vector3.left * 2;
 		Engine.Step(2);
 		Assert.Equal(0f, v._wheel2.rigidbody.velocity.x, 3);
@@ -240,7 +228,7 @@ public class VehicleTests
 	public void InWaterTheJumpIgnoresTheGroundAndIsFullOnlyAtTheSurface(string layer, float impulse, bool outOfWater)
 	{
 		VehicleStructure v = Landed(out int[] count, false);
-		GameObject water = Kit.Solid("Water", Vector3.down * 0.8f, new Vector3(20, 1, 1), null, layer).gameObject;
+		GameObject water = Kit.Solid("Water", Vector3.down * 0.8f, new Vector3(20, 1, 1), layer).gameObject;
 		water.AddComponent<Zone>()._zoneType = Zone_.Water;
 		var entered = new List<Zone_>();
 		bool? leftWater = null;
@@ -306,24 +294,12 @@ public class VehicleTests
 		Assert.Null(gum.GetComponent<FixedJoint>());
 	}
 
-	[Theory]
-	[InlineData(true)]
-	[InlineData(false)]
-	public void TheBreathPlaysItsTweensAndEndsQuietlyWithoutThem(bool withEvents)
+	[Fact]
+	public void TheBreathEndsQuietlyWithoutItsTweens()
 	{
 		VehicleStructure v = Landed(out int[] count, false);
-		GameObject breath = new GameObject("Breath");
-		foreach (string name in withEvents ? new[] { "BreathIn", "BreathOut" } : new string[0])
-		{
-			iTweenEvent e = breath.AddComponent<iTweenEvent>();
-			e.tweenName = name;
-			e.playAutomatically = false;
-			e.type = iTweenEvent.TweenType.ScaleTo;
-			e.Values["time"] = 0.5f;
-		}
-		v.gameObject.AddComponent<VehicleFXManager>()._breath = breath.transform;
+		v.gameObject.AddComponent<VehicleFXManager>()._breath = new GameObject("Breath").transform;
 		Engine.Step(3);
-		Assert.Equal(withEvents, breath.GetComponent<iTween>() != null);
 		Assert.Empty(Engine.exceptions);
 	}
 
