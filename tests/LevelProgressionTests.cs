@@ -39,6 +39,28 @@ public class LevelProgressionTests
 		StepUntil(() => Application.loadedLevelName != "LevelLoader_GOTHIC");
 		Assert.Equal("01_GOTHIC_1_TAB1", Application.loadedLevelName);
 		Assert.Equal(new[] { "01_GOTHIC/01_GOTHIC_1_TAB1", "01_GOTHIC" }, said);
+
+		levels.LoadChapter(0);
+		StepUntil(() => Application.loadedLevelName == "Valley");
+		Assert.Equal("Valley", Application.loadedLevelName);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	// A reload asked with a new quality (as the quality boxes do) applies it on the loading screen;
+	// any other load keeps the quality the player set.
+	[Theory]
+	[InlineData(true, QualityManager.Quality.Medium)]
+	[InlineData(false, QualityManager.Quality.Fast)]
+	public void LoadingScreenAppliesOnlyAnAskedQuality(bool change, QualityManager.Quality expected)
+	{
+		Host.Boot();
+		QualityManager.instance.quality = QualityManager.Quality.Fast;
+		if (change) LevelLoader.LevelToLoad("Valley", false, true, QualityManager.Quality.Medium);
+		else LevelsManager.Instance.LoadChapter(0);
+		StepUntil(() => Application.loadedLevelName == "Valley");
+
+		Assert.Equal("Valley", Application.loadedLevelName);
+		Assert.Equal(expected, QualityManager.instance.quality);
 		Assert.Empty(Engine.exceptions);
 	}
 
@@ -103,10 +125,11 @@ public class LevelProgressionTests
 	}
 
 	// 02_GARAMOND needs two completed chapters: its trigger fires when a new completion makes the
-	// count exactly two, not before.
+	// count exactly two, not before nor after.
 	[Theory]
 	[InlineData(1, false)]
 	[InlineData(2, true)]
+	[InlineData(3, false)]
 	public void NewChapterCompleteTriggerFiresAtTheUnlockCount(int complete, bool fires)
 	{
 		Host.Boot();
@@ -114,7 +137,7 @@ public class LevelProgressionTests
 		LevelsManager levels = LevelsManager.Instance;
 		for (int i = 1; i < complete; i++)
 		{
-			Savegame.Instance.CompleteChapter(levels._chaptersList[i]._name);
+			Savegame.Instance.CompleteChapter(levels._chaptersList[i + 3]._name);
 		}
 		levels.LoadLevel("01_GOTHIC", 3);
 		Engine.Step(30);
@@ -205,10 +228,7 @@ public class LevelProgressionTests
 		}
 		else if (entry == "trigger" || entry == "forced")
 		{
-			TriggerEnterExit goal = Make<TriggerEnterExit>("Goal", false);
-			goal.gameObject.AddComponent<BoxCollider>();
-			goal._useCount = false;
-			goal.gameObject.SetActive(true);
+			TriggerEnterExit goal = Zone();
 			NextLevelTriggerable next = Make<NextLevelTriggerable>("Next", false);
 			next.triggers = new TriggerTR[] { goal };
 			next._forceLevel = entry == "forced" ? "Credits" : null;
@@ -235,6 +255,7 @@ public class LevelProgressionTests
 		else if (entry == "achieve")
 		{
 			Make<AchieveButton>("Achieve", true).SendMessage("OnClick");
+			Assert.True(popup.gameObject.activeSelf);
 			popup.ok.SendMessage("OnClick");
 		}
 		else
@@ -247,6 +268,35 @@ public class LevelProgressionTests
 		Assert.Empty(Engine.exceptions);
 	}
 
+	// The hub's door of a chapter centres its book, fades out, pauses on the chapter and opens
+	// the book after a moment of real time.
+	[Fact]
+	public void HubDoorOpensTheChaptersBook()
+	{
+		Host.Boot();
+		Make<Camera>("Camera", true).tag = "MainCamera";
+		Book book = Shelf("03_DIDOT");
+		TriggerEnterExit door = Zone();
+		LoadChapterTriggerable open = Make<LoadChapterTriggerable>("Open", false);
+		open.GetComponent<ChapterComponent>().chapter = "03_DIDOT";
+		open.triggers = new TriggerTR[] { door };
+		open.gameObject.SetActive(true);
+		Engine.Step(2);
+
+		door.SendMessage("OnTriggerEnter", Make<BoxCollider>("Car", true));
+		for (int i = 0; i < 600 && Book.openedBook != book; i++)
+		{
+			Engine.Step();
+			System.Threading.Thread.Sleep(5);
+		}
+
+		Assert.Same(book, Book.openedBook);
+		Assert.Equal(GameState.Pause, GameStateManager.Instance.CurrentState);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	// Two loaders of the same additive scene in one frame: the scene is loaded once, and the
+	// object it holds is found once the load is done.
 	[Fact]
 	public void AdditiveSceneLoadsOnceAndFindsItsObject()
 	{
@@ -257,14 +307,13 @@ public class LevelProgressionTests
 		first.name = "HUD";
 		first.nameGameObject = "HUD_ROOT";
 		first._loadAsync = true;
+		GameObject second = (GameObject)UnityEngine.Object.Instantiate(first.gameObject);
 		first.gameObject.SetActive(true);
-		Engine.Step(5);
-		LoadSceneAdditive second = ((GameObject)UnityEngine.Object.Instantiate(first.gameObject)).GetComponent<LoadSceneAdditive>();
+		second.SetActive(true);
 		Engine.Step(5);
 
 		Assert.Equal(1, built);
-		Assert.NotNull(first.LoadedObject);
-		Assert.Same(first.LoadedObject, second.LoadedObject);
+		Assert.Equal("HUD_ROOT", first.LoadedObject.name);
 		Assert.Empty(Engine.exceptions);
 	}
 
@@ -286,6 +335,16 @@ public class LevelProgressionTests
 		GameObject go = new GameObject(typeof(T).Name);
 		go.transform.parent = parent.transform;
 		return go.AddComponent<T>();
+	}
+
+	// A trigger zone that fires on each entry.
+	static TriggerEnterExit Zone()
+	{
+		TriggerEnterExit zone = Make<TriggerEnterExit>("Zone", false);
+		zone.gameObject.AddComponent<BoxCollider>();
+		zone._useCount = false;
+		zone.gameObject.SetActive(true);
+		return zone;
 	}
 
 	// The confirmation popup the menus hold.
