@@ -43,5 +43,6 @@ public static class Program
 		managers.AddComponent<GameStateManager>();
 		managers.AddComponent<Savegame>();
 		managers.AddComponent<SocialManager>();
+		managers.AddComponent<StatisticsManager>();
 	}
 }

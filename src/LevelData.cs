@@ -45,7 +45,8 @@ public class LevelData
         }
         else
         {
-            _statistics.Add(tab, StatisticsManager.Instance._levelsStatiscs[tab]);
+            // Best of the statistics with themselves is a copy, so later runs leave the saved best as it is.
+            _statistics.Add(tab, StatisticsManager.LevelStatistics.Best(StatisticsManager.Instance._levelsStatiscs[tab], StatisticsManager.Instance._levelsStatiscs[tab]));
         }
     }
 

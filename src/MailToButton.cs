@@ -29,7 +29,7 @@ public class MailToButton : MonoBehaviour
             string body = Localization.instance.Get(MSG_FB_L12N_KEY_1) + " " + chapter._displayName + " " + Localization.instance.Get(MSG_FB_L12N_KEY_2) + " " + POSTERS_URL + chapter._name + ".jpg";
             // EscapeUriString encodes spaces but leaves & and ? as they are, so the query
             // separators stay intact.
-            string mailto = Uri.EscapeUriString("mailto:?subject" + _object + "&body=" + body);
+            string mailto = Uri.EscapeUriString("mailto:?subject=" + _object + "&body=" + body);
             Application.OpenURL(mailto);
         }
     }

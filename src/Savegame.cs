@@ -193,6 +193,7 @@ public class Savegame : MonoBehaviour
     void OnLevelComplete(string name)
     {
         CompleteChapter(name);
+        CheckAchievemnt();
     }
 
     public void CompleteChapter(string name) 

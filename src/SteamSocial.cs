@@ -49,7 +49,7 @@ public class SteamSocial :  ISocialPlatform
 		IAchievementDescription[] achievements = new SteamAchievementDescription[12];
 		
 		for(int i = 0, max = 12; i < max; ++i){
-			achievements[i] = GetAchivementDescription("com.melvifen.ACHIEVEMENT_" + i.ToString("D4"));		
+			achievements[i] = GetAchivementDescription("com.melvifen.ACHIEVEMENT_" + i.ToString("D2"));		
 		}
 		
 		if (callback != null)

@@ -6,6 +6,9 @@ public class Steamworks : MonoBehaviour
 {
     public static Steam SteamInterface { get; private set; }
 
+    // The component holds the session for the whole run, so its object outlives scene loads.
+    void Awake() { DontDestroyOnLoad(gameObject); }
+
     public static Steam StartSteam(ulong userId = 76561197960287930UL, string userName = "Player")
     {
         SteamInterface = Steam.Instance = new Steam(userId, userName);
