@@ -44,6 +44,7 @@ public static class Program
 		managers.AddComponent<GameStateManager>();
 		managers.AddComponent<Savegame>();
 		managers.AddComponent<SocialManager>();
+		managers.AddComponent<StatisticsManager>();
 		managers.AddComponent<GameStream>();
 	}
 
@@ -58,5 +59,6 @@ public static class Program
 			LevelLoader loader = new GameObject("LevelLoader").AddComponent<LevelLoader>();
 			loader._progressBars = new WWWProgressBar[0];
 		}
+
 	}
 }

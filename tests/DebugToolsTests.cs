@@ -101,6 +101,7 @@ public class DebugToolsTests
 		try
 		{
 			Level();
+			Debugger.Inspector.Clear();
 			for (int i = 0; i < 12; i++)
 			{
 				Debugger.Log(i);
@@ -117,7 +118,8 @@ public class DebugToolsTests
 			Assert.Equal(10, Debugger.Logs.Count);
 			Assert.Equal(new[] { "Log : 4", "Warning : high", "Error : worst" }, new[] { Debugger.Logs[0], Debugger.Logs[8], Debugger.Logs[9] });
 			Assert.DoesNotContain("low", _logs.text);
-			Assert.Equal(12, Debugger.Inspector.Count);
+			// The twelve, then the statistics' total time inspected on the next frames.
+			Assert.Equal(13, Debugger.Inspector.Count);
 			UILabel[] rows = _inspector.transform.parent.GetComponentsInChildren<UILabel>();
 			Assert.Equal(10, rows.Length);
 			Assert.Equal("v0 : new", rows[0].text);
