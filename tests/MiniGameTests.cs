@@ -123,13 +123,13 @@ public class MiniGameTests
 
 		ball.transform.position = new Vector3(4f, -3f, 0f);
 		Send(pit.triggers[0], "OnTriggerEnter", ball.collider);
-		Assert.False(ball.renderer.enabled);
+		Assert.False(ball.GetComponent<Renderer>().enabled);
 		Assert.True(ball.rigidbody.isKinematic);
 		Assert.NotNull(GameObject.Find("Explosion(Clone)"));
 		Engine.Step(32);
 		Assert.Equal(Vector3.zero, ball.transform.position);
 		Engine.Step(31);
-		Assert.True(ball.renderer.enabled && !ball.rigidbody.isKinematic);
+		Assert.True(ball.GetComponent<Renderer>().enabled && !ball.rigidbody.isKinematic);
 
 		Send(goal, "OnTriggerEnter", ball.collider);
 		Engine.Step(70);

@@ -294,7 +294,7 @@ static class PauseScene
 		GameObject go = new GameObject("Main Camera");
 		go.tag = "MainCamera";
 		go.AddComponent<CameraDirector>();
-		return go.camera;
+		return go.GetComponent<Camera>();
 	}
 
 	// A chapter's book on the shelf: the shelf panel, the book's setting (cover, pause snapshot,

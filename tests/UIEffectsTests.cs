@@ -135,7 +135,7 @@ public class UIEffectsTests
 		go.AddComponent(System.Type.GetType("AnimateTiledTexture, Game"));
 		go.SetActive(true);
 
-		Material material = go.renderer.sharedMaterial;
+		Material material = go.GetComponent<Renderer>().sharedMaterial;
 		var offsets = new List<Vector2>();
 		for (int i = 0; i < 40; i++)
 		{
