@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -295,6 +296,159 @@ public class BookMenuTests
 		finally { Reboot(); }
 	}
 
+	[Fact]
+	public void GalleryArrowsSlideItOneCellPerClickAndHideAtItsEnds()
+	{
+		Host.Fresh();
+		GameObject go = new GameObject("Gallery");
+		go.SetActive(false);
+		GalleryController gallery = go.AddComponent<GalleryController>();
+		gallery.buttonLeft = Child(go, "Left").AddComponent<BoxCollider>();
+		gallery.buttonRight = Child(go, "Right").AddComponent<BoxCollider>();
+		gallery.gallery = Child(go, "Grid").AddComponent<MyUIGrid>();
+		gallery.gallery.cellWidth = 300f;
+		gallery.gallery.transform.localPosition = new Vector3(50f, 0f, 0f);
+		gallery.nbObjects = 3;
+		go.SetActive(true);
+		GameObject left = gallery.buttonLeft.gameObject, right = gallery.buttonRight.gameObject;
+		Assert.Equal(new[] { false, true }, new[] { left.activeSelf, right.activeSelf });
+
+		right.SendMessage("OnClick");
+		right.SendMessage("OnClick");
+		Engine.Step(40);
+		Assert.Equal(-550f, gallery.gallery.transform.localPosition.x, 2);
+		Assert.Equal(new[] { true, false }, new[] { left.activeSelf, right.activeSelf });
+		left.SendMessage("OnClick");
+		Engine.Step(40);
+		Assert.Equal(-250f, gallery.gallery.transform.localPosition.x, 2);
+		Assert.Equal(new[] { true, true }, new[] { left.activeSelf, right.activeSelf });
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void ValleyLabelScrollsByItselfOnItsPageOnlyAfterAPauseFollowingEachPageChange()
+	{
+		Host.Boot();
+		try
+		{
+			Book book = OpenBook("VALLEY", 4, 2, page =>
+			{
+				GameObject go = Child(page.leftSide.gameObject, "Story");
+				go.AddComponent<AutoDragLabel>().page = 2;
+				go.GetComponent<DraggableLabel>().reinitOnPageChange = false;
+				UILabel l = go.GetComponent<UILabel>();
+				l.text = "a" + new string('\n', 19);
+				l.labelHeight = 5f;
+				go.transform.localScale = new Vector3(10f, 10f, 1f);
+			});
+			UILabel text = book.pages[2].GetComponentsInChildren<UILabel>(true)[0];
+			float offset = text.dragOffset;
+			Engine.Step(60);
+			Assert.Equal(offset + 8f, text.dragOffset, 2);
+
+			book.NextPage();
+			Engine.Step(60);
+			Assert.Equal(offset + 8f, text.dragOffset, 2);
+			book.PreviousPage();
+			Engine.Step(66);
+			Assert.Equal(0f, text.dragOffset);
+			Engine.Step(30);
+			Assert.InRange(text.dragOffset, 3f, 4.5f);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { Reboot(); }
+	}
+
+	[Fact]
+	public void ChapterTextsFollowTheirBookAndLettersShowWhenSavedForItOrCaughtInThisRun()
+	{
+		Host.Boot();
+		LevelsManager.Instance.LoadChapter("01_GOTHIC");
+		Engine.Step(10);
+		try
+		{
+			UIFont gothicFont = new GameObject("GothicFont").AddComponent<UIFont>();
+			LevelsManager.Instance.CurrentChapter._font = gothicFont;
+			UILabel hud = new GameObject("ChapterName").AddComponent<CurrentChapterFont>().GetComponent<UILabel>();
+			BookLocalize title = null;
+			UILabel letters = null;
+			OpenBook("01_GOTHIC", 3, 1, page =>
+			{
+				title = Child(page.leftSide.gameObject, "Title").AddComponent<BookLocalize>();
+				title._chapter = page.book._chapter;
+				title.l12nKey = "_Letters";
+				CollectiblePageLabel list = Child(page.leftSide.gameObject, "Letters").AddComponent<CollectiblePageLabel>();
+				list._chapter = page.book._chapter;
+				letters = list.GetComponent<UILabel>();
+			});
+			Assert.Equal("01_GOTHIC_Letters", title.GetComponent<UILocalize>().key);
+			Assert.Same(gothicFont, hud.font);
+			Assert.StartsWith(". . . . . \n. ", letters.text);
+
+			Collider vehicle = new GameObject("Vehicle") { layer = LayerMask.NameToLayer("Vehicle") }.AddComponent<BoxCollider>();
+			Catch(1, vehicle);
+			Savegame.Instance.CompleteChapter("VALLEY");
+			Catch(3, vehicle);
+			Savegame.Instance.CompleteChapter("01_GOTHIC");
+			Catch(2, vehicle);
+			Assert.StartsWith(". . . ", letters.text);
+			Pause();
+			Assert.StartsWith(". b c . . \n. ", letters.text);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { Reboot(); }
+	}
+
+	[Fact]
+	public void EndScreenButtonPausesCentresTheChaptersBookAndOpensItAtPageTwoOnceTheCameraArrives()
+	{
+		Host.Boot();
+		LevelsManager.Instance.LoadChapter("01_GOTHIC");
+		Engine.Step(10);
+		try
+		{
+			MyDraggablePanel shelf = Shelf();
+			AddBook(shelf, "VALLEY", 0f, 3);
+			Book gothic = AddBook(shelf, "01_GOTHIC", 500f, 4);
+			BookListCamera camera = new GameObject("GUICamera").AddComponent<BookListCamera>();
+			CloseBookButton close = Host.Make<CloseBookButton>("Close", false);
+			close._chapter = gothic._chapter;
+			close.sprite = close.gameObject.AddComponent<UISprite>();
+			Activate(shelf.gameObject, close.gameObject);
+			Engine.Step();
+			Savegame.Instance.CompleteChapter("VALLEY");
+			OpenGUIButton toBook = new GameObject("ToBook").AddComponent<OpenGUIButton>();
+
+			toBook.SendMessage("OnClick");
+			Assert.Equal(GameState.Pause, GameStateManager.Instance.CurrentState);
+			Assert.True(gothic._chapter.IsOnCenter());
+			Assert.Equal("play", close.sprite.spriteName);
+			Assert.True(gothic._chapter.medallion.gameObject.activeSelf);
+			Assert.Equal(camera.positionInGame, camera.transform.localPosition);
+			Play(70);
+			Assert.Null(Book.openedBook);
+			Play(20);
+			Assert.Same(gothic, Book.openedBook);
+			Assert.Equal(2, gothic.currentIndex);
+			Play(70);
+			Assert.Equal(camera.positionOnBookOpen, camera.transform.localPosition);
+
+			close.SendMessage("OnClick");
+			Play(200);
+			Assert.Equal(GameState.InGame, GameStateManager.Instance.CurrentState);
+			Assert.Equal(camera.positionOnPause, camera.transform.localPosition);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { Reboot(); }
+	}
+
+	static void Catch(int number, Collider vehicle)
+	{
+		Collectible letter = new GameObject("Letter").AddComponent<Collectible>();
+		letter.number = number;
+		letter.SendMessage("OnTriggerEnter", vehicle);
+	}
+
 	static GameObject Arrow(GameObject parent)
 	{
 		GameObject arrow = Child(parent, "Arrow");
@@ -304,7 +458,7 @@ public class BookMenuTests
 	}
 
 	// Steps frames with a little wall-clock time between them: the page flips wait on the wall clock.
-	static void Play(int frames)
+	internal static void Play(int frames)
 	{
 		for (int i = 0; i < frames; i++)
 		{
@@ -320,12 +474,12 @@ public class BookMenuTests
 	}
 
 	// A reboot clears the books' registry by chapter, which outlives the objects.
-	static void Reboot()
+	internal static void Reboot()
 	{
 		new GameObject("Reboot").AddComponent<RebootButton>().SendMessage("OnClick");
 	}
 
-	static void Activate(params GameObject[] objects)
+	internal static void Activate(params GameObject[] objects)
 	{
 		if (Camera.main == null)
 			new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
@@ -333,7 +487,7 @@ public class BookMenuTests
 			go.SetActive(true);
 	}
 
-	static GameObject Child(GameObject parent, string name)
+	internal static GameObject Child(GameObject parent, string name)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent.transform;
@@ -366,8 +520,10 @@ public class BookMenuTests
 	}
 
 	// The menu's shelf: a draggable panel whose centring grid holds one chapter object per book.
-	static MyDraggablePanel Shelf()
+	internal static MyDraggablePanel Shelf()
 	{
+		// Other tests may leave books in the registry by chapter: start it empty.
+		typeof(Book).GetMethod("HandleReboot", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Host.Make<Book>("Registry", false), null);
 		GameObject panel = new GameObject("Books");
 		panel.SetActive(false);
 		panel.AddComponent<UIPanel>();
@@ -378,7 +534,7 @@ public class BookMenuTests
 
 	// A chapter's book as its prefab holds it: the setting with cover, medallion and atlases, and
 	// the book with its pages, each side with a background widget.
-	static Book AddBook(MyDraggablePanel shelf, string chapter, float x, int pageCount)
+	internal static Book AddBook(MyDraggablePanel shelf, string chapter, float x, int pageCount)
 	{
 		GameObject root = Child(shelf.centerer.gameObject, chapter);
 		root.transform.localPosition = new Vector3(x, 0f, 0f);

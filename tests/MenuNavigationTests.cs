@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 using static SettingsTests;
+using static BookMenuTests;
 
 public class MenuNavigationTests
 {
@@ -186,6 +187,123 @@ public class MenuNavigationTests
 		Assert.Equal("Replay", clicked);
 	}
 
+	[Fact]
+	public void KeysScrollTheShelfValidateOpensOnlyTheCentredBookThenTurnItsPagesAndBackClosesIt()
+	{
+		Paused();
+		try
+		{
+			Host.Make<KeyboardManager>("Keyboard");
+			MyDraggablePanel shelf = Shelf();
+			Book valley = AddBook(shelf, "VALLEY", 0f, 3);
+			Book gothic = AddBook(shelf, "01_GOTHIC", 500f, 3);
+			// The pause menu's resume button, shown while no book is open.
+			ResumeButton resume = Host.Make<ResumeButton>("Resume", false);
+			resume.gameObject.AddComponent<BookStateBehaviour>().type = BookStateBehaviour.Type.ActiveWhenBookClose;
+			Activate(shelf.gameObject, resume.gameObject);
+			Engine.Step();
+			Savegame.Instance.CompleteChapter("VALLEY");
+
+			Press("Horizontal", 1f);
+			Validate();
+			Assert.Null(Book.openedBook);
+			Play(20);
+			Assert.True(gothic._chapter.IsOnCenter());
+			Validate();
+			Assert.Same(gothic, Book.openedBook);
+			Assert.False(resume.gameObject.activeSelf);
+
+			Press("Horizontal", 1f);
+			Assert.Equal(2, gothic.currentIndex);
+			Press("Horizontal", -1f);
+			Assert.Equal(1, gothic.currentIndex);
+			Input.SetButton("Back", true);
+			Engine.Step();
+			Input.SetButton("Back", false);
+			Assert.Null(Book.openedBook);
+			Play(70);
+			Assert.True(resume.gameObject.activeSelf);
+			Press("Horizontal", -1f);
+			Play(20);
+			Assert.True(valley._chapter.IsOnCenter());
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { Reboot(); }
+	}
+
+	[Fact]
+	public void ValleyMenuMovesWithKeysOnlyOnItsOpenPageAndValidateClicksTheHoveredItem()
+	{
+		Paused();
+		try
+		{
+			MyDraggablePanel shelf = Shelf();
+			Book valley = AddBook(shelf, "VALLEY", 0f, 3);
+			GameObject[] items = { Item("Play"), Item("Options"), Item("Credits") };
+			var clicked = new System.Collections.Generic.List<string>();
+			foreach (GameObject item in items)
+				item.GetComponent<UIEventListener>().onClick = go => clicked.Add(go.name);
+			GameObject menu = new GameObject("Menu");
+			menu.transform.parent = valley.pages[1].leftSide.transform;
+			menu.AddComponent<ValleyBookGUI>()._mainMenuList = items;
+			Activate(shelf.gameObject);
+			Engine.Step();
+			valley.SendMessage("OnClick");
+			Play(70);
+
+			foreach (string key in new[] { "Down", "Down", "Down", "Validate", "Left", "Validate", "Right", "Up", "Validate", "Up", "Up", "Left" })
+				Key(key);
+			valley.NextPage();
+			Play(70);
+			Key("Down");
+			Key("Validate");
+			Assert.Equal(new[] { "Credits", "Play", "Options" }, clicked);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { Reboot(); }
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void ControlsButtonOpensTheValleyBookAtTheControlsWhoseReturnResumesUntilAPageTurns(bool turn)
+	{
+		Host.Boot();
+		try
+		{
+			MyDraggablePanel shelf = Shelf();
+			Book valley = AddBook(shelf, "VALLEY", 0f, 4);
+			Book gothic = AddBook(shelf, "01_GOTHIC", 500f, 3);
+			ReturnBookButton back = valley.pages[1].returnButton = Child(valley.pages[1].rightSide.gameObject, "Return").AddComponent<ReturnBookButton>();
+			back.sprite = back.gameObject.AddComponent<UISprite>();
+			BookListCamera camera = new GameObject("GUICamera").AddComponent<BookListCamera>();
+			Activate(shelf.gameObject);
+			Engine.Step();
+			gothic._chapter.PutOnCenter(null, 0f);
+
+			new GameObject("Controls").AddComponent<ControlChangeButton>().SendMessage("OnClick");
+			Assert.Equal(GameState.Pause, GameStateManager.Instance.CurrentState);
+			Assert.Equal(camera.positionOnBookOpen, camera.transform.localPosition);
+			Play(100);
+			Assert.True(valley._chapter.IsOnCenter());
+			Assert.Same(valley, Book.openedBook);
+			Assert.Equal(new object[] { 2, "play" }, new object[] { valley.currentIndex, back.sprite.spriteName });
+
+			if (turn)
+			{
+				valley.NextPage();
+				Play(70);
+			}
+			back.SendMessage("OnClick");
+			Play(150);
+			Assert.Equal(turn ? GameState.Pause : GameState.InGame, GameStateManager.Instance.CurrentState);
+			Assert.Equal(turn ? 1 : 0, valley.currentIndex);
+			Assert.Equal("Return", back.sprite.spriteName);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { Reboot(); }
+	}
+
 	static void Paused()
 	{
 		Host.Boot();
@@ -208,6 +326,23 @@ public class MenuNavigationTests
 	static float Alpha(GameObject item)
 	{
 		return item.GetComponentInChildren<UIWidget>().alpha;
+	}
+
+	// One press and release of a menu key.
+	static void Key(string key)
+	{
+		if (key == "Validate")
+			Validate();
+		else
+			Press(key == "Left" || key == "Right" ? "Horizontal" : "Vertical", key == "Left" || key == "Down" ? -1f : 1f);
+	}
+
+	static void Validate()
+	{
+		Input.SetButton("Validate", true);
+		Engine.Step();
+		Input.SetButton("Validate", false);
+		Engine.Step();
 	}
 
 	// One press and release of a direction.
