@@ -522,8 +522,6 @@ public class BookMenuTests
 	// The menu's shelf: a draggable panel whose centring grid holds one chapter object per book.
 	internal static MyDraggablePanel Shelf()
 	{
-		// Other tests may leave books in the registry by chapter: start it empty.
-		typeof(Book).GetMethod("HandleReboot", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Host.Make<Book>("Registry", false), null);
 		GameObject panel = new GameObject("Books");
 		panel.SetActive(false);
 		panel.AddComponent<UIPanel>();

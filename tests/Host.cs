@@ -1,6 +1,8 @@
 // Plays the engine host's part for the tests: a fresh engine and data folder for each test.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -19,6 +21,14 @@ public static class Host
 		Directory.CreateDirectory(path);
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", path);
 		Settings.instance.Reboot();
+		// Books register in static state that only the game's reboot clears, and the letters
+		// caught stay in StaticCollecter: a new engine starts with neither.
+		BindingFlags statics = BindingFlags.NonPublic | BindingFlags.Static;
+		typeof(Book).GetField("_books", statics).SetValue(null, new Dictionary<string, Book>());
+		typeof(Book).GetField("_isReady", statics).SetValue(null, false);
+		typeof(Book).GetField("_openedBook", statics).SetValue(null, null);
+		Book.BookLoaded = null;
+		StaticCollecter.Clear();
 		Engine.exceptions.Clear();
 	}
 

@@ -319,8 +319,6 @@ static class PauseScene
 		book._chapter = setting;
 		book.bookWidth = 200;
 		book.pages = new List<Page>();
-		// Books register by chapter in static state that only a reboot clears.
-		typeof(Book).GetMethod("HandleReboot", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(book, null);
 		for (int i = 0; i < pages; i++)
 		{
 			Page page = Child<Page>(book.gameObject, "Page" + i);

@@ -246,8 +246,6 @@ internal static class ProgressScene
 	/// </summary>
 	public static Book Book(string chapter, int pageCount = 3)
 	{
-		// The registry of books by chapter outlives the engine's reset: start it empty.
-		typeof(Book).GetField("_books", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Dictionary<string, Book>());
 		GameObject panel = new GameObject("Panel");
 		panel.SetActive(false);
 		panel.AddComponent<UIDraggablePanel>();
