@@ -92,6 +92,10 @@ public class AG_Source : MonoBehaviour
         }
 
         logEvent(LogLevel.Verbose, "play Source Event " + default_event);
+        if (sound_manager == null)
+        {
+            sound_manager = AG_AudioEngineSingleton.GetInstance();
+        }
         if (sound_manager != null)
         {
             // The delay is cast to ulong, dropping its fractional part, so 0.9 becomes 0.

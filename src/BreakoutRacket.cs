@@ -34,6 +34,7 @@ public class BreakoutRacket : MonoBehaviour
             if (Mathf.Abs(actualAngle) > angleMax)
             {
                 speed.x = (speed.x > 0 ? 1 : -1) * actualSpeedMagnitude * Mathf.Sin(angleMax * Mathf.Deg2Rad);
+                speed.y = actualSpeedMagnitude * Mathf.Cos(angleMax * Mathf.Deg2Rad);
             }
 
             // Rescales to the speed from before the bounce so deflection changes direction only.

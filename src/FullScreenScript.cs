@@ -7,11 +7,14 @@ public class FullScreenScript : MonoBehaviour {
     public static event System.Action ResolutionChanged;
 
 	bool _lastFullScreen;
+	int _lastWidth, _lastHeight;
 
 	void Start () {
 		// Captures the desktop resolution at start so windowed mode can be restored to it.
 		startResolution = Screen.currentResolution;
 		_lastFullScreen = Screen.fullScreen;
+		_lastWidth = Screen.width;
+		_lastHeight = Screen.height;
 	}
 
 	void OnClick()
@@ -21,11 +24,13 @@ public class FullScreenScript : MonoBehaviour {
 
 	void Update()
 	{
-        // Fires once when the mode changes from any source, not only from this button.
-        if (_lastFullScreen != Screen.fullScreen && ResolutionChanged != null)
+        // Fires once when the mode or the size changes from any source, not only from this button.
+        if ((_lastFullScreen != Screen.fullScreen || _lastWidth != Screen.width || _lastHeight != Screen.height) && ResolutionChanged != null)
             ResolutionChanged();
 
 		_lastFullScreen = Screen.fullScreen;
+		_lastWidth = Screen.width;
+		_lastHeight = Screen.height;
 	}
 
 	public void GoFullScreen()

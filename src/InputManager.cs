@@ -18,7 +18,7 @@ public class InputManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Change it through CurrentMode so ModeChanged listeners hear about it. Start writes the field
+    /// Change it through CurrentMode so ModeChanged listeners hear about it. Awake writes the field
     /// directly, so the saved mode from Settings raises no event.
     /// </summary>
     private InputManager.InputMode _currentMode;
@@ -133,11 +133,15 @@ public class InputManager : MonoBehaviour
     }
 
 
+    void Awake()
+    {
+        _currentMode = Settings.instance._inputMode;
+    }
+
     void Start()
     {
         // Keeps the manager across scene loads so the mode and button state survive level changes.
         DontDestroyOnLoad(instance);
-        _currentMode = Settings.instance._inputMode;
         ModeChanged += Settings.instance.OnInputModeChanged;
 
         // The touch areas: a left and a right button below the top band, which is the reload area.

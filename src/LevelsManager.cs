@@ -220,16 +220,16 @@ public class LevelsManager : MonoBehaviour
         {
             int currentChapterIndex, currentLevelIndex;
             GetChapterAndLevelIndex(_currentChapter._name, _currentLevel._name, out currentChapterIndex, out currentLevelIndex);
+            if(LevelComplete != null)
+            {
+                LevelComplete(_currentChapter._name, _currentLevel._name);
+            }
+
             StatisticsManager.LevelStatistics levelStats = StatisticsManager.Instance.currentLevelStatistics;
             if (levelStats != null)
             {
                 LumosEvents.Post("TR_Complete_NbDeaths", levelStats._deathCount);
                 LumosEvents.Post("TR_Complete_Time", levelStats._time);
-            }
-
-            if(LevelComplete != null)
-            {
-                LevelComplete(_currentChapter._name, _currentLevel._name);
             }
 
 

@@ -20,10 +20,6 @@ public class NewChapterCompleteTrigger : TriggerTR
 		{
 			Savegame.OnSaveDataReady += CheckLevel;
 		}
-		
-		// This runs a further time regardless, so the trigger can fire twice when data is ready at
-		// Start.
-		CheckLevel();
 	}
 
 	void CheckLevel()

@@ -299,8 +299,7 @@ public class AudioTests
 		AG_Source destroy = Source<AG_Source>("on_destroy", s => s.PlayOnDestroy = true);
 		Source<AG_Source>("tick", s => { s.autoPlay = true; s.autoPlayIntervalMin = 1f; s.autoPlayIntervalMax = 2f; });
 		Engine.Step(1);
-		// The first enable comes before Start has found the engine.
-		Assert.Equal(0, Plays("on_enable"));
+		Assert.Equal(1, Plays("on_enable"));
 		Assert.Equal(1, Plays("tick"));
 
 		enable.gameObject.SetActive(false);

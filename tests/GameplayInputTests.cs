@@ -151,14 +151,17 @@ public class GameplayInputTests
 	[Fact]
 	public void ControlModeButtonSwitchesTheModeAndWhatFollowsIt()
 	{
-		InputManager input = Started(Mode.Keyboard);
+		Host.Boot();
+		// The saved mode, Keyboard, holds from the first scene's Awake on.
+		ControlDependantActiveState onTilt = Made<ControlDependantActiveState>(a => a.availableForControls = new[] { Mode.Accelerometer, Mode.Keyboard });
+		Assert.True(onTilt.gameObject.activeSelf);
+		InputManager input = InputManager.Instance;
 		UICheckbox box = Made<UICheckbox>(b =>
 		{
 			b.enabled = false;
 			b.gameObject.AddComponent<ControlModeButton>().inputMode = Mode.Buttons;
 		});
 		InputModeActivation onButtons = Made<InputModeActivation>(a => a._modes.Add(Mode.Buttons));
-		ControlDependantActiveState onTilt = Made<ControlDependantActiveState>(a => a.availableForControls = new[] { Mode.Accelerometer, Mode.Keyboard });
 		Host.Make<FingerGestures>("Gestures");
 		DisableGestures disable = Host.Make<DisableGestures>("Pad");
 		Engine.Step(2);

@@ -151,7 +151,7 @@ public class LevelProgressionTests
 		trigger.gameObject.SetActive(true);
 		Engine.Step();
 
-		Assert.Equal(fires, fired > 0);
+		Assert.Equal(fires ? 1 : 0, fired);
 		Assert.Empty(Engine.exceptions);
 	}
 

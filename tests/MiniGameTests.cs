@@ -67,6 +67,7 @@ public class MiniGameTests
 		Send(racket, "OnTriggerEnter", ball.collider);
 		Assert.Equal(sideways, ball.velocity.x, 2);
 		Assert.True(ball.velocity.y > 0f);
+		Assert.Equal(10f, ball.velocity.magnitude, 2);
 	}
 
 	[Fact]

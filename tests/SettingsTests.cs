@@ -36,6 +36,7 @@ public class SettingsTests
 			buttons.enabled = false;
 			buttons.gameObject.AddComponent<ControlModeButton>().inputMode = InputManager.InputMode.Buttons;
 			FullScreenScript fullScreen = Part<FullScreenScript>(screen, "FullScreen");
+			UIResolution size = Part<UIResolution>(screen, "Size");
 			UIRoot root = Part<UIRoot>(screen, "Root");
 			root.gameObject.AddComponent<UIRootResolutionListener>();
 			ButtonSound mute = Part<ButtonSound>(screen, "Mute");
@@ -57,6 +58,13 @@ public class SettingsTests
 			fullScreen.SendMessage("OnClick");
 			Engine.Step();
 			Assert.Equal(2f / 1080f, root.transform.localScale.y, 6);
+			// Back to a window, then a size picked there.
+			fullScreen.SendMessage("OnClick");
+			Engine.Step();
+			size.resolution = new Resolution { width = 1600, height = 900 };
+			size.SendMessage("OnClick");
+			Engine.Step();
+			Assert.Equal(2f / 900f, root.transform.localScale.y, 6);
 			mute.SendMessage("OnClick");
 			Assert.Equal("son-1", mute.sprite.spriteName);
 			Assert.Equal(0f, AG_AudioEngineSingleton.GetInstance().getMixer().GetBus("music_menu_bus").cut_gain);
@@ -80,7 +88,7 @@ public class SettingsTests
 				Assert.True(mediumOnly.activeSelf);
 				Assert.Equal("Titre", title.text);
 				Assert.Equal(InputManager.InputMode.Buttons, InputManager.Instance.CurrentMode);
-				Assert.True(Screen.fullScreen && Screen.width == 1920);
+				Assert.True(!Screen.fullScreen && Screen.width == 1600);
 			}
 		}
 		finally

@@ -14,7 +14,7 @@ public class StatisticsTests
 		ProgressScene.CatchLetter(car, 4);
 		Host.Make<RestartButton>("Restart").SendMessage("OnClick");
 		Engine.Step(120);
-		LevelsManager.Instance.LoadNextLevel();
+		string[] posted = ProgressScene.Log(LevelsManager.Instance.LoadNextLevel);
 		Engine.Step(5);
 
 		StatisticsManager.LevelStatistics saved = Savegame.Instance.data.levelInfos["00_ORIGINS"]._statistics["00_ORIGINS_1_TAB1"];
@@ -23,6 +23,9 @@ public class StatisticsTests
 		Assert.Equal(1, saved._letterCount);
 		Assert.InRange(saved._time, 5f, 7f);
 		Assert.InRange(Savegame.Instance.data.totalTime, 5f, 7f);
+		// The completion analytics carry this run's numbers.
+		Assert.Contains("Lumos event: TR_Complete_NbDeaths = 1", posted);
+		Assert.Contains("Lumos event: TR_Complete_Time = " + saved._time, posted);
 		Assert.Empty(Engine.exceptions);
 	}
 
