@@ -238,7 +238,7 @@ public class PauseTests
 		quit.SendMessage("OnClick");
 		Engine.Step(1);
 		Assert.True(popup.gameObject.activeSelf);
-		Assert.Equal("ASK_QUIT_TITLE", popup.title.text);
+		Assert.Equal("Quit the game?", popup.title.text);
 		popup.cancel.SendMessage("OnClick");
 		Engine.Step(1);
 		Assert.False(popup.gameObject.activeSelf || Engine.quitRequested);

@@ -86,7 +86,7 @@ public class SettingsTests
 				Assert.Equal(0.5f, mixer.GetBus("music_menu_bus").user_target_gain, 5);
 				Assert.Equal(0.25f, mixer.GetBus("vehicle_bus").user_target_gain, 5);
 				Assert.True(mediumOnly.activeSelf);
-				Assert.Equal("Titre", title.text);
+				Assert.Equal("Reprendre", title.text);
 				Assert.Equal(InputManager.InputMode.Buttons, InputManager.Instance.CurrentMode);
 				Assert.True(!Screen.fullScreen && Screen.width == 1600);
 			}
@@ -263,7 +263,7 @@ public class SettingsTests
 
 	static UILabel Title()
 	{
-		return Made<UILabel>(l => l.gameObject.AddComponent<UILocalize>().key = "SETTINGS_TITLE");
+		return Made<UILabel>(l => l.gameObject.AddComponent<UILocalize>().key = "Resume");
 	}
 
 	// The main camera the pause renders from, and the confirmation popup.

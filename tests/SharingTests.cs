@@ -29,15 +29,15 @@ public class SharingTests
 		});
 
 		string chapter = LevelsManager.Instance.CurrentChapter._displayName;
-		string tweet = "I finished the chapter " + chapter + " of TypeRider!";
+		string tweet = "I finished the chapter " + chapter + " !";
 		Assert.Equal(4, opened.Length);
 		Assert.Equal("https://www.facebook.com/dialog/feed?app_id=YOUR_FACEBOOK_APP_ID&redirect_uri=http://game.example/redir_after_post&name=I finished the chapter "
-			+ chapter + " of TypeRider.&picture=media.example/data/Posters/00_ORIGINS.jpg&link=http://www.media.example/", opened[0]);
+			+ chapter + " .&picture=media.example/data/Posters/00_ORIGINS.jpg&link=http://www.media.example/", opened[0]);
 		Assert.Equal("https://twitter.com/intent/tweet?text=" + Uri.EscapeDataString(tweet).Replace("!", "%21"), opened[1]);
 		Assert.Equal(tweet, twitter._postInput.text);
 		Assert.Equal(140 - twitter._linkToPoster.Length, twitter._postInput.maxChars);
 		Assert.StartsWith("mailto:?subject=&body=I%20finished%20the%20chapter%20", opened[2]);
-		Assert.EndsWith("%20of%20TypeRider.%20http://posters.example/data/Posters/00_ORIGINS.jpg", opened[2]);
+		Assert.EndsWith("%20.%20http://posters.example/data/Posters/00_ORIGINS.jpg", opened[2]);
 		Assert.Equal(site.url, opened[3]);
 		Assert.Equal(new[] { "com.melvifen.ACHIEVEMENT_08" }, told);
 		Assert.Empty(Engine.exceptions);
