@@ -14,7 +14,8 @@ public class AutoRenderTexture : MonoBehaviour
 
 	void OnDestroy()
 	{
-		// Detaches the texture so the camera renders to the screen again.
+		// Detaches the texture so the camera renders to the screen again, and frees it.
 		camera.targetTexture = null;
+		Destroy(renderTexture);
 	}
 }

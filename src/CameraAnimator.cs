@@ -59,12 +59,12 @@ public class CameraAnimator : MonoBehaviour
 		if (_complexCameraAnimation != null && i < _complexCameraAnimation.Length)
 		{
 			_currentComplexAnimation = _complexCameraAnimation[i];
-			StartCoroutine(LaunchComplexAnimation());
+			StartCoroutine("LaunchComplexAnimation");
 		}
 		else
 		{
 			animation.Play(animationName);
-			StartCoroutine(WaitToStopAnimation());
+			StartCoroutine("WaitToStopAnimation", animationName);
 		}
 	}
 
@@ -87,8 +87,7 @@ public class CameraAnimator : MonoBehaviour
 
 	public void StopImmediate()
 	{
-		// Only coroutines started by name can be stopped this way. These two are started by
-		// IEnumerator, so stopping them by string may not affect them.
+		// Only coroutines started by name can be stopped this way, as these two are.
 		StopCoroutine("WaitToStopAnimation");
 		StopCoroutine("LaunchComplexAnimation");
 		animation.Stop();
@@ -98,14 +97,14 @@ public class CameraAnimator : MonoBehaviour
 		_stop = false;
 	}
 	
-	IEnumerator WaitToStopAnimation()
+	IEnumerator WaitToStopAnimation(string animationName)
 	{
 		do
         {
-			yield return new WaitForSeconds(animation.clip.length);
+			yield return new WaitForSeconds(animation[animationName].clip.length);
 			// Non-looping clips end after one length. Looping and ping-pong clips repeat each
 			// cycle until Stop is called.
-			if (animation.clip.wrapMode != WrapMode.Loop && animation.clip.wrapMode != WrapMode.PingPong)
+			if (animation[animationName].clip.wrapMode != WrapMode.Loop && animation[animationName].clip.wrapMode != WrapMode.PingPong)
 				break;
 		}
 		while (!_stop);
@@ -116,20 +115,19 @@ public class CameraAnimator : MonoBehaviour
 	IEnumerator LaunchComplexAnimation()
 	{
 		animation.Play(_currentComplexAnimation.startAnimation.name);
-		// The wait uses animation.clip, the component's default clip, rather than the clip just
-		// played.
-		yield return new WaitForSeconds(animation.clip.length);
+		// Each wait uses the clip just played.
+		yield return new WaitForSeconds(_currentComplexAnimation.startAnimation.length);
 		animation.Play(_currentComplexAnimation.middleAnimation.name);
 		do
         {
-			yield return new WaitForSeconds(animation.clip.length);
-			if (animation.clip.wrapMode != WrapMode.Loop && animation.clip.wrapMode != WrapMode.PingPong)
+			yield return new WaitForSeconds(_currentComplexAnimation.middleAnimation.length);
+			if (_currentComplexAnimation.middleAnimation.wrapMode != WrapMode.Loop && _currentComplexAnimation.middleAnimation.wrapMode != WrapMode.PingPong)
 				break;
 		}
 		while (!_stop);
 		animation.Stop();
 		animation.Play(_currentComplexAnimation.stopAnimation.name);
-		yield return new WaitForSeconds(animation.clip.length);
+		yield return new WaitForSeconds(_currentComplexAnimation.stopAnimation.length);
 		// The flag is reset only after the stop clip finishes.
 		_stop = false;
 	}

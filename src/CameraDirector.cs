@@ -180,9 +180,8 @@ public class CameraDirector : MonoBehaviour
             }
         }
 
-        // The average divides only when targets exist. With the player alone and weight 2, the
-        // camera targets twice the player position.
-        if (state._targets.Length != 0 && weight != 0f)
+        // The weighted average of the targets and the player.
+        if (weight != 0f)
             temporaryPosition /= weight;
         
         // Apply constant camera offset
@@ -219,19 +218,19 @@ public class CameraDirector : MonoBehaviour
 		afterPosition = transform.position;
 		// Moves X and Y by a fraction of the gap. With _smoothPosition 0.1 and a gap of 10, it
 		// moves 1 unit per step.
-		afterPosition += (temporaryPosition - transform.position) * _currentState._smoothPosition;
+		afterPosition += (temporaryPosition - transform.position) * state._smoothPosition;
 
         temporaryPosition.z = _originalZ;
-        temporaryPosition.z += _currentState._offset.z;
+        temporaryPosition.z += state._offset.z;
         // The target Z is the closer of the fit distance and the maximum zoom. Then the min keeps
         // it no nearer than the base Z plus offset.
-        temporaryPosition.z = System.Math.Min(System.Math.Max(-ZoomOut(bottomLeft, topRight), _originalZ + _currentState._offset.z - _currentState._maximumZoomOut), temporaryPosition.z);
+        temporaryPosition.z = System.Math.Min(System.Math.Max(-ZoomOut(bottomLeft, topRight), _originalZ + state._offset.z - state._maximumZoomOut), temporaryPosition.z);
 
 		// Camera zoom to follow
 		temporaryPosition.x = afterPosition.x;
 		temporaryPosition.y = afterPosition.y;
 		// X and Y were copied in, so this smooths only Z toward the zoom target.
-		afterPosition += (temporaryPosition - afterPosition) * _currentState._smoothZoom;
+		afterPosition += (temporaryPosition - afterPosition) * state._smoothZoom;
 
 		return afterPosition;
 	}

@@ -97,6 +97,84 @@ public class CameraTests
 		Assert.Equal(2.6f, director.transform.position.x, 2);
 	}
 
+	[Theory]
+	[InlineData(0.5f)]
+	[InlineData(2f)]
+	public void AStateOnTheVehicleAloneAimsAtItWhateverItsWeight(float weight)
+	{
+		CameraDirector director = Director();
+		Kit.Vehicle(new Vector3(10, 5, 0));
+		CameraState alone = State(weight);
+		alone._smoothPosition = 1f;
+		director.ChangeCameraState(alone, 0f);
+		Engine.Step(5);
+		Assert.Equal(10f, director.transform.position.x, 1);
+		Assert.Equal(5f, director.transform.position.y, 1);
+	}
+
+	[Fact]
+	public void ANamedEffectLastsAndLoopsByItsOwnClip()
+	{
+		CameraDirector director = Director();
+		Animation clips = director.animation;
+		clips.clip = new AnimationClip("Shake", 0.5f);
+		Clip(clips, "Quake", 2f);
+		Clip(clips, "Rumble", 0.5f, WrapMode.Loop);
+		director.PlayEffect("Quake", 0f);
+		Engine.Step(60);
+		Assert.True(clips.IsPlaying("Quake"));
+		Engine.Step(72);
+		Assert.False(clips.isPlaying);
+
+		director.PlayEffect("Rumble", 0f);
+		Engine.Step(100);
+		Assert.True(clips.IsPlaying("Rumble"));
+		director.StopEffect();
+		Engine.Step(32);
+		Assert.False(clips.isPlaying);
+	}
+
+	[Fact]
+	public void ANewEffectIsNotCutShortByTheOneBefore()
+	{
+		CameraDirector director = Director();
+		Animation clips = director.animation;
+		clips.clip = new AnimationClip("Shake", 0.5f);
+		Clip(clips, "Quake", 2f);
+		director.PlayEffect("Shake", 0f);
+		Engine.Step(18);
+		director.PlayEffect("Quake", 0f);
+		Engine.Step(18);
+		Assert.True(clips.IsPlaying("Quake"));
+	}
+
+	[Fact]
+	public void AComplexEffectTimesEachPhaseByItsOwnClip()
+	{
+		CameraDirector director = Director();
+		Animation clips = director.animation;
+		clips.clip = new AnimationClip("Shake", 0.5f);
+		director.GetComponent<CameraAnimator>()._complexCameraAnimation = new[] { new CameraAnimator.ComplexCameraAnimation { name = "Storm",
+			startAnimation = Clip(clips, "Rise", 0.2f), middleAnimation = Clip(clips, "Storm", 0.5f, WrapMode.Loop), stopAnimation = Clip(clips, "Calm", 1f) } };
+		director.PlayEffect("Storm", 0f);
+		Engine.Step(24);
+		Assert.True(clips.IsPlaying("Storm"));
+		Engine.Step(90);
+		Assert.True(clips.IsPlaying("Storm"));
+		director.StopEffect();
+		Engine.Step(40);
+		Assert.True(clips.IsPlaying("Calm"));
+		Engine.Step(60);
+		Assert.False(clips.isPlaying);
+	}
+
+	static AnimationClip Clip(Animation clips, string name, float length, WrapMode wrapMode = WrapMode.Default)
+	{
+		AnimationClip clip = new AnimationClip(name, length, wrapMode);
+		clips.AddClip(clip, name);
+		return clip;
+	}
+
 	static CameraDirector Director()
 	{
 		Host.Boot();
