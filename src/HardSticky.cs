@@ -31,7 +31,7 @@ public class HardSticky : MonoBehaviour
 
 	void OnCollisionEnter(Collision collision)
 	{
-		if(collider.rigidbody != null)
+		if(collision.collider.rigidbody != null)
 		{
 			if(Time.timeSinceLevelLoad - _lastJumpTime > _minTimeAfterJumpToStick
 			&& collision.collider.gameObject.layer == LayerMask.NameToLayer("Vehicle"))

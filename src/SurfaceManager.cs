@@ -79,9 +79,13 @@ public class SurfaceManager : MonoBehaviour {
 
 	void Awake()
 	{
-		if (instance != null)
+		if (instance != null && instance != this)
 		{
 			Destroy(this);
+		}
+		else
+		{
+			instance = this;
 		}
 
 		DontDestroyOnLoad(this);

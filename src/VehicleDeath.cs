@@ -191,7 +191,7 @@ public class VehicleDeath : MonoBehaviour
                     _deathListeners(type);
                 }
                 DeactivateVehicle();
-                StartCoroutine(WaitForRespawn(_exploseDeath._timeBeforeRespawn));
+                StartCoroutine(WaitForRespawn((type == KillingZone.DeathCase.Crush || type == KillingZone.DeathCase.Separate ? _crushDeath : _exploseDeath)._timeBeforeRespawn));
             }
             // Set after the block so later requests skip the listeners and the respawn.
             _isDead = true;

@@ -58,7 +58,7 @@ public class VehicleMotor : MonoBehaviour {
 		
 		// On a monorail the lower wheel has its drive reversed so both wheels push the same way
 		// along the rail; this wheel is flipped when it sits below wheel 2.
-		int directionSign = _monoRailCount > 0 && _vehicleStructure._wheel1.transform.position.y < _vehicleStructure._wheel2.transform.position.y ? -1 : 1;
+		int directionSign = _monoRailCount > 0 && _vehicleStructure.existWheel2 && _vehicleStructure._wheel1.transform.position.y < _vehicleStructure._wheel2.transform.position.y ? -1 : 1;
 		// The surface's static friction scales the push down: a value of 0.3 leaves 70% of the
 		// force, 1 cancels it.
 		float staticFriction4Vehicle = 1-StaticFriction(_vehicleStructure._wheel1Contact);
@@ -73,7 +73,7 @@ public class VehicleMotor : MonoBehaviour {
 		
 		// Uses >= so exactly one of the two wheels is reversed on a monorail, even at equal
 		// heights.
-		directionSign = _monoRailCount > 0 && _vehicleStructure._wheel1.transform.position.y >= _vehicleStructure._wheel2.transform.position.y ? -1 : 1;
+		directionSign = _monoRailCount > 0 && _vehicleStructure.existWheel2 && _vehicleStructure._wheel1.transform.position.y >= _vehicleStructure._wheel2.transform.position.y ? -1 : 1;
 		if(_vehicleStructure.existWheel2) {
 			staticFriction4Vehicle = 1-StaticFriction(_vehicleStructure._wheel2Contact);
 			if(_vehicleStructure._wheel2Contact._isGrounded){

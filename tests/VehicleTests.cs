@@ -17,7 +17,7 @@ static class Kit
 		manager.gameObject.SetActive(true);
 	}
 
-	public static VehicleStructure Vehicle(Vector3 at)
+	public static VehicleStructure Vehicle(Vector3 at, int wheels = 2)
 	{
 		GameObject root = new GameObject("Vehicle");
 		root.SetActive(false);
@@ -25,7 +25,7 @@ static class Kit
 		root.transform.position = at;
 		root.AddComponent<Rigidbody>().useGravity = false;
 		VehicleStructure structure = root.AddComponent<VehicleStructure>();
-		for (int i = 0; i < 2; i++)
+		for (int i = 0; i < wheels; i++)
 		{
 			GameObject wheel = new GameObject("Wheel");
 			wheel.transform.parent = root.transform;
@@ -48,7 +48,7 @@ static class Kit
 		root.AddComponent<VehicleController>();
 		VehicleDeath death = root.AddComponent<VehicleDeath>();
 		death._maximumDistance = 3f;
-		death._exploseDeath = new VehicleDeath.VehiculeDeathTransition { _timeBeforeRespawn = 0.5f };
+		death._exploseDeath = death._crushDeath = new VehicleDeath.VehiculeDeathTransition { _timeBeforeRespawn = 0.5f };
 		root.SetActive(true);
 		return structure;
 	}
@@ -301,6 +301,64 @@ public class VehicleTests
 		v.gameObject.AddComponent<VehicleFXManager>()._breath = new GameObject("Breath").transform;
 		Engine.Step(3);
 		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void AOneWheelVehicleDrivesOnAMonorail()
+	{
+		Host.Boot();
+		Kit.Surfaces();
+		VehicleStructure v = Kit.Vehicle(Vector3.zero, 1);
+		UnityEngine.Object.DestroyImmediate(v.GetComponent<VehicleDeath>());
+		Engine.Step(2);
+		Collider rail = Kit.Solid("Rail", Vector3.zero, Vector3.one);
+		rail.tag = "MonoRail";
+		v.SendMessage("OnTriggerEnter", rail);
+		Kit.Touch(v._wheel1, Kit.Solid("Floor", Vector3.down, new Vector3(20, 1, 1)), Vector3.up);
+		Input.SetAxis("Horizontal", 1f);
+		Engine.Step(10);
+		Assert.Empty(Engine.exceptions);
+		Assert.True(v._wheel1.rigidbody.angularVelocity.z < 0f);
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void HardStickyHoldsTheBodiesThatHitItButNotStaticScenery(bool ownBody)
+	{
+		VehicleStructure v = Landed(out int[] count, false);
+		Collider tar = Kit.Solid("Tar", Vector3.zero, Vector3.one);
+		Rigidbody body = ownBody ? tar.gameObject.AddComponent<Rigidbody>() : null;
+		tar.gameObject.AddComponent<HardSticky>()._minTimeAfterJumpToStick = 0f;
+		Engine.Step(2);
+		Collider rock = Kit.Solid("Rock", Vector3.right * 5, Vector3.one);
+		tar.SendMessage("OnCollisionEnter", new Collision { collider = rock });
+		tar.SendMessage("OnCollisionEnter", new Collision { collider = v._wheel2.collider });
+		Assert.Null(rock.GetComponent<FixedJoint>());
+		Assert.Equal(body, v._wheel2.GetComponent<FixedJoint>().connectedBody);
+	}
+
+	// Reads the surfaces in its Awake, before the manager beside it has had its own.
+	class SurfaceReader : MonoBehaviour
+	{
+		void Awake()
+		{
+			SurfaceManager.Instance.GetSurfaceType(new PhysicMaterial("Mud"));
+		}
+	}
+
+	[Fact]
+	public void ASurfaceManagerFoundBeforeItsAwakeStaysTheOne()
+	{
+		Host.Boot();
+		GameObject go = new GameObject("Surfaces");
+		go.SetActive(false);
+		go.AddComponent<SurfaceReader>();
+		SurfaceManager manager = go.AddComponent<SurfaceManager>();
+		go.SetActive(true);
+		Engine.Step();
+		Assert.True(manager != null);
+		Assert.Equal(manager, SurfaceManager.Instance);
 	}
 
 	// A booted game with a vehicle resting on the floor for half a second; count[0] is the number
