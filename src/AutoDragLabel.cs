@@ -14,7 +14,8 @@ public class AutoDragLabel : MonoBehaviour {
 	/// </summary>
 	void Awake()
 	{
-		_bookValley = Book.GetBookForChapter("VALLEY");
+		// The book may register after this label wakes, so it is taken once the books are loaded.
+		Book.GetBookForChapter("VALLEY", book => _bookValley = book);
 		_draggableLabel = GetComponent<DraggableLabel>();
 		Book.OnPageChange += HandleBookOnPageChange;
 		_lastTime = Time.realtimeSinceStartup;

@@ -169,8 +169,8 @@ public class Book : MonoBehaviour
             _openingCollider.size = new Vector3(bookWidth + 50, bookHeight + 50, 0.0f);
         }
 
-        // Subscribed in Start, so HandleOnBookClose assumes _openingCollider was created; a book
-        // with _generateBookOpener off would hit a null collider here.
+        // Subscribed in Start; a book with _generateBookOpener off has no collider, which the
+        // handlers and the open and close moves leave alone.
         OnBookOpen += HandleOnBookOpen;
         OnBookClosed += HandleOnBookClose;
     }
@@ -190,7 +190,7 @@ public class Book : MonoBehaviour
     /// </summary>
     void HandleOnBookClose(Book book)
     {
-        if (this != book)
+        if (this != book && _openingCollider != null)
         {
             _openingCollider.enabled = true;
         }
@@ -201,7 +201,7 @@ public class Book : MonoBehaviour
     /// </summary>
     void HandleOnBookOpen(Book book)
     {
-        if (this != book)
+        if (this != book && _openingCollider != null)
         {
             _openingCollider.enabled = false;
         }
@@ -244,8 +244,8 @@ public class Book : MonoBehaviour
     void OpeningMove()
     {
         _chapter.draggablePanelBase.enabled = false;
-        if (centerBookWhenClosed)
-            iTween.MoveTo(gameObject, iTween.Hash("x", 0.0f, "time", 1.0f, "islocal", true, "ignoretimescale", true, "easetype", iTween.EaseType.easeInOutQuad, "oncomplete", "OnBookOpenComplete"));
+        // A book that is not centred keeps its place, yet the tween still reports the opening.
+        iTween.MoveTo(gameObject, iTween.Hash("x", centerBookWhenClosed ? 0.0f : transform.localPosition.x, "time", 1.0f, "islocal", true, "ignoretimescale", true, "easetype", iTween.EaseType.easeInOutQuad, "oncomplete", "OnBookOpenComplete"));
 
         ShowPages(true);
 
@@ -266,7 +266,8 @@ public class Book : MonoBehaviour
 
     void OnBookOpenComplete()
     {
-        _openingCollider.enabled = false;
+        if (_openingCollider != null)
+            _openingCollider.enabled = false;
 
         if (OnBookOpened != null)
             OnBookOpened(this);
@@ -333,10 +334,10 @@ public class Book : MonoBehaviour
 
     void ClosingMove()
     {
-        if (centerBookWhenClosed)
-            iTween.MoveTo(gameObject, iTween.Hash("x", -bookWidth / 2, "time", 1.0f, "islocal", true, "ignoretimescale", true, "oncomplete", "OnBookCloseComplete", "easetype", iTween.EaseType.easeInOutQuad));
+        iTween.MoveTo(gameObject, iTween.Hash("x", centerBookWhenClosed ? -bookWidth / 2 : transform.localPosition.x, "time", 1.0f, "islocal", true, "ignoretimescale", true, "oncomplete", "OnBookCloseComplete", "easetype", iTween.EaseType.easeInOutQuad));
 
-        _openingCollider.enabled = true;
+        if (_openingCollider != null)
+            _openingCollider.enabled = true;
         FingerGestures.OnSwipe -= OnSwipe;
         _openedBook = null;
 

@@ -38,6 +38,7 @@ public class CloseBookButton : MonoBehaviour {
 	{
         GoToContentButton.OnGoToContent -= HandleGoToContentButtonOnGoToContent;
         OpenGUIButton.OnGoToContent -= HandleOpenGUIButtonOnGoToContent;
+        Book.OnBookClosed -= HandleBookOnBookClosed;
 	}
 
     void HandleGoToContentButtonOnGoToContent (string chapter, int collected)
@@ -66,8 +67,8 @@ public class CloseBookButton : MonoBehaviour {
         }
         resumeMode = true;
 
-        // Adds a handler on every call, yet each close removes only one, so repeated calls can
-        // leave extra ones.
+        // Removed before it is added, so repeated calls leave one handler for the next close.
+        Book.OnBookClosed -= HandleBookOnBookClosed;
         Book.OnBookClosed += HandleBookOnBookClosed;
     }
 
@@ -89,7 +90,8 @@ public class CloseBookButton : MonoBehaviour {
     {
         if (resumeMode)
         {
-            // Subscribes once more before closing, so the close unpauses the game.
+            // Subscribes anew before closing, so the close unpauses the game once.
+            Book.OnBookClosed -= HandleBookOnBookClosed;
             Book.OnBookClosed += HandleBookOnBookClosed;
             Book.openedBook.Close(true);
         }

@@ -359,6 +359,37 @@ public class BookMenuTests
 	}
 
 	[Fact]
+	public void ValleyLabelWokenBeforeItsBookStillScrollsOnItsPage()
+	{
+		Host.Boot();
+		try
+		{
+			MyDraggablePanel shelf = Shelf();
+			Book book = AddBook(shelf, "VALLEY", 0f, 4);
+			// The story page hangs under an object that wakes before the shelf and so before the book.
+			GameObject early = new GameObject("Early");
+			early.SetActive(false);
+			book.pages[2].transform.parent = early.transform;
+			GameObject go = Child(book.pages[2].leftSide.gameObject, "Story");
+			go.AddComponent<AutoDragLabel>().page = 2;
+			UILabel text = go.GetComponent<UILabel>();
+			text.text = "a" + new string('\n', 19);
+			text.labelHeight = 5f;
+			go.transform.localScale = new Vector3(10f, 10f, 1f);
+			early.SetActive(true);
+			Activate(shelf.gameObject);
+			Engine.Step();
+
+			book.GoToPage(2);
+			Play(150);
+			Assert.Equal(2, book.currentIndex);
+			Assert.True(text.dragOffset > 1f);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { Reboot(); }
+	}
+
+	[Fact]
 	public void ChapterTextsFollowTheirBookAndLettersShowWhenSavedForItOrCaughtInThisRun()
 	{
 		Host.Boot();
@@ -436,6 +467,68 @@ public class BookMenuTests
 			Play(200);
 			Assert.Equal(GameState.InGame, GameStateManager.Instance.CurrentState);
 			Assert.Equal(camera.positionOnPause, camera.transform.localPosition);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { Reboot(); }
+	}
+
+	[Theory]
+	[InlineData(false, true)]
+	[InlineData(true, false)]
+	public void BooksLeftInPlaceOrWithoutOpenerStillOpenAndCloseInFull(bool centred, bool opener)
+	{
+		Host.Boot();
+		try
+		{
+			MyDraggablePanel shelf = Shelf();
+			Book valley = AddBook(shelf, "VALLEY", 0f, 3);
+			Book gothic = AddBook(shelf, "01_GOTHIC", 500f, 3);
+			foreach (Book b in new[] { valley, gothic })
+			{
+				b.centerBookWhenClosed = centred;
+				b._generateBookOpener = opener;
+			}
+			Activate(shelf.gameObject);
+			Engine.Step();
+			var events = new List<string>();
+			Book.OnBookOpened += book => events.Add("opened " + book._chapter.chapter);
+			Book.OnBookClosed += book => events.Add("closed " + book._chapter.chapter);
+
+			valley.Open();
+			Play(150);
+			Assert.True(valley.pages[2].gameObject.activeSelf);
+			Assert.False(valley._chapter.draggablePanelBase.enabled);
+			valley.Close();
+			Play(150);
+
+			Assert.Equal(new[] { "opened VALLEY", "closed VALLEY" }, events);
+			Assert.False(valley.pages[2].gameObject.activeSelf);
+			Assert.True(valley._chapter.draggablePanelBase.enabled);
+			Assert.Equal(centred ? -100f : 0f, valley.transform.localPosition.x, 2);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { Reboot(); }
+	}
+
+	[Fact]
+	public void ResumeButtonDestroyedBeforeTheBookClosesLeavesTheGamePaused()
+	{
+		Host.Boot();
+		try
+		{
+			Book book = OpenBook("01_GOTHIC", 3, 1);
+			CloseBookButton close = Host.Make<CloseBookButton>("Close", false);
+			close._chapter = book._chapter;
+			close.sprite = close.gameObject.AddComponent<UISprite>();
+			close.gameObject.SetActive(true);
+			close.SwitchToResume();
+			Object.Destroy(close.gameObject);
+			Pause();
+
+			book.Close();
+			Play(150);
+			Assert.Null(Book.openedBook);
+			Assert.Equal(GameState.Pause, GameStateManager.Instance.CurrentState);
 			Assert.Empty(Engine.exceptions);
 		}
 		finally { Reboot(); }
