@@ -59,10 +59,11 @@ public class ConfirmationPopup : MonoBehaviour {
 			return Response.AlreadyInUse;
 		
 		// Activating briefly is the only way to learn whether a parent is inactive; if one is, the
-		// popup stays active, so later requests return AlreadyInUse.
+		// popup is switched off again, so later requests can still use it.
 		instance.gameObject.SetActive(true);
 		if (!instance.gameObject.activeInHierarchy)
 		{
+			instance.gameObject.SetActive(false);
 			return Response.InactiveInHierarchy;
 		}
 		
@@ -145,9 +146,9 @@ public class ConfirmationPopup : MonoBehaviour {
 	
 	void Update ()
 	{
-		// Left moves the highlight to Cancel and right moves it back to OK; each press only acts
-		// from the opposite position.
-		if (MenuInputManager.Instance._leftButtonDown && pos == 0)
+		// Left moves the highlight to Cancel, when it is shown, and right moves it back to OK; each
+		// press only acts from the opposite position.
+		if (MenuInputManager.Instance._leftButtonDown && pos == 0 && cancel.gameObject.activeSelf)
 		{
 			pos = 1;
 			ok.SendMessage("OnHover", false, SendMessageOptions.DontRequireReceiver);

@@ -19,6 +19,7 @@ public class InterfaceDisableOnShortcuts : MonoBehaviour
         GameStateManager.OnPause -= HandleGameStateManagerOnPause;
         PlayLevelButton.OnChapterChangeAsked -= HandlePlayLevelButtonOnChapterChangeAsked;
         SocialMenuKeyboard.OnCenter -= HandeSocialOnCenter;
+        Book.OnBookClosed -= HandleBookOnBookClosed;
     }
 
     /// <summary>
@@ -40,6 +41,7 @@ public class InterfaceDisableOnShortcuts : MonoBehaviour
         else
         {
             _gameObject.SetActive(false);
+            Book.OnBookClosed -= HandleBookOnBookClosed;
             Book.OnBookClosed += HandleBookOnBookClosed;
         }
     }

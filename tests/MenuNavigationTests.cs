@@ -167,6 +167,21 @@ public class MenuNavigationTests
 	}
 
 	[Fact]
+	public void OneButtonPopupKeepsItsOnlyButtonHighlightedSoValidateConfirms()
+	{
+		Paused();
+		ConfirmationPopup popup = ConfirmationPopup.instance;
+		string answer = null;
+		ConfirmationPopup.AskConfirmation("FIRST", "FIRST", delegate { answer = "ok"; }, delegate { answer = "cancel"; }, true);
+
+		Key("Left");
+		Validate();
+		Assert.Equal("ok", answer);
+		Assert.False(popup.gameObject.activeSelf);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
 	public void EndScreenFollowsTheGameplayEdges()
 	{
 		Host.Boot();

@@ -199,6 +199,26 @@ public class PauseTests
 		Assert.Empty(Engine.exceptions);
 	}
 
+	[Fact]
+	public void InterfaceDestroyedWhileAPauseHidesItIsLeftAloneWhenABookCloses()
+	{
+		Level("00_ORIGINS");
+		GameObject ui = PauseScene.Root("Interface");
+		ui.AddComponent<InterfaceDisableOnShortcuts>();
+		ui.SetActive(true);
+		GameStateManager.Instance.PauseGame(PauseAccessType.ChangeControl);
+		Assert.False(ui.activeSelf);
+		Object.Destroy(ui);
+		Engine.Step(1);
+
+		_book.Open();
+		Engine.Step(70);
+		_book.Close();
+		Engine.Step(70);
+		Assert.False(ui.activeSelf);
+		Assert.Empty(Engine.exceptions);
+	}
+
 	static AGp_Bus MenuBus()
 	{
 		return AG_AudioEngineSingleton.GetInstance().mixer.GetBus("menu_bus");
@@ -267,6 +287,25 @@ public class PauseTests
 		popup.cancel.SendMessage("OnClick");
 		Assert.Equal(new[] { "first ok", "second cancel" }, answers);
 		Assert.False(popup.gameObject.activeSelf);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void PopupAskedWhileItsMenuIsHiddenRefusesThatQuestionOnlyAndAnswersTheNext()
+	{
+		Host.Boot();
+		GameObject menu = new GameObject("Menu");
+		ConfirmationPopup popup = Popup();
+		popup.transform.parent = menu.transform;
+		menu.SetActive(false);
+		List<string> answers = new List<string>();
+		Assert.Equal(ConfirmationPopup.Response.InactiveInHierarchy, ConfirmationPopup.AskConfirmation("FIRST", "FIRST", delegate { answers.Add("first ok"); }));
+
+		menu.SetActive(true);
+		Assert.False(popup.gameObject.activeSelf);
+		Assert.Equal(ConfirmationPopup.Response.Done, ConfirmationPopup.AskConfirmation("SECOND", "SECOND", delegate { answers.Add("second ok"); }));
+		popup.ok.SendMessage("OnClick");
+		Assert.Equal(new[] { "second ok" }, answers);
 		Assert.Empty(Engine.exceptions);
 	}
 }
