@@ -41,8 +41,12 @@ public class PlatformDependantActiveState : MonoBehaviour {
             } else {
                 platform = Platform.MAC;
             }
+        } else if (platf == RuntimePlatform.IPhonePlayer) {
+            platform = Platform.iOS;
+        } else if (platf == RuntimePlatform.Android) {
+            platform = Platform.Android;
         } else {
-            // Every other runtime, mobile included, is treated as TestEditor.
+            // Every other runtime is treated as TestEditor.
             platform = Platform.TestEditor;
         }
 

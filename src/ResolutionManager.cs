@@ -27,7 +27,7 @@ public class ResolutionManager : MonoBehaviour
         }
 
         // On affecte les résolutions aux items qui en ont besoin
-        for (int i = 0; i < resolutions.Length; i++)
+        for (int i = 0; i < resolutions.Length && i < _items.Length; i++)
         {
             UIResolution res = _items[i].GetComponentInChildren<UIResolution>();
             res.resolution = resolutions[i];
@@ -65,7 +65,7 @@ public class ResolutionManager : MonoBehaviour
 
         if (MenuInputManager.Instance._downButtonDown)
         {
-            if (_currentIndex < Screen.resolutions.Length - 1)
+            if (_currentIndex < Screen.resolutions.Length - 1 && _currentIndex < _items.Length - 1)
             {
                 _items[_currentIndex + 1].SendMessage("OnHover", true, SendMessageOptions.DontRequireReceiver);
             }
@@ -82,7 +82,7 @@ public class ResolutionManager : MonoBehaviour
         if (state)
         {
             // Dims every item except the sender; hidden widgets with alpha 0 stay hidden.
-            for (int i = 0; i < Screen.resolutions.Length; i++)
+            for (int i = 0; i < Screen.resolutions.Length && i < _items.Length; i++)
             {
                 Transform item = _items[i].transform;
                 float a = _notHoverAlpha;

@@ -124,6 +124,69 @@ public class SettingsTests
 		Assert.False(mediumOnly.activeSelf);
 	}
 
+	[Fact]
+	public void ResolutionMenuWithFewerItemsThanSizesOffersTheFirstOnesAndKeysStopAtItsLastItem()
+	{
+		Host.Boot();
+		PausableScene();
+		Host.Make<MenuInputManager>("MenuInput");
+		try
+		{
+			GameObject menu = Inactive("Resolutions");
+			ResolutionManager manager = menu.AddComponent<ResolutionManager>();
+			manager._items = new GameObject[3];
+			for (int i = 0; i < 3; i++)
+			{
+				UIResolution size = Part<UIResolution>(menu, "Size" + i);
+				Part<UILabel>(size.gameObject, "Label");
+				size.gameObject.AddComponent<UIEventListener>();
+				manager._items[i] = size.gameObject;
+			}
+			menu.SetActive(true);
+			Engine.Step();
+			GameStateManager.Instance.PauseGame();
+			Assert.Equal("1366 x 768", manager._items[2].GetComponentInChildren<UILabel>().text);
+
+			for (int i = 0; i < 3; i++)
+			{
+				Input.SetAxis("Vertical", -1f);
+				Engine.Step(2);
+				Input.SetAxis("Vertical", 0f);
+				Engine.Step(2);
+			}
+			Assert.Equal(new[] { 0.55f, 0.55f, 1f }, Array.ConvertAll(manager._items, item => item.GetComponentInChildren<UIWidget>().alpha));
+			Input.SetButton("Validate", true);
+			Engine.Step();
+			Assert.Equal(1366, Screen.width);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally
+		{
+			Input.SetButton("Validate", false);
+			Screen.SetResolution(1280, 720, false);
+		}
+	}
+
+	[Theory]
+	[InlineData(RuntimePlatform.IPhonePlayer, PlatformDependantActiveState.Platform.iOS)]
+	[InlineData(RuntimePlatform.Android, PlatformDependantActiveState.Platform.Android)]
+	public void PlatformObjectsShowOnTheMobileDeviceTheyAreMadeFor(RuntimePlatform device, PlatformDependantActiveState.Platform made)
+	{
+		Host.Fresh();
+		Application.platform = device;
+		try
+		{
+			GameObject group = Inactive("Platforms");
+			PlatformDependantActiveState mobile = Part<PlatformDependantActiveState>(group, "Mobile");
+			mobile.availableOnPlatforms = new[] { made };
+			PlatformDependantActiveState pc = Part<PlatformDependantActiveState>(group, "PC");
+			pc.availableOnPlatforms = new[] { PlatformDependantActiveState.Platform.PC };
+			group.SetActive(true);
+			Assert.Equal(new[] { true, false }, new[] { mobile.gameObject.activeSelf, pc.gameObject.activeSelf });
+		}
+		finally { Application.platform = RuntimePlatform.WindowsPlayer; }
+	}
+
 	[Theory]
 	[InlineData(Q.Good, 100f, Q.Medium)]
 	[InlineData(Q.Medium, 100f, Q.Fast)]
