@@ -35,8 +35,8 @@ public class AG_AudioClipPool:MonoBehaviour
 			{
 				if(clip!=null)
 				{
-					// Two clips with the same name make Add throw, aborting the rest of the build.
-					audioclips_dictionary_.Add(clip.name,clip);
+					// A later clip with the same name takes the earlier one's place.
+					audioclips_dictionary_[clip.name] = clip;
 					logClipParser(LogLevel.Verbose,"found clip: " + clip.name);
 				}
 			}

@@ -571,6 +571,10 @@ public class AG_AudioEngine : MonoBehaviour
 
 		Dictionary <string,AGp_AudioEvent > events = audioevent_pool.getAllAudioEvents();
 		string loadedLevelName = Application.loadedLevelName;
+		// The scene is the level name up to its second "_", or the whole name with a single "_".
+		int sceneEnd = loadedLevelName.IndexOf("_",loadedLevelName.IndexOf("_",0)+1);
+		if (sceneEnd == -1)
+			sceneEnd = loadedLevelName.Length;
 		foreach(KeyValuePair<string, AGp_AudioEvent> pairValues in events) {
 			AGp_AudioEvent audio_event = pairValues.Value;
 			
@@ -584,7 +588,7 @@ public class AG_AudioEngine : MonoBehaviour
 						audio_event.audio_clips[clips] = null;
 					}
 				}
-			} else if (audio_event.scene_name.IndexOf(loadedLevelName.Substring( 0,loadedLevelName.IndexOf("_",loadedLevelName.IndexOf("_",0)+1))) == -1 && audio_event.audio_clips[0] != null ) {
+			} else if (audio_event.scene_name.IndexOf(loadedLevelName.Substring( 0,sceneEnd)) == -1 && audio_event.audio_clips[0] != null ) {
 				// Clean up clips from previous scene from another scene but exclude "All_" prefixed event
 				// Free memory by setting pointer to null
 				for (int clips = 0; clips < audio_event.audio_clips_count; ++clips) {

@@ -9,10 +9,11 @@ public class AG_Biquad : MonoBehaviour {
 	public float a1 = -0.9f;
 	public float a2;
 	
-	float x1;
-	float y1;
-	float x2;
-	float y2;
+	// One history per channel, since the channels' samples come interleaved.
+	float[] x1 = new float[0];
+	float[] y1 = new float[0];
+	float[] x2 = new float[0];
+	float[] y2 = new float[0];
 
 	public float sample_rate = 44100.0f;
 
@@ -51,21 +52,28 @@ public class AG_Biquad : MonoBehaviour {
 	
 	
 	public void OnAudioFilterRead(float[] data, int channels) {
+		if( x1.Length != channels) {
+			x1 = new float[channels];
+			y1 = new float[channels];
+			x2 = new float[channels];
+			y2 = new float[channels];
+		}
 		for( int i=0; i < data.Length; ++i) {
 			//calc biquad
+			int c = i % channels;
 			float input = data[i];
-			float output = b0 * input + b1 * x1 + b2 * x2 - a1 * y1 - a2 * y2;
+			float output = b0 * input + b1 * x1[c] + b2 * x2[c] - a1 * y1[c] - a2 * y2[c];
 			
 			// Because denormal number can make unity crash
 			output += kDenorm;
 			output -= kDenorm;
 			
 			// Move data
-			x2 = x1;
-			x1 = input;
+			x2[c] = x1[c];
+			x1[c] = input;
 			
-			y2 = y1;
-			y1 = output;
+			y2[c] = y1[c];
+			y1[c] = output;
 			
 			data[i] = output;
 		}

@@ -109,17 +109,17 @@ public class AudioManager
 			}
 		}
 
-		// The name passed in selects a group of buses, which need not include that bus;
+		// The name passed in selects the group of buses holding that bus, music or sound;
 		// vehicle_bus and unknown names set nothing.
 		switch (busName)
 		{
-			case BUS_AMBIANCE_LEVEL:
-			case BUS_MENU_LEVEL:
+			case BUS_MUSIC_MENU_LEVEL:
 			case BUS_MUSIC_INGAME_LEVEL:
 				AG_AudioEngineSingleton.GetInstance().setBusVolume(BUS_MUSIC_INGAME_LEVEL, gainType, _smoothTime, volFactor);
 				AG_AudioEngineSingleton.GetInstance().setBusVolume(BUS_MUSIC_MENU_LEVEL, gainType, _smoothTime, volFactor);
 				break;
-			case BUS_MUSIC_MENU_LEVEL:
+			case BUS_AMBIANCE_LEVEL:
+			case BUS_MENU_LEVEL:
 			case BUS_SFX3D_LEVEL:
 				AG_AudioEngineSingleton.GetInstance().setBusVolume(BUS_MENU_LEVEL, gainType, _smoothTime, volFactor);
 				AG_AudioEngineSingleton.GetInstance().setBusVolume(BUS_AMBIANCE_LEVEL, gainType, _smoothTime, volFactor);

@@ -29,6 +29,18 @@ public class AudioFilterTests
 	}
 
 	[Fact]
+	public void LowPassFiltersEachChannelOfAStereoBufferOnItsOwn()
+	{
+		Host.Fresh();
+		AG_Biquad filter = Host.Make<AG_Biquad>("filter");
+		filter.Calculate_Coefficient_LowPass(1f, 1000f, 0.707f);
+		// A steady left channel beside a silent right one.
+		float[] stereo = Read(filter, 2, Enumerable.Range(0, 4000).Select(i => i % 2 == 0 ? 1f : 0f).ToArray());
+		Assert.Equal(1f, stereo[3998], 3);
+		Assert.Equal(0f, stereo[3999], 3);
+	}
+
+	[Fact]
 	public void NoiseIsEvenlySpreadDiffersBetweenInstancesAndCarriesOnAcrossBuffers()
 	{
 		Host.Fresh();

@@ -124,6 +124,21 @@ public class AudioTests
 	}
 
 	[Theory]
+	[InlineData("ambiance_bus", "sfx3D_bus", "music_ingame_bus")]
+	[InlineData("menu_bus", "ambiance_bus", "music_menu_bus")]
+	[InlineData("music_menu_bus", "music_ingame_bus", "menu_bus")]
+	public void AVolumeFactorForABusSetsTheGroupHoldingIt(string bus, string sameGroup, string otherGroup)
+	{
+		Host.Fresh();
+		AG_Mixer mixer = Audio(0f, new AGp_AudioEvent[0]).getMixer();
+		AudioManager.instance.SetBusVolumeFactorRelative(bus, AGp_Bus.GainType.FXGain, 0f, 0.5f);
+		Engine.Step(2);
+		Assert.Equal(0.5f, mixer.GetBus(bus).get_global_gain(), 4);
+		Assert.Equal(0.5f, mixer.GetBus(sameGroup).get_global_gain(), 4);
+		Assert.Equal(1f, mixer.GetBus(otherGroup).get_global_gain(), 4);
+	}
+
+	[Theory]
 	[InlineData("01_Forest_Part1", 0.3f)]
 	[InlineData("07_TIMES_Part1", 0.15f)]
 	public void PauseLowersTheInGameBusesInRealTimeAndUnpauseRestoresThem(string level, float music)
@@ -249,6 +264,36 @@ public class AudioTests
 		Engine.Step(1);
 		Assert.Null(wind.audio_clips[0]);
 		Assert.Equal("horn", horn.audio_clips[0].name);
+		Assert.Equal("click", click.audio_clips[0].name);
+	}
+
+	[Fact]
+	public void AClipListedTwiceInAPoolStillLinksEveryEvent()
+	{
+		Host.Fresh();
+		AGp_AudioEvent step = Ev("step");
+		step.audio_clips_names[1] = "step";
+		AG_AudioEngine engine = Audio(5f, new[] { step, Ev("click") });
+		Source<AG_Source>("click", s => s.play_on_start = true);
+		Engine.Step(2);
+
+		Assert.True(Playing(engine, "click").isPlaying);
+		Assert.Equal("step", step.audio_clips[1].name);
+	}
+
+	[Fact]
+	public void AnEngineStartedInALevelNamedWithOneUnderscoreFreesTheClipsOfOtherScenes()
+	{
+		Host.Fresh();
+		Application.LoadLevel("07_TIMES");
+		Engine.Step(1);
+		AGp_AudioEvent click = Ev("click"), bell = Ev("bell");
+		bell.scene_name = "01_Forest";
+		bell.audio_clips_names[0] = "click";
+		Audio(5f, new[] { click, bell });
+
+		Assert.Empty(Engine.exceptions);
+		Assert.Null(bell.audio_clips[0]);
 		Assert.Equal("click", click.audio_clips[0].name);
 	}
 
@@ -392,6 +437,71 @@ public class AudioTests
 			Assert.Equal(new[] { 1, 1, 1, 1, 0, 1, 1, 1, 1, 1, 1, 0, 1, 1, 1, 2, 1 }, Array.ConvertAll(events, Plays));
 			Assert.True(impact == null);
 			Assert.Empty(Engine.exceptions);
+		}
+		finally
+		{
+			StaticCollecter.Clear();
+			Social.Active = social;
+		}
+	}
+
+	// Sources told by the game's events: turned off and on again, each still plays once a trigger.
+	[Fact]
+	public void SourcesToldByTheGamesEventsPlayOncePerTriggerAfterBeingTurnedOffAndOn()
+	{
+		Host.Fresh();
+		UnityEngine.SocialPlatforms.ISocialPlatform social = Social.Active;
+		try
+		{
+			string[] events = { "letter", "achievement", "type_start", "slot", "shoot" };
+			Audio(5f, Evs(events));
+			ProgressiveText text = Host.Make<ProgressiveText>("text", false);
+			text.GetComponent<TextMesh>().text = "ab";
+			text.hideBefore = false;
+			text.gameObject.SetActive(true);
+			BoxCollider stop = Host.Make<BoxCollider>("stop", false);
+			stop.gameObject.AddComponent<TriggerOneStateOnEnter>();
+			stop.gameObject.SetActive(true);
+			GameObject strip = new GameObject("strip");
+			strip.SetActive(false);
+			strip.AddComponent<MeshRenderer>().material = new Material((Shader)null);
+			Defilement slot = strip.AddComponent<Defilement>();
+			slot.triggerStop = stop.GetComponent<TriggerTR>();
+			slot.indexSucceed = 99;
+			slot.timeStop = 0.2f;
+			strip.SetActive(true);
+			AG_Source[] sources =
+			{
+				Source<AG_Source_Collectible>(null, s => s.alphabetEvent = "letter"),
+				Source<AG_Source_Achievements>(null, s => s.acheivementEvent = "achievement"),
+				Source<NewBehaviourScript>(null, s => s.startEvent = "type_start"),
+				Source<AG_Source_Defileur>("slot", s => s.defileur = slot),
+				Source<AG_Source_GunManager>(null, s => s.shootEvent = "shoot"),
+			};
+			Host.Make<Camera>("camera").tag = "MainCamera";
+			Engine.Step(1);
+			foreach (AG_Source source in sources)
+			{
+				source.gameObject.SetActive(false);
+				source.gameObject.SetActive(true);
+			}
+
+			GunManager gun = Host.Make<GunManager>("gun", false);
+			gun._aim = new GameObject("aim");
+			iTweenEvent toShoot = (gun._aimCenter = new GameObject("aim center")).AddComponent<iTweenEvent>();
+			toShoot.tweenName = "ToShoot";
+			toShoot.playAutomatically = false;
+			gun._bulletHole = new GameObject("bullet hole");
+			gun._timeToReload = gun._timeToFocus = gun._timeToShoot = 0.1f;
+			gun.gameObject.SetActive(true);
+			BoxCollider vehicle = Host.Make<BoxCollider>("vehicle");
+			vehicle.gameObject.layer = LayerMask.NameToLayer("Vehicle");
+			Host.Make<Collectible>("letter").SendMessage("OnTriggerEnter", vehicle);
+			SocialManager.instance.UnlockAchievement("first");
+			text.Play();
+			stop.SendMessage("OnTriggerEnter", vehicle);
+			Engine.Step(25);
+			Assert.Equal(new[] { 1, 1, 1, 1, 1 }, Array.ConvertAll(events, Plays));
 		}
 		finally
 		{
