@@ -14,13 +14,13 @@ public class AG_Source_Achievements : AG_Source {
 	{
 		base.OnEnable();
 
-        // Subscribes on each enable but unsubscribes only on destroy.
+        // Subscribes on each enable and unsubscribes on each disable.
         SocialManager.instance.AchivementUnlocked += achievementUnlocked;
 	}
 
-    public override void OnDestroy()
+    public override void OnDisable()
     {
-        base.OnDestroy();
+        base.OnDisable();
 
         SocialManager.instance.AchivementUnlocked -= achievementUnlocked;
     }

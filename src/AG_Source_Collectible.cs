@@ -13,13 +13,13 @@ public class AG_Source_Collectible : AG_Source
     {
         base.OnEnable();
 
-        // Subscribes on each enable but unsubscribes only on destroy.
+        // Subscribes on each enable and unsubscribes on each disable.
         Collectible.Catch += collectibleCatched;
     }
 
-    public override void OnDestroy()
+    public override void OnDisable()
     {
-        base.OnDestroy();
+        base.OnDisable();
 
         Collectible.Catch -= collectibleCatched;
     }

@@ -23,9 +23,9 @@ public class AG_Source_Defileur : AG_Source
         defileur.listenersOff += onDefile;
     }
 
-    public override void OnDestroy()
+    public override void OnDisable()
     {
-        base.OnDestroy();
+        base.OnDisable();
 
         defileur.listenersOff -= onDefile;
     }

@@ -21,13 +21,13 @@ public class AG_Source_GunManager : AG_Source
     {
         base.OnEnable();
 
-        // Subscribes on each enable but unsubscribes only on destroy.
+        // Subscribes on each enable and unsubscribes on each disable.
         GunManager.OnShoot += onShoot;
     }
 
-    public override void OnDestroy()
+    public override void OnDisable()
     {
-        base.OnDestroy();
+        base.OnDisable();
 
         GunManager.OnShoot -= onShoot;
     }

@@ -24,14 +24,14 @@ public class NewBehaviourScript : AG_Source {
     {
         base.OnEnable();
 
-        // Subscribes on each enable but unsubscribes only on destroy.
+        // Subscribes on each enable and unsubscribes on each disable.
         ProgressiveText.OnStart += onStart;
         ProgressiveText.OnStop += onStop;
     }
 
-    public override void OnDestroy()
+    public override void OnDisable()
     {
-        base.OnDestroy();
+        base.OnDisable();
 
         ProgressiveText.OnStart -= onStart;
         ProgressiveText.OnStop -= onStop;
