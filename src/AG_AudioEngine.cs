@@ -178,13 +178,13 @@ public class AG_AudioEngine : MonoBehaviour
 		
 	public void play_source( AG_Source ag_source, ulong delay, bool followOriginalSource ) {
 		
-		// Debug purpose only
-		logTraceEvent( AG_AudioEngine.LogLevel.Verbose , "Default Event Trigged <" + ag_source.default_event + "> from source <" + ag_source.name + ">" );
-
 		if( ag_source == null ) {
-			logTraceEvent(AG_AudioEngine.LogLevel.Error, "AG Source null for: " + ag_source.default_event );
+			logTraceEvent(AG_AudioEngine.LogLevel.Error, "AG Source null" );
 			return;
 		}
+
+		// Debug purpose only
+		logTraceEvent( AG_AudioEngine.LogLevel.Verbose , "Default Event Trigged <" + ag_source.default_event + "> from source <" + ag_source.name + ">" );
 			
 		play_event_source( ag_source.default_event , ag_source, delay, followOriginalSource );
 	}

@@ -162,14 +162,18 @@ public class AGp_PlayingSourcePool  {
   public void setAllPitches(float pitchValue){
                 
     foreach (AGp_PlayingSource playing_source in playing_sources_list) {
-      playing_source.audiosource.pitch = pitchValue;
+      if (playing_source.audiosource != null) {
+        playing_source.audiosource.pitch = pitchValue;
+      }
     } 
   }
 
   public void setGlobalPitch(float pitchValue){
                      
     foreach (AGp_PlayingSource playing_source in playing_sources_list) {        
-      playing_source.audiosource.pitch = pitchValue;
+      if (playing_source.audiosource != null) {
+        playing_source.audiosource.pitch = pitchValue;
+      }
     } 
   }
   
