@@ -100,17 +100,18 @@ public class GameStream : MonoBehaviour
 		else
 		{
 			// Only one bundle download is kept at a time: any other in-flight request is disposed
-			// before the new one starts.
+			// and dropped from the map before the new one starts.
 			if(_loadingBundle.Count > 0)
 			{
 				foreach(KeyValuePair<string, WWW> kvp in _loadingBundle)
 				{
 					kvp.Value.Dispose();
 				}
+				_loadingBundle.Clear();
 			}
 
-			// Keeps StoryLoader from starting the next bundle until this one finishes; it is set
-			// back to true only on success.
+			// Keeps StoryLoader from starting the next bundle until this one finishes, whether it
+			// loads or fails.
 			_readyToLoad = false;
 			WWW request = WWW.LoadFromCacheOrDownload("./" + name + ".unity3d", 0);
 
@@ -118,9 +119,9 @@ public class GameStream : MonoBehaviour
 
 			yield return request;
 
-			// Cleared after completion so the next LoadBundle call does not treat this name as
-			// still downloading.
-			_loadingBundle.Clear();
+			// Removed after completion so the next LoadBundle call does not treat this name as
+			// still downloading; a newer download that replaced this one keeps its entry.
+			_loadingBundle.Remove(name);
 
 			if(string.IsNullOrEmpty(request.error))
 			{
@@ -139,6 +140,8 @@ public class GameStream : MonoBehaviour
 				{
 					callback(name, false);
 				}
+				// StoryLoader goes on unless a newer download replaced this one.
+				_readyToLoad = _loadingBundle.Count == 0;
 			}
 		}
 	}

@@ -239,10 +239,7 @@ public class LevelsManager : MonoBehaviour
             // just in case next level doesn't exist, don't try to load it
             if (currentIndex >= 0 && currentIndex < _currentChapter._levelsList.Count - 1)
             {
-                StartCoroutine(LoadLevel(_currentChapter._levelsList[currentIndex + 1]._name));
-
-				_lastLevel = _currentLevel;
-                _currentLevel = _currentChapter._levelsList[currentIndex + 1];
+                LoadLevel(currentChapterIndex, currentIndex + 1);
             }
             else
             {

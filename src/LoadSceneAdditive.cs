@@ -106,6 +106,11 @@ public class LoadSceneAdditive : MonoBehaviour
 
         if (!string.IsNullOrEmpty(nameGameObject))
         {
+            // A load of the same scene started by another instance is waited for.
+            while (_loadingInProgress.Contains(nameGameObject))
+            {
+                yield return null;
+            }
             loadedObject = GameObject.Find(nameGameObject);
             yield return null;
         }

@@ -124,6 +124,28 @@ public class LevelProgressionTests
 		Assert.Empty(Engine.exceptions);
 	}
 
+	// The next level of a chapter starts as any other level does: it is told to the listeners and
+	// the chapter it leaves is the last one.
+	[Fact]
+	public void NextLevelOfAChapterIsToldAsALevelStart()
+	{
+		Host.Boot();
+		LevelsManager levels = LevelsManager.Instance;
+		levels.LoadLevel("01_GOTHIC", 0);
+		Engine.Step(30);
+		List<string> said = new List<string>();
+		levels.LevelStart += (chapter, level) => said.Add(chapter + "/" + level);
+
+		levels.LoadNextLevel();
+		StepUntil(() => Application.loadedLevelName == "01_GOTHIC_2_PUZZLE1");
+
+		Assert.Equal(new[] { "01_GOTHIC/01_GOTHIC_2_PUZZLE1" }, said);
+		Assert.Equal("01_GOTHIC_2_PUZZLE1", levels.CurrentLevel._name);
+		Assert.Equal("01_GOTHIC_1_TAB1", levels.LastLevel._name);
+		Assert.Same(levels.CurrentChapter, levels.LastChapter);
+		Assert.Empty(Engine.exceptions);
+	}
+
 	// 02_GARAMOND needs two completed chapters: its trigger fires when a new completion makes the
 	// count exactly two, not before nor after.
 	[Theory]
@@ -314,6 +336,26 @@ public class LevelProgressionTests
 
 		Assert.Equal(1, built);
 		Assert.Equal("HUD_ROOT", first.LoadedObject.name);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	// A loader whose scene is still being loaded by another finds the object once that load is done.
+	[Fact]
+	public void AdditiveSceneLoadedByAnotherLoaderIsFoundByBoth()
+	{
+		Host.Boot();
+		Engine.sceneBuilder = name => new GameObject("HUD_ROOT");
+		LoadSceneAdditive first = Make<LoadSceneAdditive>("HUD", false);
+		first.name = "HUD";
+		first.nameGameObject = "HUD_ROOT";
+		first._loadAsync = true;
+		LoadSceneAdditive second = ((GameObject)UnityEngine.Object.Instantiate(first.gameObject)).GetComponent<LoadSceneAdditive>();
+		first.gameObject.SetActive(true);
+		second.gameObject.SetActive(true);
+		Engine.Step(5);
+
+		Assert.Same(first.LoadedObject, second.LoadedObject);
+		Assert.Equal("HUD_ROOT", second.LoadedObject.name);
 		Assert.Empty(Engine.exceptions);
 	}
 

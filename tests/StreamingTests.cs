@@ -11,6 +11,7 @@ public class StreamingTests
 		"</_bundles><_atlasTextures /></GameStreamData>";
 	const string Valley = "<item><key><string>Common</string></key><value><ArrayOfString><string>Scenes/Levels/Valley.unity</string></ArrayOfString></value></item>";
 	const string Origins = "<item><key><string>Origins</string></key><value><ArrayOfString><string>Scenes/Levels/00_ORIGINS_1_TAB1.unity</string></ArrayOfString></value></item>";
+	const string Garamond = "<item><key><string>Garamond</string></key><value><ArrayOfString><string>Scenes/Levels/02_GARAMOND_1_TAB1.unity</string></ArrayOfString></value></item>";
 	const string Gothic = "<item><key><string>Gothic</string></key><value><ArrayOfString><string>Scenes/Levels/01_GOTHIC_1_TAB1.unity</string></ArrayOfString></value></item>";
 
 	[Fact]
@@ -98,6 +99,58 @@ public class StreamingTests
 		finally
 		{
 			GameStream.RequierementIsReady -= onReady;
+			Directory.SetCurrentDirectory(folder);
+		}
+	}
+
+	// A chapter's bundle asked for by the loading screen while the background loader fetches
+	// another is fetched once, and the background loader still goes on to the last bundle.
+	[Fact]
+	public void SceneBundleAskedDuringAnotherDownloadLeavesTheRestStreaming()
+	{
+		string folder = Directory.GetCurrentDirectory();
+		try
+		{
+			string streamed = Streamed("Common.unity3d", "Origins.unity3d", "Gothic.unity3d", "Garamond.unity3d");
+			File.WriteAllText(Path.Combine(streamed, "GameStreamData.xml"), Manifest.Replace("</_bundles>", Garamond + "</_bundles>"));
+			Directory.SetCurrentDirectory(streamed);
+			Host.Boot();
+			LevelsManager.Instance.LoadChapter("01_GOTHIC");
+			StepUntil(() => Application.loadedLevelName == "01_GOTHIC_1_TAB1");
+			StepUntil(() => GameStream.Instance.IsLoadedScene("02_GARAMOND_1_TAB1"));
+
+			Assert.Equal("01_GOTHIC_1_TAB1", Application.loadedLevelName);
+			Assert.True(GameStream.Instance.IsLoadedScene("02_GARAMOND_1_TAB1"));
+			Assert.Empty(Engine.exceptions);
+		}
+		finally
+		{
+			Directory.SetCurrentDirectory(folder);
+		}
+	}
+
+	// A needed bundle whose download fails (it is not there yet) is asked for again, so the
+	// needed bundles get ready once it can be had.
+	[Fact]
+	public void AFailedBundleDownloadIsTriedAgain()
+	{
+		string folder = Directory.GetCurrentDirectory();
+		try
+		{
+			string streamed = Streamed("Origins.unity3d", "Gothic.unity3d");
+			Directory.SetCurrentDirectory(streamed);
+			Host.Boot();
+			Engine.Step(10);
+			Assert.False(GameStream.Instance.RequierementReady);
+			File.WriteAllText(Path.Combine(streamed, "Common.unity3d"), "");
+			StepUntil(() => GameStream.Instance.IsLoadedScene("01_GOTHIC_1_TAB1"));
+
+			Assert.True(GameStream.Instance.RequierementReady);
+			Assert.True(GameStream.Instance.IsLoadedScene("01_GOTHIC_1_TAB1"));
+			Assert.Empty(Engine.exceptions);
+		}
+		finally
+		{
 			Directory.SetCurrentDirectory(folder);
 		}
 	}
