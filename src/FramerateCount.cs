@@ -80,9 +80,10 @@ public class FramerateCount : MonoBehaviour {
 
 	public void ResetRec()
 	{
-		// Does not touch _record, so an active run keeps counting from its old _timeStart.
+		// Does not touch _record, so an active run keeps counting from now.
 		_count = 0;
 		_timeRecorded = 0;
+		_timeStart = Time.realtimeSinceStartup;
 	}
 
 	public float GetFramerate()

@@ -12,9 +12,9 @@ public class GameStateManager : MonoBehaviour{
 
 	GameState currentState;
 	/// <summary>
-	/// Built in the field initializer at the screen size of that moment, not resized later.
+	/// Built in Awake at the screen size of that moment, not resized later.
 	/// </summary>
-	RenderTexture renderTexture = new RenderTexture(Screen.width, Screen.height, 0);
+	RenderTexture renderTexture;
 
 	#region accessors
 	public GameState CurrentState{
@@ -46,10 +46,17 @@ public class GameStateManager : MonoBehaviour{
 	#endregion
 
 	#region built-in Messages
+	void Awake()
+	{
+		// Screen is not read while the component is constructed.
+		renderTexture = new RenderTexture(Screen.width, Screen.height, 0);
+	}
+
 	void Start()
     {
-		// The instance getter must have been called first, otherwise instance can be null here.
-		DontDestroyOnLoad (instance);
+		// Through the getter, so a manager placed in the scene finds itself when nothing read
+		// Instance before.
+		DontDestroyOnLoad (Instance);
     }
 
 	void OnApplicationPause()

@@ -27,8 +27,9 @@ public class GameStreamData
                 int lastSlashIndex = path.LastIndexOf('/');
                 string withoutFilePath = path.Remove(0, lastSlashIndex + 1);
                 int lastDotIndex = withoutFilePath.LastIndexOf('.');
-                // With no dot, LastIndexOf gives -1 and Remove throws.
-                withoutFilePath = withoutFilePath.Remove(lastDotIndex, withoutFilePath.Length - lastDotIndex);
+                // With no dot, LastIndexOf gives -1 and the name is kept whole.
+                if (lastDotIndex >= 0)
+                    withoutFilePath = withoutFilePath.Remove(lastDotIndex, withoutFilePath.Length - lastDotIndex);
                 newList.Add(withoutFilePath);
             }
             kvpsToReplace.Add(new KeyValuePair<string, List<string>>(kvp.Key, newList));
@@ -48,7 +49,8 @@ public class GameStreamData
                 int lastSlashIndex = path.LastIndexOf('/');
                 string withoutFilePath = path.Remove(0, lastSlashIndex + 1);
                 int lastDotIndex = withoutFilePath.LastIndexOf('.');
-                withoutFilePath = withoutFilePath.Remove(lastDotIndex, withoutFilePath.Length - lastDotIndex);
+                if (lastDotIndex >= 0)
+                    withoutFilePath = withoutFilePath.Remove(lastDotIndex, withoutFilePath.Length - lastDotIndex);
                 newList.Add(withoutFilePath);
             }
             kvpsToReplace.Add(new KeyValuePair<string, List<string>>(kvp.Key, newList));

@@ -141,7 +141,7 @@ public class InputManager : MonoBehaviour
     void Start()
     {
         // Keeps the manager across scene loads so the mode and button state survive level changes.
-        DontDestroyOnLoad(instance);
+        DontDestroyOnLoad(Instance);
         ModeChanged += Settings.instance.OnInputModeChanged;
 
         // The touch areas: a left and a right button below the top band, which is the reload area.

@@ -19,6 +19,11 @@ public class KeyboardManager : MonoBehaviour
         SocialMenuKeyboard.OnCenter += HandleSocialOnCenter;
     }
 
+    void OnDestroy()
+    {
+        SocialMenuKeyboard.OnCenter -= HandleSocialOnCenter;
+    }
+
     bool _left;
     bool _right;
 

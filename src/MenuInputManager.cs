@@ -62,7 +62,7 @@ public class MenuInputManager : MonoBehaviour
 	void Start()
 	{
 		// Keeps the manager alive across level loads, such as the pause GUI level.
-		DontDestroyOnLoad(instance);
+		DontDestroyOnLoad(Instance);
 	}
 
 	void Update()

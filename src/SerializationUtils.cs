@@ -107,7 +107,7 @@ public class SerializationUtils
 		try
 		{
 			XmlSerializer serializer = new XmlSerializer(typeof(T));
-			byte[] encodedString = Encoding.ASCII.GetBytes(xmlData);
+			byte[] encodedString = Encoding.UTF8.GetBytes(xmlData);
 
 			System.IO.Stream memoryStream = new MemoryStream(encodedString);
 			memoryStream.Seek(0, SeekOrigin.Begin);

@@ -184,6 +184,23 @@ public class GameplayInputTests
 		Assert.True(FingerGestures.Instance.gameObject.activeSelf);
 	}
 
+	// A manager placed in the scene, which nothing has asked for yet, is kept across level loads.
+	[Theory]
+	[InlineData(typeof(InputManager))]
+	[InlineData(typeof(MenuInputManager))]
+	public void AManagerPlacedInTheSceneIsKeptAcrossLevelLoads(System.Type type)
+	{
+		Host.Boot();
+		Component manager = new GameObject("Manager").AddComponent(type);
+		Engine.Step();
+		Application.LoadLevel("Valley");
+		Engine.Step(2);
+
+		Assert.Equal("Valley", Application.loadedLevelName);
+		Assert.True(manager != null);
+		Assert.Empty(Engine.exceptions);
+	}
+
 	static InputManager Started(Mode mode, float padSize = 0f)
 	{
 		Host.Boot();

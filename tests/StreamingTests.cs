@@ -155,6 +155,29 @@ public class StreamingTests
 		}
 	}
 
+	// A scene named with accented letters in the manifest keeps its name, and so its bundle.
+	[Fact]
+	public void ManifestKeepsAccentedSceneNames()
+	{
+		string folder = Directory.GetCurrentDirectory();
+		try
+		{
+			string streamed = Streamed("Common.unity3d", "Origins.unity3d", "Gothic.unity3d");
+			File.WriteAllText(Path.Combine(streamed, "GameStreamData.xml"), Manifest.Replace("Valley.unity", "Vallée.unity"));
+			Directory.SetCurrentDirectory(streamed);
+			Host.Boot();
+			StepUntil(() => GameStream.Instance.RequierementReady);
+
+			Assert.Equal("Common", GameStream.Instance.GetBundle("Vallée"));
+			Assert.True(GameStream.Instance.IsLoadedScene("Vallée"));
+			Assert.Empty(Engine.exceptions);
+		}
+		finally
+		{
+			Directory.SetCurrentDirectory(folder);
+		}
+	}
+
 	// A new folder holding the manifest and the given files.
 	static string Streamed(params string[] files)
 	{
