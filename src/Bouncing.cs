@@ -36,9 +36,9 @@ public class Bouncing : MonoBehaviour
             Vector3 contact = collision.contacts[0].normal;
             Vector3 speed = _rigidBody.velocity;
     
-            // Flips x when the normal is mostly vertical and y otherwise, the reverse of a plain
-            // reflection along the normal.
-            if (Mathf.Abs(contact.x) < Mathf.Abs(contact.y))
+            // Flips y when the normal is mostly vertical and x otherwise, as a reflection along the
+            // normal would.
+            if (Mathf.Abs(contact.x) > Mathf.Abs(contact.y))
             {
                 speed.x = -speed.x;
             }

@@ -44,9 +44,9 @@ public class Builder : MonoBehaviour
 
     public void StopBuilding()
     {
-        // Cancels only the InvokeRepeating path; a running BuildRandom coroutine is not stopped
-        // here.
+        // Cancels the InvokeRepeating path and stops a running BuildRandom coroutine.
         CancelInvoke("Build");
+        StopAllCoroutines();
     }
 
     void Build()

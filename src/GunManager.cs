@@ -92,11 +92,12 @@ public class GunManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Re-enabling restarts the cycle from Reload; timers that fire while the component is disabled
-	/// are ignored by SetStateInSeconds.
+	/// Re-enabling drops the old timers and restarts the cycle from Reload; timers that fire while
+	/// the component is disabled are ignored by SetStateInSeconds.
 	/// </summary>
 	void OnEnable()
 	{
+		StopAllCoroutines();
 		CurrentState = State.Reload;
 	}
 

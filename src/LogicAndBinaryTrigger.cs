@@ -17,8 +17,8 @@ public class LogicAndBinaryTrigger : TriggerTR
 	public bool _onOneCollider = false;
 	private List<Collider> _colliderInA = new List<Collider>();
 	private List<Collider> _colliderInB = new List<Collider>();
-	private List<Collider> _colliderInASave;
-	private List<Collider> _colliderInBSave;
+	private List<Collider> _colliderInASave = new List<Collider>();
+	private List<Collider> _colliderInBSave = new List<Collider>();
 
 	void Start()
 	{
@@ -123,15 +123,15 @@ public class LogicAndBinaryTrigger : TriggerTR
 	}
 
 	/// <summary>
-	/// The saved lists are the same instances as the live ones, so later adds and removes also
-	/// change the saved state.
+	/// The saved lists are copies of the live ones, so later adds and removes leave the saved
+	/// state as it was.
 	/// </summary>
 	protected override void Save()
 	{
 		if (_onOneCollider)
 		{
-			_colliderInASave = _colliderInA;
-			_colliderInBSave = _colliderInB;
+			_colliderInASave = new List<Collider>(_colliderInA);
+			_colliderInBSave = new List<Collider>(_colliderInB);
 		}
 		else
 		{
@@ -144,8 +144,8 @@ public class LogicAndBinaryTrigger : TriggerTR
 	{
 		if (_onOneCollider)
 		{
-			_colliderInA = _colliderInASave;
-			_colliderInB = _colliderInBSave;
+			_colliderInA = new List<Collider>(_colliderInASave);
+			_colliderInB = new List<Collider>(_colliderInBSave);
 		}
 		else
 		{

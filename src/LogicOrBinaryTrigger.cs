@@ -18,8 +18,8 @@ public class LogicOrBinaryTrigger : TriggerTR
 	public bool _onOneCollider = false;
 	private List<Collider> _colliderInA;
 	private List<Collider> _colliderInB;
-	private List<Collider> _colliderInASave;
-	private List<Collider> _colliderInBSave;
+	private List<Collider> _colliderInASave = new List<Collider>();
+	private List<Collider> _colliderInBSave = new List<Collider>();
 
 	/// <summary>
 	/// The lists are created in Awake rather than at declaration, so they exist before Start
@@ -133,15 +133,15 @@ public class LogicOrBinaryTrigger : TriggerTR
 	}
 
 	/// <summary>
-	/// The lists are saved by reference, so a reset restores the same instances the triggers still
-	/// mutate.
+	/// The lists are saved as copies, and a reset restores copies of them, so the triggers never
+	/// mutate the saved state.
 	/// </summary>
 	protected override void Save()
 	{
 		if (_onOneCollider)
 		{
-			_colliderInASave = _colliderInA;
-			_colliderInBSave = _colliderInB;
+			_colliderInASave = new List<Collider>(_colliderInA);
+			_colliderInBSave = new List<Collider>(_colliderInB);
 		}
 		else
 		{
@@ -154,8 +154,8 @@ public class LogicOrBinaryTrigger : TriggerTR
 	{
 		if (_onOneCollider)
 		{
-			_colliderInA = _colliderInASave;
-			_colliderInB = _colliderInBSave;
+			_colliderInA = new List<Collider>(_colliderInASave);
+			_colliderInB = new List<Collider>(_colliderInBSave);
 		}
 		else
 		{

@@ -125,6 +125,24 @@ public class LevelElementTests
 		return camera;
 	}
 
+	// A gun that reloads for 0.5 s, aims for 1 s and focuses for 0.5 s before it shoots.
+	static GunManager Gun()
+	{
+		GunManager gun = Host.Make<GunManager>("Gun", false);
+		gun._aim = new GameObject("Aim");
+		gun._aimCenter = new GameObject("AimCenter");
+		gun._aimCenter.AddComponent<iTweenEvent>().tweenName = "ToShoot";
+		gun._aim.SetActive(false);
+		gun._aimCenter.SetActive(false);
+		gun._bulletHole = new GameObject("BulletHole");
+		gun._targets = 1 << LayerMask.NameToLayer("Vehicle");
+		gun._timeToReload = 0.5f;
+		gun._timeToFocus = 1f;
+		gun._timeToShoot = 0.5f;
+		gun.gameObject.SetActive(true);
+		return gun;
+	}
+
 	[Fact]
 	public void GunReloadsAimsFocusesAndShootsTheVehicle()
 	{
@@ -138,18 +156,7 @@ public class LevelElementTests
 		GunManager.OnShoot += onShoot;
 		try
 		{
-			GunManager gun = Host.Make<GunManager>("Gun", false);
-			gun._aim = new GameObject("Aim");
-			gun._aimCenter = new GameObject("AimCenter");
-			gun._aimCenter.AddComponent<iTweenEvent>().tweenName = "ToShoot";
-			gun._aim.SetActive(false);
-			gun._aimCenter.SetActive(false);
-			gun._bulletHole = new GameObject("BulletHole");
-			gun._targets = 1 << LayerMask.NameToLayer("Vehicle");
-			gun._timeToReload = 0.5f;
-			gun._timeToFocus = 1f;
-			gun._timeToShoot = 0.5f;
-			gun.gameObject.SetActive(true);
+			GunManager gun = Gun();
 
 			Engine.Step(29);
 			Assert.False(gun._aim.activeSelf);
@@ -299,6 +306,31 @@ public class LevelElementTests
 		Assert.Empty(Engine.exceptions);
 	}
 
+	[Fact]
+	public void AGunDisabledAndEnabledDuringItsReloadRunsOneCycle()
+	{
+		Host.Boot();
+		MainCamera();
+		Vehicle(Vector3.zero);
+		int shots = 0;
+		GunManager.OnShootHandler onShoot = ok => shots++;
+		GunManager.OnShoot += onShoot;
+		try
+		{
+			GunManager gun = Gun();
+			Engine.Step(10);
+			gun.enabled = false;
+			gun.enabled = true;
+			Engine.Step(130);
+			Assert.Equal(1, shots);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally
+		{
+			GunManager.OnShoot -= onShoot;
+		}
+	}
+
 	static Rigidbody Crate(string name, Vector3 at)
 	{
 		Rigidbody body = Body(name).gameObject.AddComponent<Rigidbody>();
@@ -413,6 +445,28 @@ public class LevelElementTests
 		Assert.True(cactus != null);
 		Engine.Step(4);
 		Assert.True(cactus == null);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void ABuilderAtRandomIntervalsStopsWhenDisabled()
+	{
+		Host.Fresh();
+		Builder builder = Host.Make<Builder>("Builder", false);
+		builder.objectToBuild = Prefab<Rigidbody>("Rock");
+		builder.delay = 0.5f;
+		builder.randomness = 0.1f;
+		builder.gameObject.SetActive(true);
+		Engine.Step();
+		Assert.Equal(1, Copies("Rock"));
+
+		builder.enabled = false;
+		Engine.Step(60);
+		Assert.Equal(1, Copies("Rock"));
+		// Enabled again, it builds at once and then waits at least 0.4 s.
+		builder.enabled = true;
+		Engine.Step(20);
+		Assert.Equal(2, Copies("Rock"));
 		Assert.Empty(Engine.exceptions);
 	}
 

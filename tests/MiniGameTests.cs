@@ -54,6 +54,19 @@ public class MiniGameTests
 	}
 
 	[Theory]
+	[InlineData(0f, 1f, 3f, 10f)]   // off a floor, back up
+	[InlineData(-1f, 0f, -3f, -10f)] // off a wall, back to the side it came from
+	public void BallBouncesBackOffWhatItCollidesWith(float normalX, float normalY, float x, float y)
+	{
+		Host.Fresh();
+		Rigidbody ball = Ball(new Vector3(3f, -10f, 0f));
+		ContactPoint[] contacts = { new ContactPoint { normal = new Vector3(normalX, normalY, 0f) } };
+
+		Send(ball, "OnCollisionEnter", new Collision { collider = Body("Floor"), contacts = contacts });
+		Assert.Equal(new Vector3(x, y, 0f), ball.velocity);
+	}
+
+	[Theory]
 	[InlineData(0.5f, 3.304f)]
 	[InlineData(5f, 9.397f)]
 	[InlineData(-5f, -9.397f)]

@@ -218,6 +218,29 @@ public class TriggerTests
 		Assert.Equal(1, fired[0]);
 	}
 
+	[Theory]
+	[InlineData(true, 1)]  // AND: the body counts as in A again, so entering B fires
+	[InlineData(false, 0)] // OR: the body counts as in A again, so entering B is no change
+	public void CheckpointResetRestoresWhichBodiesWereInEachZone(bool and, int on)
+	{
+		Host.Fresh();
+		TriggerEnterExit a = Zone<TriggerEnterExit>("A", t => t._useCount = false);
+		TriggerEnterExit b = Zone<TriggerEnterExit>("B", t => t._useCount = false);
+		TriggerTR logic = and
+			? (TriggerTR)Zone<LogicAndBinaryTrigger>("Logic", t => { t.triggerA = a; t.triggerB = b; t._onOneCollider = true; })
+			: Zone<LogicOrBinaryTrigger>("Logic", t => { t.triggerA = a; t.triggerB = b; t._onOneCollider = true; });
+		Engine.Step();
+		Collider body = Body("Body");
+
+		Send(a, "OnTriggerEnter", body);
+		ResetState.SaveAll();
+		Send(a, "OnTriggerExit", body);
+		ResetState.ResetAll();
+		int[] fired = Count(logic);
+		Send(b, "OnTriggerEnter", body);
+		Assert.Equal(on, fired[0]);
+	}
+
 	[Fact]
 	public void TriggerablesReactEvenWhenTheirAwakeHidesThem()
 	{
