@@ -33,6 +33,7 @@ public class ActivableOnAsteriskCollect : MonoBehaviour
 	void OnDestroy()
 	{
 		Collecter.OnCollect -= HandleCollect;
+		GameStateManager.OnPause -= SwitchBack;
 	}
 
 	void HandleCollect (int collected)
@@ -108,7 +109,9 @@ public class ActivableOnAsteriskCollect : MonoBehaviour
 	
 	IEnumerator WaitAndDisappear()
 	{
-		// Pausing hides the accent at once; SwitchBack removes this subscription.
+		// Pausing hides the accent at once; SwitchBack removes this subscription. Removing it first
+		// keeps a single one when another star comes before the rollback.
+		GameStateManager.OnPause -= SwitchBack;
 		GameStateManager.OnPause += SwitchBack;
 		yield return new WaitForSeconds(timeStay);
 		RollBack();

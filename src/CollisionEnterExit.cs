@@ -7,6 +7,7 @@ public class CollisionEnterExit : TriggerTR
 		
 	void OnEnable()
 	{
+		base.OnEnable();
 		collider.isTrigger = false;
 	}
 	

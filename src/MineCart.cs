@@ -107,9 +107,12 @@ public class MineCart : Triggerable {
     private void Jump()
     {
         // Jumps only with a wheel on the ground. In the air the body's spin is capped near zero to
-        // keep it from tipping. VelocityChange ignores mass.
+        // keep it from tipping; the wheels count as off the ground until a contact sets them
+        // again, so Update keeps the air cap until touchdown. VelocityChange ignores mass.
         if (_wheel1._isGrounded || _wheel2._isGrounded)
         {
+            _wheel1._isGrounded = false;
+            _wheel2._isGrounded = false;
             rigidbody.SetMaxAngularVelocity(_maxAngularVelocityOnAir);
             rigidbody.AddForce( Vector3.up * _jumpForce,ForceMode.VelocityChange);
         }

@@ -16,7 +16,7 @@ public class ProgrammableRail : MonoBehaviour {
     public bool symetric;
     public UIGrid grid;
     public bool isLocalOut = true;
-    private float _lastValueIn;
+    private float _lastValueIn = float.NaN;
 
     void Start() {
         if (!targetIn) {
@@ -61,7 +61,8 @@ public class ProgrammableRail : MonoBehaviour {
 
     void Update() {
         float val = GetValueIn();
-        // Recomputes only when the input moved, so transforms are not written every frame.
+        // Recomputes only when the input moved, so transforms are not written every frame. The
+        // first value, NaN, equals no input, so the first frame always sets the output.
         if (val != _lastValueIn) {
             float ratio = MathUtilsTR.ratio(GetValueIn(), begIn, endIn, 0f, 1f,false);
             if (symetric) {

@@ -79,8 +79,10 @@ public class TRFluidEmitter : MonoBehaviour {
 							if(go.collider.bounds.Intersects(particleBounds)){
 								RaycastHit hit = new RaycastHit();
 								hit.distance = float.PositiveInfinity;
+								hit.point = _particles[i].position;
 								// Casts eight rays at 45-degree steps around the velocity and
-								// keeps the nearest hit as the force point.
+								// keeps the nearest hit as the force point; with no hit the force
+								// point stays at the particle.
 								for(int j = 0; j < 8; j++){							
 									Vector3 forward = Quaternion.Euler (Vector3.forward * j * Mathf.PI * 0.25f * Mathf.Rad2Deg) * _particles[i].velocity;
 									Ray ray = new Ray(_particles[i].position, forward);

@@ -9,6 +9,7 @@ public class TriggerEnterExit : TriggerTR
 
 	void OnEnable()
 	{
+		base.OnEnable();
 		collider.isTrigger = true;
 	}
 	

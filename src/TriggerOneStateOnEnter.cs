@@ -4,6 +4,7 @@ public class TriggerOneStateOnEnter : TriggerTR
 {
 	void OnEnable()
 	{
+		base.OnEnable();
 		collider.isTrigger = true;
 	}
 	

@@ -4,6 +4,7 @@ public class TriggerOneStateOnExit : TriggerTR
 {
 	void OnEnable()
 	{
+		base.OnEnable();
 		collider.isTrigger = true;
 	}
 	

@@ -109,6 +109,32 @@ public class CollectibleTests
 		Assert.Empty(Engine.exceptions);
 	}
 
+	[Fact]
+	public void AnAccentDestroyedWhileShowingNoLongerReactsToAPause()
+	{
+		Host.Boot();
+		Host.Play("00_ORIGINS");
+		ActivableOnAsteriskCollect accent = Host.Make<ActivableOnAsteriskCollect>("Accent", false);
+		GameObject hud = new GameObject("Hud");
+		accent.hideObjects = new[] { hud };
+		accent.arrow = new GameObject("Arrow");
+		accent.bookAsterisk = Host.Make<UISprite>("BookAsterisk");
+		accent.bookAnim = accent.bookAsterisk.gameObject.AddComponent<UISpriteAnimation>();
+		accent.gameObject.SetActive(true);
+		Engine.Step();
+
+		ProgressScene.CatchStar(ProgressScene.Car(), 1);
+		Assert.True(accent.gameObject.activeSelf);
+		Object.Destroy(accent.gameObject);
+		Engine.Step();
+		GameStateManager.Instance.PauseGame();
+		Engine.Step();
+		Assert.Equal(GameState.Pause, GameStateManager.Instance.CurrentState);
+		// No handler of the destroyed accent shows what it hid.
+		Assert.False(hud.activeSelf);
+		Assert.Empty(Engine.exceptions);
+	}
+
 	static Asterisk Star(int number)
 	{
 		Asterisk star = Host.Make<Asterisk>("Asterisk", false);

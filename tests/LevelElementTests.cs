@@ -89,6 +89,29 @@ public class LevelElementTests
 	}
 
 	[Fact]
+	public void MineCartKeepsItsAirSpinCapFromTheJumpToTheLanding()
+	{
+		Host.Boot();
+		VehicleStructure vehicle = Vehicle(Vector3.zero);
+		MineCart cart = Cart(out TriggerEnterExit start, out TriggerEnterExit end);
+		Engine.Step();
+		Send(start, "OnTriggerEnter", vehicle._wheel1.collider);
+		Collision ground = new Collision { contacts = new[] { new ContactPoint { normal = Vector3.up } } };
+		Send(cart._wheel1, "OnCollisionStay", ground);
+
+		Input.SetButton("Jump", true);
+		Engine.Step(2);
+		Input.SetButton("Jump", false);
+		Engine.Step();
+		Assert.True(cart.rigidbody.velocity.y > 5f);
+		Assert.Equal(cart._maxAngularVelocityOnAir, cart.rigidbody.maxAngularVelocity);
+		Send(cart._wheel2, "OnCollisionStay", ground);
+		Engine.Step();
+		Assert.Equal(cart._maxAngularVelocityOnGround, cart.rigidbody.maxAngularVelocity);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
 	public void MineCartRidesOnceFromItsStartAndTheCheckpointUndoesTheRide()
 	{
 		Host.Boot();
@@ -248,6 +271,21 @@ public class LevelElementTests
 		Assert.Equal(expected, actual, 3);
 	}
 
+	[Fact]
+	public void RailSetsItsOutputOnItsFirstFrameWhenTheInputStartsAtZero()
+	{
+		Host.Fresh();
+		ProgrammableRail rail = Host.Make<ProgrammableRail>("Rail", false);
+		rail.targetIn = new GameObject("Handle").transform;
+		rail.paramOut = ParamOut.Size;
+		rail.endIn = 10f;
+		rail.begOut = 0.5f;
+		rail.endOut = 2f;
+		rail.gameObject.SetActive(true);
+		Engine.Step();
+		Assert.Equal(0.5f, rail.transform.localScale.x, 3);
+	}
+
 	[Theory]
 	[InlineData(true, 3)]
 	[InlineData(false, 0)]
@@ -303,6 +341,32 @@ public class LevelElementTests
 		Engine.Step(2);
 		Assert.True(rigidbody.velocity.y > 0f);
 		Assert.True(rigidbody.angularVelocity.z > 0.1f);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void FluidPushesABodyAtTheParticleWhenNoRayHits()
+	{
+		Host.Boot();
+		MainCamera();
+		TRFluidEmitter fluid = Host.Make<TRFluidEmitter>("Fluid", false);
+		ParticleSystem particles = fluid.gameObject.AddComponent<ParticleSystem>();
+		particles.playOnAwake = false;
+		fluid._particleColliderRadius = 0.2f;
+		fluid.gameObject.SetActive(true);
+		Collider body = Body("Body");
+		body.transform.position = new Vector3(0f, 5f, 0f);
+		Rigidbody rigidbody = body.gameObject.AddComponent<Rigidbody>();
+		rigidbody.useGravity = false;
+		Engine.Step();
+
+		// A particle off the body's top right corner flowing right, too far for any ray: the push
+		// above the centre turns the body clockwise.
+		particles.SetParticles(new[] { new ParticleSystem.Particle { position = new Vector3(0.6f, 5.6f, 0f), velocity = Vector3.right, lifetime = 10f } }, 1);
+		Send(fluid, "OnTriggerEnter", body);
+		Engine.Step(2);
+		Assert.True(rigidbody.velocity.x > 0f);
+		Assert.True(rigidbody.angularVelocity.z < 0f);
 		Assert.Empty(Engine.exceptions);
 	}
 
