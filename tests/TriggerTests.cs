@@ -176,6 +176,47 @@ public class TriggerTests
 		Assert.Empty(Engine.exceptions);
 	}
 
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void SameColliderLogicHoldsAtEveryDepthOfALongList(bool and)
+	{
+		Host.Fresh();
+		List<TriggerTR> zones = new List<TriggerTR>();
+		for (int i = 0; i < 4; i++)
+			zones.Add(Zone<TriggerEnterExit>("Zone" + i, t => t._useCount = false));
+		GameObject logicObject = new GameObject("Logic");
+		logicObject.SetActive(false);
+		if (and)
+		{
+			LogicAndMultiaryTrigger logicAnd = logicObject.AddComponent<LogicAndMultiaryTrigger>();
+			logicAnd.triggers = zones;
+			logicAnd._onOneCollider = true;
+		}
+		else
+		{
+			LogicOrMultiaryTrigger logicOr = logicObject.AddComponent<LogicOrMultiaryTrigger>();
+			logicOr.triggers = zones;
+			logicOr._onOneCollider = true;
+		}
+		logicObject.SetActive(true);
+		int[] fired = Count(logicObject.GetComponent<TriggerTR>());
+		Engine.Step(3);
+		Collider first = Body("First"), second = Body("Second");
+
+		// The last two zones hold different bodies: AND needs the first body in all four, and OR
+		// turns on for each body that enters.
+		Send(zones[2], "OnTriggerEnter", second);
+		foreach (int i in new[] { 0, 1, 3 })
+			Send(zones[i], "OnTriggerEnter", first);
+		Assert.Equal(and ? 0 : 2, fired[0]);
+		if (and)
+		{
+			Send(zones[2], "OnTriggerEnter", first);
+			Assert.Equal(1, fired[0]);
+		}
+	}
+
 	[Fact]
 	public void SameColliderAndNeedsOneBodyInBothZones()
 	{
