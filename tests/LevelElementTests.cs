@@ -89,6 +89,29 @@ public class LevelElementTests
 	}
 
 	[Fact]
+	public void MineCartKeepsItsAirSpinCapFromTheJumpToTheLanding()
+	{
+		Host.Boot();
+		VehicleStructure vehicle = Vehicle(Vector3.zero);
+		MineCart cart = Cart(out TriggerEnterExit start, out TriggerEnterExit end);
+		Engine.Step();
+		Send(start, "OnTriggerEnter", vehicle._wheel1.collider);
+		Collision ground = new Collision { contacts = new[] { new ContactPoint { normal = Vector3.up } } };
+		Send(cart._wheel1, "OnCollisionStay", ground);
+
+		Input.SetButton("Jump", true);
+		Engine.Step(2);
+		Input.SetButton("Jump", false);
+		Engine.Step();
+		Assert.True(cart.rigidbody.velocity.y > 5f);
+		Assert.Equal(cart._maxAngularVelocityOnAir, cart.rigidbody.maxAngularVelocity);
+		Send(cart._wheel2, "OnCollisionStay", ground);
+		Engine.Step();
+		Assert.Equal(cart._maxAngularVelocityOnGround, cart.rigidbody.maxAngularVelocity);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
 	public void MineCartRidesOnceFromItsStartAndTheCheckpointUndoesTheRide()
 	{
 		Host.Boot();
@@ -125,6 +148,24 @@ public class LevelElementTests
 		return camera;
 	}
 
+	// A gun that reloads for 0.5 s, aims for 1 s and focuses for 0.5 s before it shoots.
+	static GunManager Gun()
+	{
+		GunManager gun = Host.Make<GunManager>("Gun", false);
+		gun._aim = new GameObject("Aim");
+		gun._aimCenter = new GameObject("AimCenter");
+		gun._aimCenter.AddComponent<iTweenEvent>().tweenName = "ToShoot";
+		gun._aim.SetActive(false);
+		gun._aimCenter.SetActive(false);
+		gun._bulletHole = new GameObject("BulletHole");
+		gun._targets = 1 << LayerMask.NameToLayer("Vehicle");
+		gun._timeToReload = 0.5f;
+		gun._timeToFocus = 1f;
+		gun._timeToShoot = 0.5f;
+		gun.gameObject.SetActive(true);
+		return gun;
+	}
+
 	[Fact]
 	public void GunReloadsAimsFocusesAndShootsTheVehicle()
 	{
@@ -138,18 +179,7 @@ public class LevelElementTests
 		GunManager.OnShoot += onShoot;
 		try
 		{
-			GunManager gun = Host.Make<GunManager>("Gun", false);
-			gun._aim = new GameObject("Aim");
-			gun._aimCenter = new GameObject("AimCenter");
-			gun._aimCenter.AddComponent<iTweenEvent>().tweenName = "ToShoot";
-			gun._aim.SetActive(false);
-			gun._aimCenter.SetActive(false);
-			gun._bulletHole = new GameObject("BulletHole");
-			gun._targets = 1 << LayerMask.NameToLayer("Vehicle");
-			gun._timeToReload = 0.5f;
-			gun._timeToFocus = 1f;
-			gun._timeToShoot = 0.5f;
-			gun.gameObject.SetActive(true);
+			GunManager gun = Gun();
 
 			Engine.Step(29);
 			Assert.False(gun._aim.activeSelf);
@@ -241,6 +271,21 @@ public class LevelElementTests
 		Assert.Equal(expected, actual, 3);
 	}
 
+	[Fact]
+	public void RailSetsItsOutputOnItsFirstFrameWhenTheInputStartsAtZero()
+	{
+		Host.Fresh();
+		ProgrammableRail rail = Host.Make<ProgrammableRail>("Rail", false);
+		rail.targetIn = new GameObject("Handle").transform;
+		rail.paramOut = ParamOut.Size;
+		rail.endIn = 10f;
+		rail.begOut = 0.5f;
+		rail.endOut = 2f;
+		rail.gameObject.SetActive(true);
+		Engine.Step();
+		Assert.Equal(0.5f, rail.transform.localScale.x, 3);
+	}
+
 	[Theory]
 	[InlineData(true, 3)]
 	[InlineData(false, 0)]
@@ -297,6 +342,57 @@ public class LevelElementTests
 		Assert.True(rigidbody.velocity.y > 0f);
 		Assert.True(rigidbody.angularVelocity.z > 0.1f);
 		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void FluidPushesABodyAtTheParticleWhenNoRayHits()
+	{
+		Host.Boot();
+		MainCamera();
+		TRFluidEmitter fluid = Host.Make<TRFluidEmitter>("Fluid", false);
+		ParticleSystem particles = fluid.gameObject.AddComponent<ParticleSystem>();
+		particles.playOnAwake = false;
+		fluid._particleColliderRadius = 0.2f;
+		fluid.gameObject.SetActive(true);
+		Collider body = Body("Body");
+		body.transform.position = new Vector3(0f, 5f, 0f);
+		Rigidbody rigidbody = body.gameObject.AddComponent<Rigidbody>();
+		rigidbody.useGravity = false;
+		Engine.Step();
+
+		// A particle off the body's top right corner flowing right, too far for any ray: the push
+		// above the centre turns the body clockwise.
+		particles.SetParticles(new[] { new ParticleSystem.Particle { position = new Vector3(0.6f, 5.6f, 0f), velocity = Vector3.right, lifetime = 10f } }, 1);
+		Send(fluid, "OnTriggerEnter", body);
+		Engine.Step(2);
+		Assert.True(rigidbody.velocity.x > 0f);
+		Assert.True(rigidbody.angularVelocity.z < 0f);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void AGunDisabledAndEnabledDuringItsReloadRunsOneCycle()
+	{
+		Host.Boot();
+		MainCamera();
+		Vehicle(Vector3.zero);
+		int shots = 0;
+		GunManager.OnShootHandler onShoot = ok => shots++;
+		GunManager.OnShoot += onShoot;
+		try
+		{
+			GunManager gun = Gun();
+			Engine.Step(10);
+			gun.enabled = false;
+			gun.enabled = true;
+			Engine.Step(130);
+			Assert.Equal(1, shots);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally
+		{
+			GunManager.OnShoot -= onShoot;
+		}
 	}
 
 	static Rigidbody Crate(string name, Vector3 at)
@@ -413,6 +509,28 @@ public class LevelElementTests
 		Assert.True(cactus != null);
 		Engine.Step(4);
 		Assert.True(cactus == null);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void ABuilderAtRandomIntervalsStopsWhenDisabled()
+	{
+		Host.Fresh();
+		Builder builder = Host.Make<Builder>("Builder", false);
+		builder.objectToBuild = Prefab<Rigidbody>("Rock");
+		builder.delay = 0.5f;
+		builder.randomness = 0.1f;
+		builder.gameObject.SetActive(true);
+		Engine.Step();
+		Assert.Equal(1, Copies("Rock"));
+
+		builder.enabled = false;
+		Engine.Step(60);
+		Assert.Equal(1, Copies("Rock"));
+		// Enabled again, it builds at once and then waits at least 0.4 s.
+		builder.enabled = true;
+		Engine.Step(20);
+		Assert.Equal(2, Copies("Rock"));
 		Assert.Empty(Engine.exceptions);
 	}
 
