@@ -387,35 +387,14 @@ public class AudioTests
 			impact.lifeTime = 0.3f;
 			Source<AG_Source_GunManager>(null, s => { s.shootEvent = "shoot"; s.shootMissEvent = "miss"; s.shootSuccededEvent = "hit"; });
 
-			ProgressiveText text = Host.Make<ProgressiveText>("text", false);
-			text.GetComponent<TextMesh>().text = "ab";
-			text.hideBefore = false;
-			text.gameObject.SetActive(true);
-			BoxCollider stop = Host.Make<BoxCollider>("stop", false);
-			stop.gameObject.AddComponent<TriggerOneStateOnEnter>();
-			stop.gameObject.SetActive(true);
-			GameObject strip = new GameObject("strip");
-			strip.SetActive(false);
-			strip.AddComponent<MeshRenderer>().material = new Material((Shader)null);
-			Defilement slot = strip.AddComponent<Defilement>();
-			slot.triggerStop = stop.GetComponent<TriggerTR>();
-			slot.indexSucceed = 99;
-			slot.timeStop = 0.2f;
-			strip.SetActive(true);
+			ProgressiveText text;
+			BoxCollider stop;
+			Defilement slot = SlotStrip(out text, out stop);
 			Source<AG_Source_Defileur>("slot", s => s.defileur = slot);
 			Host.Make<Camera>("camera").tag = "MainCamera";
 			Engine.Step(1);
 
-			GunManager gun = Host.Make<GunManager>("gun", false);
-			gun._aim = new GameObject("aim");
-			iTweenEvent toShoot = (gun._aimCenter = new GameObject("aim center")).AddComponent<iTweenEvent>();
-			toShoot.tweenName = "ToShoot";
-			toShoot.playAutomatically = false;
-			gun._bulletHole = new GameObject("bullet hole");
-			gun._timeToReload = gun._timeToFocus = gun._timeToShoot = 0.1f;
-			gun.gameObject.SetActive(true);
-			BoxCollider vehicle = Host.Make<BoxCollider>("vehicle");
-			vehicle.gameObject.layer = LayerMask.NameToLayer("Vehicle");
+			BoxCollider vehicle = GunAndVehicle();
 			Collectible ampersand = Host.Make<Collectible>("ampersand", false);
 			ampersand.number = 27;
 			ampersand.gameObject.SetActive(true);
@@ -455,21 +434,9 @@ public class AudioTests
 		{
 			string[] events = { "letter", "achievement", "type_start", "slot", "shoot" };
 			Audio(5f, Evs(events));
-			ProgressiveText text = Host.Make<ProgressiveText>("text", false);
-			text.GetComponent<TextMesh>().text = "ab";
-			text.hideBefore = false;
-			text.gameObject.SetActive(true);
-			BoxCollider stop = Host.Make<BoxCollider>("stop", false);
-			stop.gameObject.AddComponent<TriggerOneStateOnEnter>();
-			stop.gameObject.SetActive(true);
-			GameObject strip = new GameObject("strip");
-			strip.SetActive(false);
-			strip.AddComponent<MeshRenderer>().material = new Material((Shader)null);
-			Defilement slot = strip.AddComponent<Defilement>();
-			slot.triggerStop = stop.GetComponent<TriggerTR>();
-			slot.indexSucceed = 99;
-			slot.timeStop = 0.2f;
-			strip.SetActive(true);
+			ProgressiveText text;
+			BoxCollider stop;
+			Defilement slot = SlotStrip(out text, out stop);
 			AG_Source[] sources =
 			{
 				Source<AG_Source_Collectible>(null, s => s.alphabetEvent = "letter"),
@@ -486,16 +453,7 @@ public class AudioTests
 				source.gameObject.SetActive(true);
 			}
 
-			GunManager gun = Host.Make<GunManager>("gun", false);
-			gun._aim = new GameObject("aim");
-			iTweenEvent toShoot = (gun._aimCenter = new GameObject("aim center")).AddComponent<iTweenEvent>();
-			toShoot.tweenName = "ToShoot";
-			toShoot.playAutomatically = false;
-			gun._bulletHole = new GameObject("bullet hole");
-			gun._timeToReload = gun._timeToFocus = gun._timeToShoot = 0.1f;
-			gun.gameObject.SetActive(true);
-			BoxCollider vehicle = Host.Make<BoxCollider>("vehicle");
-			vehicle.gameObject.layer = LayerMask.NameToLayer("Vehicle");
+			BoxCollider vehicle = GunAndVehicle();
 			Host.Make<Collectible>("letter").SendMessage("OnTriggerEnter", vehicle);
 			SocialManager.instance.UnlockAchievement("first");
 			text.Play();
@@ -508,6 +466,43 @@ public class AudioTests
 			StaticCollecter.Clear();
 			Social.Active = social;
 		}
+	}
+
+	// A typing text, the trigger that stops a slot strip, and the strip.
+	static Defilement SlotStrip(out ProgressiveText text, out BoxCollider stop)
+	{
+		text = Host.Make<ProgressiveText>("text", false);
+		text.GetComponent<TextMesh>().text = "ab";
+		text.hideBefore = false;
+		text.gameObject.SetActive(true);
+		stop = Host.Make<BoxCollider>("stop", false);
+		stop.gameObject.AddComponent<TriggerOneStateOnEnter>();
+		stop.gameObject.SetActive(true);
+		GameObject strip = new GameObject("strip");
+		strip.SetActive(false);
+		strip.AddComponent<MeshRenderer>().material = new Material((Shader)null);
+		Defilement slot = strip.AddComponent<Defilement>();
+		slot.triggerStop = stop.GetComponent<TriggerTR>();
+		slot.indexSucceed = 99;
+		slot.timeStop = 0.2f;
+		strip.SetActive(true);
+		return slot;
+	}
+
+	// A gun that reloads, focuses and shoots in 0.1 s each, and a collider on the vehicle layer.
+	static BoxCollider GunAndVehicle()
+	{
+		GunManager gun = Host.Make<GunManager>("gun", false);
+		gun._aim = new GameObject("aim");
+		iTweenEvent toShoot = (gun._aimCenter = new GameObject("aim center")).AddComponent<iTweenEvent>();
+		toShoot.tweenName = "ToShoot";
+		toShoot.playAutomatically = false;
+		gun._bulletHole = new GameObject("bullet hole");
+		gun._timeToReload = gun._timeToFocus = gun._timeToShoot = 0.1f;
+		gun.gameObject.SetActive(true);
+		BoxCollider vehicle = Host.Make<BoxCollider>("vehicle");
+		vehicle.gameObject.layer = LayerMask.NameToLayer("Vehicle");
+		return vehicle;
 	}
 
 	[Fact]

@@ -321,24 +321,9 @@ public class LevelElementTests
 	[Fact]
 	public void FluidPushesABodyAtThePointItsNearestRayHits()
 	{
-		Host.Boot();
-		MainCamera();
-		TRFluidEmitter fluid = Host.Make<TRFluidEmitter>("Fluid", false);
-		ParticleSystem particles = fluid.gameObject.AddComponent<ParticleSystem>();
-		particles.playOnAwake = false;
-		fluid._particleColliderRadius = 0.2f;
-		fluid.gameObject.SetActive(true);
-		Collider body = Body("Body");
-		body.transform.position = new Vector3(0f, 5f, 0f);
-		Rigidbody rigidbody = body.gameObject.AddComponent<Rigidbody>();
-		rigidbody.useGravity = false;
-		Engine.Step();
-
 		// A particle just right of the body flowing up: the ray turned a quarter turn hits the
 		// body's right side, so the push turns it anticlockwise.
-		particles.SetParticles(new[] { new ParticleSystem.Particle { position = new Vector3(0.6f, 5f, 0f), velocity = Vector3.up, lifetime = 10f } }, 1);
-		Send(fluid, "OnTriggerEnter", body);
-		Engine.Step(2);
+		Rigidbody rigidbody = FluidPush(new Vector3(0.6f, 5f, 0f), Vector3.up);
 		Assert.True(rigidbody.velocity.y > 0f);
 		Assert.True(rigidbody.angularVelocity.z > 0.1f);
 		Assert.Empty(Engine.exceptions);
@@ -347,24 +332,9 @@ public class LevelElementTests
 	[Fact]
 	public void FluidPushesABodyAtTheParticleWhenNoRayHits()
 	{
-		Host.Boot();
-		MainCamera();
-		TRFluidEmitter fluid = Host.Make<TRFluidEmitter>("Fluid", false);
-		ParticleSystem particles = fluid.gameObject.AddComponent<ParticleSystem>();
-		particles.playOnAwake = false;
-		fluid._particleColliderRadius = 0.2f;
-		fluid.gameObject.SetActive(true);
-		Collider body = Body("Body");
-		body.transform.position = new Vector3(0f, 5f, 0f);
-		Rigidbody rigidbody = body.gameObject.AddComponent<Rigidbody>();
-		rigidbody.useGravity = false;
-		Engine.Step();
-
 		// A particle off the body's top right corner flowing right, too far for any ray: the push
 		// above the centre turns the body clockwise.
-		particles.SetParticles(new[] { new ParticleSystem.Particle { position = new Vector3(0.6f, 5.6f, 0f), velocity = Vector3.right, lifetime = 10f } }, 1);
-		Send(fluid, "OnTriggerEnter", body);
-		Engine.Step(2);
+		Rigidbody rigidbody = FluidPush(new Vector3(0.6f, 5.6f, 0f), Vector3.right);
 		Assert.True(rigidbody.velocity.x > 0f);
 		Assert.True(rigidbody.angularVelocity.z < 0f);
 		Assert.Empty(Engine.exceptions);
@@ -393,6 +363,28 @@ public class LevelElementTests
 		{
 			GunManager.OnShoot -= onShoot;
 		}
+	}
+
+	// A fluid with one particle at the given place and velocity, touching a still body at (0, 5).
+	static Rigidbody FluidPush(Vector3 position, Vector3 velocity)
+	{
+		Host.Boot();
+		MainCamera();
+		TRFluidEmitter fluid = Host.Make<TRFluidEmitter>("Fluid", false);
+		ParticleSystem particles = fluid.gameObject.AddComponent<ParticleSystem>();
+		particles.playOnAwake = false;
+		fluid._particleColliderRadius = 0.2f;
+		fluid.gameObject.SetActive(true);
+		Collider body = Body("Body");
+		body.transform.position = new Vector3(0f, 5f, 0f);
+		Rigidbody rigidbody = body.gameObject.AddComponent<Rigidbody>();
+		rigidbody.useGravity = false;
+		Engine.Step();
+
+		particles.SetParticles(new[] { new ParticleSystem.Particle { position = position, velocity = velocity, lifetime = 10f } }, 1);
+		Send(fluid, "OnTriggerEnter", body);
+		Engine.Step(2);
+		return rigidbody;
 	}
 
 	static Rigidbody Crate(string name, Vector3 at)
