@@ -15,7 +15,7 @@ public class AchieveButton : MonoBehaviour
         else
         {
             ConfirmationPopup.AskConfirmation(
-				"Change chapter?", "Your progress in this chapter will be lost.",
+				"ChangeChapterPopupTitle", "ChangeChapterPopupContent",
                 new ConfirmationPopup.OnConfirmHandler(ConfirmChangeChapter),
                 null);
         }

@@ -169,6 +169,7 @@ public class Savegame : MonoBehaviour
     {
         Collecter.OnCollect -= OnCollect;
         Collectible.Catch -= OnLetterCollect;
+        LevelsManager.Instance.LevelComplete -= OnTabComplete;
         LevelsManager.OnChapterComplete -= new LevelsManager.OnChapterCompleteHandler(OnLevelComplete);
         Book.OnPageChange -= new Book.OnPageChangeHandler(OnPageRead);
     }

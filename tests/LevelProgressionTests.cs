@@ -276,8 +276,10 @@ public class LevelProgressionTests
 		}
 		else if (entry == "achieve")
 		{
+			Localization.instance.currentLanguage = "French";
 			Make<AchieveButton>("Achieve", true).SendMessage("OnClick");
 			Assert.True(popup.gameObject.activeSelf);
+			Assert.Equal("Changer de chapitre ?", popup.title.text);
 			popup.ok.SendMessage("OnClick");
 		}
 		else
