@@ -40,7 +40,7 @@ public class AG_AudioEngine : MonoBehaviour
 	// List containing sources trigged but not yet in the play process
 	private List<AGp_PlayingSource> waitPool = new List<AGp_PlayingSource>();
 	// List of index used to remove events in wait pool that are yet in playing pool
-	private List<int> toDeleteWaitPoll = new List<int>(); 
+	private List<int> toDeleteWaitPool = new List<int>(); 
 
 	// Pool of the currently playing AGSource
 	public AGp_PlayingSourcePool playing_source_pool = new AGp_PlayingSourcePool();	
@@ -122,7 +122,7 @@ public class AG_AudioEngine : MonoBehaviour
 					playing_source_pool.AddPlayingSource( playing_source );
 
 					// Update to remove restarted source of wait pool
-					toDeleteWaitPoll.Add( wait_pool_counter );
+					toDeleteWaitPool.Add( wait_pool_counter );
 					// Indices were collected in ascending order. Removing them from the last one
 					// backwards keeps the earlier indices valid, because RemoveAt shifts later
 					// items down.
@@ -133,10 +133,10 @@ public class AG_AudioEngine : MonoBehaviour
 			
 			// Remove all restart sound from wait pool
 			while( toWaitPoolClear-- > 0 ) {
-				// Uses the matching entry in toDeleteWaitPoll, so that list is empty again after
+				// Uses the matching entry in toDeleteWaitPool, so that list is empty again after
 				// each pass.
-				waitPool.RemoveAt( toDeleteWaitPoll[toWaitPoolClear] );
-				toDeleteWaitPoll.RemoveAt(toWaitPoolClear);
+				waitPool.RemoveAt( toDeleteWaitPool[toWaitPoolClear] );
+				toDeleteWaitPool.RemoveAt(toWaitPoolClear);
 			}	
 			
 		}

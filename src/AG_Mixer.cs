@@ -97,15 +97,15 @@ public class AG_Mixer : MonoBehaviour
     {
 		StartCoroutine (updateTime());
 
-        foreach (AGp_Bus busToTest in bus_pool_.getAllBusses())
+        foreach (AGp_Bus bus in bus_pool_.getAllBusses())
         {
             // User and base gains jump to their targets at once; only the fx gain is smoothed.
-            busToTest.user_gain = busToTest.user_target_gain;
-            busToTest.base_gain = busToTest.base_target_gain;
+            bus.user_gain = bus.user_target_gain;
+            bus.base_gain = bus.base_target_gain;
             // SmoothDamp with Infinity max speed; smoothTime is shared by all buses and is set by
             // the last setBusVolume call.
-            busToTest.fx_gain = Mathf.SmoothDamp(busToTest.fx_gain, busToTest.fx_target_gain, ref busToTest.dampVelocity_2, smoothTime, Mathf.Infinity, deltaTime);
-            busToTest.set_global_gain(busToTest.base_gain * busToTest.fx_gain * busToTest.user_gain * busToTest.cut_gain);
+            bus.fx_gain = Mathf.SmoothDamp(bus.fx_gain, bus.fx_target_gain, ref bus.dampVelocity_2, smoothTime, Mathf.Infinity, deltaTime);
+            bus.set_global_gain(bus.base_gain * bus.fx_gain * bus.user_gain * bus.cut_gain);
         }
 
 		logEvent(LogLevel.VeryVerbose, "bus updated");  
@@ -127,9 +127,9 @@ public class AG_Mixer : MonoBehaviour
 	   else
 		    cutFactor = 1.0f;
 
-       foreach (AGp_Bus busToTest in bus_pool_.getAllBusses())
+       foreach (AGp_Bus bus in bus_pool_.getAllBusses())
         {
-           busToTest.setBusVolume(AGp_Bus.GainType.CutGain, cutFactor);
+           bus.setBusVolume(AGp_Bus.GainType.CutGain, cutFactor);
         }
    }
 
