@@ -23,9 +23,9 @@ public class AG_AudioEngineSingleton : MonoBehaviour {
 				Debug.Log("SND: No audio engine found. Creating one");
 				// Needs the prefab under Resources at Audio/PrefabAudio/SND_AlwaysLoaded. The
 				// rename keeps the generated "(Clone)" suffix out of its name.
-				GameObject obj = (GameObject)Instantiate(Resources.Load("Audio/PrefabAudio/SND_AlwaysLoaded"));
-				obj.name="SND_AlwaysLoaded";
-				Instance=obj.GetComponentInChildren<AG_AudioEngine>();
+				GameObject alwaysLoaded = (GameObject)Instantiate(Resources.Load("Audio/PrefabAudio/SND_AlwaysLoaded"));
+				alwaysLoaded.name="SND_AlwaysLoaded";
+				Instance=alwaysLoaded.GetComponentInChildren<AG_AudioEngine>();
 				return Instance;
 			}
 			if (SND_AlwaysLoadedInScene.Length==1)

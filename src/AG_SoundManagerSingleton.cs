@@ -15,9 +15,9 @@ public class AG_SoundManagerSingleton : MonoBehaviour
     void Start()
     {
 		//instantiate just one time here the set of managers
-		GameObject[] objs = GameObject.FindGameObjectsWithTag("SND_AlwaysLoaded");
+		GameObject[] alwaysLoaded = GameObject.FindGameObjectsWithTag("SND_AlwaysLoaded");
 		// Only reports duplicates of the tagged object; it does not remove them.
-		if(objs.Length>1){
+		if(alwaysLoaded.Length>1){
 		Debug.LogError("### SND: Found several SND always loaded. Should not happen");
 		}
 
@@ -39,9 +39,7 @@ public class AG_SoundManagerSingleton : MonoBehaviour
 
     public static AG_AudioEngine GetSoundManager()
     {
-        AG_AudioEngine sound_manager;
-        sound_manager = AG_SoundManagerSingleton.GetInstance();
-        return sound_manager;
+        return AG_SoundManagerSingleton.GetInstance();
     }
 
 
