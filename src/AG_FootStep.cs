@@ -31,10 +31,10 @@ public class AG_FootStep : MonoBehaviour
 	void UpdateTypeSol() {
 		// Only colliders on the "GroundType" layer are hit. The ray goes straight down for 3
 		// units.
-		int layerMask1 = 1 << LayerMask.NameToLayer("GroundType");
+		int groundLayerMask = 1 << LayerMask.NameToLayer("GroundType");
 		RaycastHit hit;
 		
-		if (Physics.Raycast(new Ray(transform.position, new Vector3(0.0f,-1.0f,0.0f)), out hit, 3.0f, layerMask1)) {
+		if (Physics.Raycast(new Ray(transform.position, new Vector3(0.0f,-1.0f,0.0f)), out hit, 3.0f, groundLayerMask)) {
 			actual_ground_type = GetTypeSolFromTag(hit.transform.tag);
 		} else {
 			// With no hit, the first listed ground type is the default. ground_type_list must be

@@ -299,20 +299,20 @@ public class AG_Source : MonoBehaviour
         lastTriggerTime = 0;
     }
 
-    private void OnTriggerEnter(Collider colider)
+    private void OnTriggerEnter(Collider other)
     {
         // An empty tag disables triggering from colliders entirely.
-        if (useAsTrigger && !string.IsNullOrEmpty(colider_trigger_tag) && colider.tag == colider_trigger_tag)
+        if (useAsTrigger && !string.IsNullOrEmpty(colider_trigger_tag) && other.tag == colider_trigger_tag)
         {
             play_triggered_event();
         }
     }
 
-    private void OnTriggerExit(Collider colider)
+    private void OnTriggerExit(Collider other)
     {
         // Stopping on exit does not require useAsTrigger; StopTriggeredSource checks
         // stopOnColliderExit.
-        if (!string.IsNullOrEmpty(colider_trigger_tag) && colider.tag == colider_trigger_tag)
+        if (!string.IsNullOrEmpty(colider_trigger_tag) && other.tag == colider_trigger_tag)
         {
             StopTriggeredSource();
         }

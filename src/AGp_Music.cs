@@ -136,7 +136,7 @@ public class AGp_Music {
 
       // play the first part
       for (int i = 0; i < first_sub_buffer_size; ++i) {
-        data[i] += data_[offset_ + i] * gain; ;
+        data[i] += data_[offset_ + i] * gain;
       }
       // Set before the run check so a loop continues at the sample right after the part wrapped
       // around.

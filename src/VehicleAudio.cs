@@ -125,11 +125,11 @@ public class VehicleAudio : MonoBehaviour
 
     private float lastTriggerTime;
     protected bool isInReleaseMode = false;
-    public void OnCollided(Collision colision)
+    public void OnCollided(Collision collision)
     {
         // Only the vertical relative speed is compared, so sliding side impacts make no sound
         // however fast they are.
-        if (Mathf.Abs(colision.relativeVelocity.y) < this.collisionVelocity)
+        if (Mathf.Abs(collision.relativeVelocity.y) < this.collisionVelocity)
         {
             return;
         }
@@ -142,7 +142,7 @@ public class VehicleAudio : MonoBehaviour
         }
 
         // The surface is stored even if no impact source is set, so later checks can see it.
-        this.currentSurface = SurfaceManager.Instance.GetSurfaceType(colision.collider.material);
+        this.currentSurface = SurfaceManager.Instance.GetSurfaceType(collision.collider.material);
 		
 		
         if(this.impactSource == null)
