@@ -14,16 +14,16 @@ public class AsteriskValley : MonoBehaviour {
 
 	void Start () {
 		string chapter = GetComponent<ChapterComponent>().chapter;
-		RandomMoving unlockFunc = GetComponent<RandomMoving>();
+		RandomMoving randomMoving = GetComponent<RandomMoving>();
 
 		// Read only at Start, so the look won't change if the star is collected afterward.
 		if ( Savegame.Instance.IsCollectedStar(chapter, _index) ) {
 			renderer.material = materialEnabled;
-			unlockFunc.unlocked = true;
+			randomMoving.unlocked = true;
 		}
 		else {
 			renderer.material = materialDisabled;
-			unlockFunc.unlocked = false;
+			randomMoving.unlocked = false;
 		}
 	}
 }
