@@ -120,11 +120,11 @@ public class MovingPixels : MonoBehaviour
 	{
 		// Moves only in whole cells, so motion is stepped. With number 5, value 2.7 moves 2 cells,
 		// then 3.1 moves 1 more.
-		int mostBeenMoved = Mathf.FloorToInt(value) - _currentTweenIntValue;
-		if(mostBeenMoved > 0)
+		int cellsToMove = Mathf.FloorToInt(value) - _currentTweenIntValue;
+		if(cellsToMove > 0)
 		{
-			MoveBy(mostBeenMoved, _currentMove.direction);
-			_currentTweenIntValue += mostBeenMoved;
+			MoveBy(cellsToMove, _currentMove.direction);
+			_currentTweenIntValue += cellsToMove;
 		}
 	}
 
