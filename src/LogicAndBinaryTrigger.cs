@@ -67,7 +67,7 @@ public class LogicAndBinaryTrigger : TriggerTR
 	{
 		if (_onOneCollider)
 		{
-			bool removed = _colliderInA.Remove(collider);
+			_colliderInA.Remove(collider);
 			// Off fires only if the leaving collider was still in B, meaning the AND had held for
 			// it.
 			if (_colliderInB.Contains(collider))
@@ -107,7 +107,7 @@ public class LogicAndBinaryTrigger : TriggerTR
 	{
 		if (_onOneCollider)
 		{
-			bool removed = _colliderInB.Remove(collider);
+			_colliderInB.Remove(collider);
 			if (_colliderInA.Contains(collider))
 			{
 				TriggerOff(collider);

@@ -78,7 +78,7 @@ public class LogicOrBinaryTrigger : TriggerTR
 	{
 		if (_onOneCollider)
 		{
-			bool removed = _colliderInA.Remove(collider);
+			_colliderInA.Remove(collider);
 			// Off fires only once the collider has left both inputs.
 			if (!_colliderInB.Contains(collider))
 			{
@@ -117,7 +117,7 @@ public class LogicOrBinaryTrigger : TriggerTR
 	{
 		if (_onOneCollider)
 		{
-			bool removed = _colliderInB.Remove(collider);
+			_colliderInB.Remove(collider);
 			if (!_colliderInA.Contains(collider))
 			{
 				TriggerOff(collider);
