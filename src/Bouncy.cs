@@ -12,10 +12,10 @@ public class Bouncy : MonoBehaviour {
 	/// Sets the body's velocity to the reflected one and passes it along configurable joints to
 	/// connected bodies.
 	/// </summary>
-	private void ApplyVelocityRecursively(Rigidbody obj, Vector3 velocity){
-		obj.AddForce(-obj.velocity+velocity, ForceMode.VelocityChange);
+	private void ApplyVelocityRecursively(Rigidbody body, Vector3 velocity){
+		body.AddForce(-body.velocity+velocity, ForceMode.VelocityChange);
 		
-		Joint[] joints = obj.GetComponents<Joint>();
+		Joint[] joints = body.GetComponents<Joint>();
 		
 		// Assumes every Joint here is a ConfigurableJoint, as the foreach casts each element.
 		foreach(ConfigurableJoint joint in joints){

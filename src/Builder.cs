@@ -51,10 +51,10 @@ public class Builder : MonoBehaviour
 
     void Build()
     {
-        GameObject obj = Instantiate(objectToBuild, transform.position, transform.rotation) as GameObject;
-        if (obj.rigidbody != null)
+        GameObject built = Instantiate(objectToBuild, transform.position, transform.rotation) as GameObject;
+        if (built.rigidbody != null)
         {
-            obj.rigidbody.velocity = velocityToApply;
+            built.rigidbody.velocity = velocityToApply;
         }
         if (ag_source != null)
         {
