@@ -49,9 +49,9 @@ public class ActivableOnAsteriskCollect : MonoBehaviour
 			go.SetActive(false);
 		
 		// Resets y to 0 so the MoveFrom below always slides in from 150 down to 0.
-		Vector3 tempAccentPos = transform.localPosition;
-		tempAccentPos.y = 0;
-		transform.localPosition = tempAccentPos;
+		Vector3 accentPosition = transform.localPosition;
+		accentPosition.y = 0;
+		transform.localPosition = accentPosition;
 		
 		bookAsterisk.gameObject.SetActive(false);
 		
@@ -73,10 +73,10 @@ public class ActivableOnAsteriskCollect : MonoBehaviour
 
 		arrow.SetActive(_activateArrow);
 		
-		Vector3 tempPosition = bookAsterisk.transform.localPosition;
+		Vector3 asteriskPosition = bookAsterisk.transform.localPosition;
 		// The star appears at x 180, grows from zero, then moves to x 80.
-		tempPosition.x = 180;
-		bookAsterisk.transform.localPosition = tempPosition;
+		asteriskPosition.x = 180;
+		bookAsterisk.transform.localPosition = asteriskPosition;
 		
 		iTween.ScaleFrom(bookAsterisk.gameObject, iTween.Hash(
 			"time", 1.0f,
