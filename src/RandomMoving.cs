@@ -42,12 +42,11 @@ public class RandomMoving : MonoBehaviour
         Vector3 refPosition = (_vehicleMagnet) ? (_initialPosition + (VehicleStructure.Instance).transform.position) / 2 : _initialPosition;
         // Pull toward the reference point grows with distance and shrinks with sizeBox; e.g. 0.5
         // away, force 1, sizeBox 1 gives -0.5.
-        float m_x = -(currentPosition.x - refPosition.x) * force / sizeBox;
-        float m_y = -(currentPosition.y - refPosition.y) * force / sizeBox;
+        float pullX = -(currentPosition.x - refPosition.x) * force / sizeBox;
+        float pullY = -(currentPosition.y - refPosition.y) * force / sizeBox;
         // Random acceleration in a square of half-width force centred on the pull, so the pull
         // only biases the drift.
-        Vector3 rand = MathUtilsTR.RandomRange(new Vector3(m_x - force, m_y - force), new Vector3(m_x + force, m_y + force));
-        _accel = rand;
+        _accel = MathUtilsTR.RandomRange(new Vector3(pullX - force, pullY - force), new Vector3(pullX + force, pullY + force));
 
         _speed += _accel * Time.fixedDeltaTime;
         // Quadratic drag: the slowdown grows with the square of the speed.
