@@ -75,7 +75,7 @@ public class TRFluidEmitter : MonoBehaviour {
 						if(go == null){
 							cleanList = true;
 						}
-						else if(LayerUtils.IsInLayerMask(go.gameObject.layer, layer)){
+						else if(LayerUtils.IsInLayerMask(go.layer, layer)){
 							if(go.collider.bounds.Intersects(particleBounds)){
 								RaycastHit hit = new RaycastHit();
 								hit.distance = float.PositiveInfinity;
