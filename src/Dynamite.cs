@@ -16,18 +16,18 @@ public class Dynamite : Triggerable {
 	
 	protected override void OnTriggerOn (Collider collider)
 	{
-		foreach(Rigidbody r in _fragments)
+		foreach(Rigidbody fragment in _fragments)
 		{
-			StartCoroutine(ApplyExplosion(r));
+			StartCoroutine(ApplyExplosion(fragment));
 		}
 
 		base.OnTriggerOn(collider);
     }
 	
-	IEnumerator ApplyExplosion(Rigidbody r) 
+	IEnumerator ApplyExplosion(Rigidbody fragment) 
 	{
 		// Waits for the physics step so the force is applied in the fixed update cycle.
 		yield return new WaitForFixedUpdate();
-		r.AddExplosionForce(_force, transform.position, _radius);
+		fragment.AddExplosionForce(_force, transform.position, _radius);
 	}
 }

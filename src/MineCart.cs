@@ -121,7 +121,7 @@ public class MineCart : Triggerable {
     protected override void OnTriggerOn(Collider collider)
     {
         // Only the first entry starts the ride. The force gives the cart a push to the right.
-        if (_currentState == MineCart.State.NeverUsed)
+        if (_currentState == State.NeverUsed)
         {
             _colliderIn = collider;
             rigidbody.AddForce(Vector3.right * 1000f, ForceMode.Force);
