@@ -33,12 +33,12 @@ public class Bouncing : MonoBehaviour
         if (LayerUtils.IsInLayerMask(collision.collider.gameObject.layer, mask))
         {
             // Only the first contact's normal is used to choose which axis flips.
-            Vector3 contact = collision.contacts[0].normal;
+            Vector3 normal = collision.contacts[0].normal;
             Vector3 speed = _rigidBody.velocity;
     
             // Flips y when the normal is mostly vertical and x otherwise, as a reflection along the
             // normal would.
-            if (Mathf.Abs(contact.x) > Mathf.Abs(contact.y))
+            if (Mathf.Abs(normal.x) > Mathf.Abs(normal.y))
             {
                 speed.x = -speed.x;
             }
