@@ -4,7 +4,7 @@ using UnityEngine;
 /// Restores whether one named iTween event was playing at the last save.
 /// </summary>
 [RequireComponent(typeof(iTweenEvent))]
-public class ResetITwin : ResetState
+public class ResetITween : ResetState
 {
     public string _eventNameToSave;
 
@@ -21,9 +21,9 @@ public class ResetITwin : ResetState
     {
         _isPlaying = false;
         // The event counts as playing if any running iTween on the object has that type.
-        foreach (var event1 in GetComponents<iTween>())
+        foreach (var tween in GetComponents<iTween>())
         {
-            _isPlaying |= event1.type == _eventNameToSave && event1.isRunning;
+            _isPlaying |= tween.type == _eventNameToSave && tween.isRunning;
         }
     }
 
