@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using signs = System.Collections.Generic;
+using System.Collections.Generic;
 
 /// <summary>
 /// Plays named camera effects as either a single clip or a start, looping middle and stop sequence.

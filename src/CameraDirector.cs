@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using signs = System.Collections.Generic;
+using System.Collections.Generic;
 
 [RequireComponent(typeof(Camera))]
 public class CameraDirector : MonoBehaviour
@@ -25,7 +25,7 @@ public class CameraDirector : MonoBehaviour
 	public CameraState _currentState;
 	CameraState _lastState;
 	float _lastTimeChange;
-	float _curentTimeForTransition;
+	float _currentTimeForTransition;
     float _lerpTimeForTransition;
 
     public Rect _safeZone;
@@ -40,7 +40,7 @@ public class CameraDirector : MonoBehaviour
 
     #region Fade
     bool _isFade;
-    signs.Dictionary<Color, Texture2D> _fadeTextures;
+    Dictionary<Color, Texture2D> _fadeTextures;
     public Texture2D _fadeWhite;
     public Texture2D _fadeBlack;
     #endregion
@@ -58,7 +58,7 @@ public class CameraDirector : MonoBehaviour
 		if (go != null)
 			go.layer = LayerMask.NameToLayer("AllCameras");
 
-		_fadeTextures = new signs.Dictionary<Color, Texture2D>();
+		_fadeTextures = new Dictionary<Color, Texture2D>();
 		// Add throws on a duplicate key. White and black are preloaded, and other colours are
 		// cached the first time they are used.
 		_fadeTextures.Add(Color.white, _fadeWhite);
@@ -81,7 +81,7 @@ public class CameraDirector : MonoBehaviour
 
             // Calculation for the camera lerp between two camera states
 
-            if (_lastState == null || Time.timeSinceLevelLoad - _lastTimeChange > _curentTimeForTransition || _curentTimeForTransition == 0f)
+            if (_lastState == null || Time.timeSinceLevelLoad - _lastTimeChange > _currentTimeForTransition || _currentTimeForTransition == 0f)
             {
                 camera.fieldOfView = CameraFov(_currentState);
 				transform.position = CameraPosition(_currentState);
@@ -117,7 +117,7 @@ public class CameraDirector : MonoBehaviour
 		}
 	}
 
-    signs.Queue<Vector3> _lowPassFilterQueue = new signs.Queue<Vector3>();
+    Queue<Vector3> _lowPassFilterQueue = new Queue<Vector3>();
 
     // Caculate the camera position
     Vector3 CameraPosition(CameraState state)
@@ -207,7 +207,7 @@ public class CameraDirector : MonoBehaviour
             
             if (_lowPassFilterQueue.Count > 0) 
             {
-                averageVelocity /= (float)_lowPassFilterQueue.Count;
+                averageVelocity /= _lowPassFilterQueue.Count;
             }
             
             // Look-ahead: an average velocity of (4,0) with _vehicleAhead 0.5 shifts the aim 2.6
@@ -265,23 +265,23 @@ public class CameraDirector : MonoBehaviour
     void LimitCameraPosition(Rect safeZone)
     {
         // ensure not seeing out of bounds
-        Vector3 v = Vector3.zero;
+        Vector3 shift = Vector3.zero;
         // Only the depth of the camera's own XY is used, so the bounds are measured on the Z = 0
         // plane.
         Vector3 center = camera.WorldToViewportPoint(new Vector3(transform.position.x, transform.position.y, 0));
-        Vector3 test = camera.ViewportToWorldPoint(new Vector3(1, 1, center.z));
+        Vector3 corner = camera.ViewportToWorldPoint(new Vector3(1, 1, center.z));
 
         // Pushes the view back inside the upper and right edges first, then the lower and left. If
         // the zone is smaller than the view, the lower-left edge wins.
-        v.x = Mathf.Min(safeZone.xMax - test.x, 0);
-        v.y = Mathf.Min(safeZone.yMax - test.y, 0);
-        transform.position += v;
+        shift.x = Mathf.Min(safeZone.xMax - corner.x, 0);
+        shift.y = Mathf.Min(safeZone.yMax - corner.y, 0);
+        transform.position += shift;
 
-        v = Vector3.zero;
-        test = camera.ViewportToWorldPoint(new Vector3(0, 0, center.z));
-        v.x = Mathf.Max(safeZone.xMin - test.x, 0);
-        v.y = Mathf.Max(safeZone.yMin - test.y, 0);
-        transform.position += v;
+        shift = Vector3.zero;
+        corner = camera.ViewportToWorldPoint(new Vector3(0, 0, center.z));
+        shift.x = Mathf.Max(safeZone.xMin - corner.x, 0);
+        shift.y = Mathf.Max(safeZone.yMin - corner.y, 0);
+        transform.position += shift;
     }
 
     void OnDrawGizmosSelected()
@@ -299,7 +299,7 @@ public class CameraDirector : MonoBehaviour
             _lastState = _currentState;
             _currentState = cameraState;
 			_lastTimeChange = Time.timeSinceLevelLoad;
-			_curentTimeForTransition = timeForTransition;
+			_currentTimeForTransition = timeForTransition;
 
             Hashtable tweenParams = new Hashtable();
             tweenParams["time"] = timeForTransition;
@@ -385,12 +385,12 @@ public class CameraDirector : MonoBehaviour
         }
 
         iTween.CameraFadeSwap(texture);
-        Hashtable hastable = new Hashtable();
-        hastable["amount"] = 1;
-        hastable["time"] = time;
-        hastable["ignoretimescale"] = true;
+        Hashtable hashtable = new Hashtable();
+        hashtable["amount"] = 1;
+        hashtable["time"] = time;
+        hashtable["ignoretimescale"] = true;
         // The fade-out ignores time scale so it can run during pause. Fade-ins follow time scale.
-        FadeUtils.instance.FadeTo(hastable);
+        FadeUtils.instance.FadeTo(hashtable);
         _isFade = true;
 	}
 
@@ -412,19 +412,19 @@ public class CameraDirector : MonoBehaviour
 		// covered and fades from there.
 		if (_isFade)
 		{
-			Hashtable hastable = new Hashtable();
-			hastable["amount"] = 0;
-			hastable["time"] = time;
-			hastable["ignoretimescale"] = false;
-			FadeUtils.instance.FadeTo(hastable);
+			Hashtable hashtable = new Hashtable();
+			hashtable["amount"] = 0;
+			hashtable["time"] = time;
+			hashtable["ignoretimescale"] = false;
+			FadeUtils.instance.FadeTo(hashtable);
 		}
 		else
 		{
-			Hashtable hastable = new Hashtable();
-			hastable["amount"] = 1;
-			hastable["time"] = time;
-			hastable["ignoretimescale"] = false;
-			FadeUtils.instance.FadeFrom(hastable);
+			Hashtable hashtable = new Hashtable();
+			hashtable["amount"] = 1;
+			hashtable["time"] = time;
+			hashtable["ignoretimescale"] = false;
+			FadeUtils.instance.FadeFrom(hashtable);
 		}
 		_isFade = false;
 	}
@@ -436,8 +436,7 @@ public class CameraDirector : MonoBehaviour
         // the state follows the player. Depth is kept.
         if (forceVehicle || _currentState == null || _currentState._vehicleWeight > 0f)
         {
-            Vector3 p = new Vector3(target.x, target.y, transform.position.z);
-            transform.position = p;
+            transform.position = new Vector3(target.x, target.y, transform.position.z);
         }
     }
     

@@ -67,8 +67,7 @@ public class FadeUtils : MonoBehaviour
 	/// </summary>
 	public void FadeFrom(Hashtable args)
 	{
-		float to = alpha;
-		Begin(ToFloat(args["amount"]), to, args);
+		Begin(ToFloat(args["amount"]), alpha, args);
 	}
 
 	void Begin(float from, float to, Hashtable args)
