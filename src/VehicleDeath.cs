@@ -129,14 +129,14 @@ public class VehicleDeath : MonoBehaviour
     /// KillingZone collider, hits it within the radius. Overlapping the sphere alone is not enough,
     /// and no overlaps gives false.
     /// </summary>
-    private bool CheckCrush(GameObject obj, float radius)
+    private bool CheckCrush(GameObject wheel, float radius)
     {
-        Collider[] col = Physics.OverlapSphere(obj.transform.position, radius, 1 << LayerMask.NameToLayer("KillingZone"));
-        foreach (Collider c in col)
+        Collider[] zones = Physics.OverlapSphere(wheel.transform.position, radius, 1 << LayerMask.NameToLayer("KillingZone"));
+        foreach (Collider zone in zones)
         {
-            Vector3 v = c.ClosestPointOnBounds(obj.transform.position) - obj.transform.position;
-            RaycastHit ray = new RaycastHit();
-            if (c.Raycast(new Ray(obj.transform.position, v), out ray, radius))
+            Vector3 direction = zone.ClosestPointOnBounds(wheel.transform.position) - wheel.transform.position;
+            RaycastHit hit = new RaycastHit();
+            if (zone.Raycast(new Ray(wheel.transform.position, direction), out hit, radius))
             {
                 return true;
             }
@@ -204,30 +204,30 @@ public class VehicleDeath : MonoBehaviour
     /// </summary>
     void DeactivateVehicle()
     {
-        VehicleController c = GetComponent<VehicleController>();
-        if (c != null)
+        VehicleController controller = GetComponent<VehicleController>();
+        if (controller != null)
         {
-            c.enabled = false;
+            controller.enabled = false;
         }
-        VehicleMotor m = GetComponent<VehicleMotor>();
-        if (m != null)
+        VehicleMotor motor = GetComponent<VehicleMotor>();
+        if (motor != null)
         {
-            m.enabled = false;
+            motor.enabled = false;
         }
-        VehicleJumper j = GetComponent<VehicleJumper>();
-        if (j != null)
+        VehicleJumper jumper = GetComponent<VehicleJumper>();
+        if (jumper != null)
         {
-            j.enabled = false;
+            jumper.enabled = false;
         }
-        VehicleBalance b = GetComponent<VehicleBalance>();
-        if (b != null)
+        VehicleBalance balance = GetComponent<VehicleBalance>();
+        if (balance != null)
         {
-            b.enabled = false;
+            balance.enabled = false;
         }
-        VehicleStructure s = GetComponent<VehicleStructure>();
-        if (s != null)
+        VehicleStructure structure = GetComponent<VehicleStructure>();
+        if (structure != null)
         {
-            s.enabled = false;
+            structure.enabled = false;
         }
         foreach (Collider col in GetComponentsInChildren<Collider>())
         {

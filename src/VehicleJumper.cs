@@ -70,13 +70,11 @@ public class VehicleJumper : MonoBehaviour
 				Vector3 normal = Vector3.zero;
 				if (_vehicleStructure._wheel1Contact._isGrounded)
 				{
-					Vector3 contactNormal = _vehicleStructure._wheel1Contact.normalEasiestInLast;
-					normal += contactNormal;
+					normal += _vehicleStructure._wheel1Contact.normalEasiestInLast;
 				}
 				if (_vehicleStructure.existWheel2 && _vehicleStructure._wheel2Contact._isGrounded)
 				{
-					Vector3 contactNormal = _vehicleStructure._wheel2Contact.normalEasiestInLast;
-					normal += contactNormal;
+					normal += _vehicleStructure._wheel2Contact.normalEasiestInLast;
 				}
 				// With no grounded wheel the normal stays zero, and the direction then comes from
 				// _verticalWeight alone.
@@ -182,13 +180,11 @@ public class VehicleJumper : MonoBehaviour
 			Vector3 normal = Vector3.zero;
 			if (_vehicleStructure._wheel1Contact._isGrounded)
 			{
-				Vector3 contactNormal = ClosestVector(Vector3.up, _vehicleStructure._wheel1Contact._contacts);
-				normal += contactNormal;
+				normal += ClosestVector(Vector3.up, _vehicleStructure._wheel1Contact._contacts);
 			}
 			if (_vehicleStructure.existWheel2 && _vehicleStructure._wheel2Contact._isGrounded)
 			{
-				Vector3 contactNormal = ClosestVector(Vector3.up, _vehicleStructure._wheel2Contact._contacts);
-				normal += contactNormal;
+				normal += ClosestVector(Vector3.up, _vehicleStructure._wheel2Contact._contacts);
 			}
 			normal.Normalize();
 			
@@ -258,9 +254,9 @@ public class VehicleJumper : MonoBehaviour
 	private void ApplyJump(Rigidbody wheel, float impulse, Vector3 direction)
 	{
 		// Only vertical velocity is replaced; horizontal speed carries over into the jump.
-		Vector3 tmpVelocity = wheel.rigidbody.velocity;
-		tmpVelocity.y = 0;
-		wheel.rigidbody.velocity = direction * impulse + tmpVelocity;
+		Vector3 velocity = wheel.rigidbody.velocity;
+		velocity.y = 0;
+		wheel.rigidbody.velocity = direction * impulse + velocity;
 	}
 
 	IEnumerator WaitForJump(Rigidbody wheel, Vector3 direction) {

@@ -54,7 +54,7 @@ public class VehicleMotor : MonoBehaviour {
 	void FixedUpdate(){
 		// Rotates a vector by +90 degrees about z, so a ground normal becomes the tangent along
 		// the surface; (0,1,0) maps to (-1,0,0).
-		Quaternion reading = Quaternion.FromToRotation(Vector3.up, Vector3.right);
+		Quaternion normalToTangent = Quaternion.FromToRotation(Vector3.up, Vector3.right);
 		
 		// On a monorail the lower wheel has its drive reversed so both wheels push the same way
 		// along the rail; this wheel is flipped when it sits below wheel 2.
@@ -65,7 +65,7 @@ public class VehicleMotor : MonoBehaviour {
 		
 		if(_vehicleStructure._wheel1Contact._isGrounded){
 			_vehicleStructure._wheel1.rigidbody.AddTorque(-Vector3.forward*_movingDirection*_movementTorqueWhenGrounded*directionSign);
-			_vehicleStructure._wheel1.rigidbody.AddForce(reading*_vehicleStructure._wheel1Contact._normalsSum*_movingDirection*_movementForceWhenGrounded*staticFriction4Vehicle*directionSign);
+			_vehicleStructure._wheel1.rigidbody.AddForce(normalToTangent*_vehicleStructure._wheel1Contact._normalsSum*_movingDirection*_movementForceWhenGrounded*staticFriction4Vehicle*directionSign);
 		}else{
 			_vehicleStructure._wheel1.rigidbody.AddTorque(-Vector3.forward*_movingDirection*_movementTorqueWhenOnAir*directionSign);
 			_vehicleStructure._wheel1.rigidbody.AddForce(Vector3.right*_movingDirection*_movementForceWhenOnAir*staticFriction4Vehicle*directionSign);
@@ -78,7 +78,7 @@ public class VehicleMotor : MonoBehaviour {
 			staticFriction4Vehicle = 1-StaticFriction(_vehicleStructure._wheel2Contact);
 			if(_vehicleStructure._wheel2Contact._isGrounded){
 				_vehicleStructure._wheel2.rigidbody.AddTorque(-Vector3.forward*_movingDirection*_movementTorqueWhenGrounded*directionSign);
-				_vehicleStructure._wheel2.rigidbody.AddForce(reading*_vehicleStructure._wheel2Contact._normalsSum*_movingDirection*_movementForceWhenGrounded*staticFriction4Vehicle*directionSign);
+				_vehicleStructure._wheel2.rigidbody.AddForce(normalToTangent*_vehicleStructure._wheel2Contact._normalsSum*_movingDirection*_movementForceWhenGrounded*staticFriction4Vehicle*directionSign);
 			}else{
 				_vehicleStructure._wheel2.rigidbody.AddTorque(-Vector3.forward*_movingDirection*_movementTorqueWhenOnAir*directionSign);
 				_vehicleStructure._wheel2.rigidbody.AddForce(Vector3.right*_movingDirection*staticFriction4Vehicle*_movementForceWhenOnAir*directionSign);

@@ -197,7 +197,7 @@ public class VehicleStructure : MonoBehaviour
 			float zAngle = Quaternion.FromToRotation(Vector3.up, contact.normal).eulerAngles.z;
 			// True if any contact normal is within 60 degrees of up about z, so 61 to 299 counts
 			// as wall.
-			result |= result |= zAngle <= 60 || zAngle >= 300;
+			result |= zAngle <= 60 || zAngle >= 300;
 		}
 		return result;
 	}
