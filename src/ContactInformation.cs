@@ -41,22 +41,22 @@ public class ContactInformation : MonoBehaviour {
     {
         get
         {
-            Vector3 rtnVec = Vector3.zero;
-            float gtTime = Time.time - DELAY_COLLISION_ARCHIVE_EASIEST;
+            Vector3 easiestNormal = Vector3.zero;
+            float oldestTime = Time.time - DELAY_COLLISION_ARCHIVE_EASIEST;
 
             foreach(var archive in _collisionArchiveTab)
             {
-                if(archive != null && archive.time > gtTime)
+                if(archive != null && archive.time > oldestTime)
                 {
                     foreach(var point in archive.contacts)
                     {
-                        if(rtnVec == Vector3.zero || point.normal.y > rtnVec.y)
-                            rtnVec = point.normal;
+                        if(easiestNormal == Vector3.zero || point.normal.y > easiestNormal.y)
+                            easiestNormal = point.normal;
                     }
                 }
             }
 
-            return rtnVec;
+            return easiestNormal;
         }
     }
 
@@ -203,9 +203,9 @@ public class ContactInformation : MonoBehaviour {
         }
     }
 
-    void PushInNormalEasiestTab(CollisionArchive v)
+    void PushInNormalEasiestTab(CollisionArchive archive)
     {
-        _collisionArchiveTab[_indexCollisionTab] = v;
+        _collisionArchiveTab[_indexCollisionTab] = archive;
         
         _indexCollisionTab = (_indexCollisionTab + 1) % _collisionArchiveTab.Length;
     }

@@ -102,7 +102,7 @@ public class SoftWheel : MonoBehaviour
             if(numberHit > 0)
             {
                 // Averaging keeps the push from growing with the number of points that hit.
-                push /= (float)numberHit;
+                push /= numberHit;
                 // If a running animation has already set the points this frame, that shape is
                 // kept.
                 if(!_meshChanged)

@@ -11,7 +11,7 @@ public class VehicleAspect : ResetState
     /// </summary>
     private static Color _colorSave;
     
-    public Color VehicleColor { get { return _vehicleColor; } set { _vehicleColor = value; if (_splines != null) { foreach (RageSpline a in _splines) { if (a != null) { a.SetFillColor1(_vehicleColor); a.SetFillColor2(_vehicleColor); a.SetOutlineColor1(_vehicleColor); a.SetOutlineColor2(_vehicleColor); a.RefreshMesh();}}}}}		
+    public Color VehicleColor { get { return _vehicleColor; } set { _vehicleColor = value; if (_splines != null) { foreach (RageSpline spline in _splines) { if (spline != null) { spline.SetFillColor1(_vehicleColor); spline.SetFillColor2(_vehicleColor); spline.SetOutlineColor1(_vehicleColor); spline.SetOutlineColor2(_vehicleColor); spline.RefreshMesh();}}}}}		
     void Start () 
     {
 	}

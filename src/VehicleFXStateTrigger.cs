@@ -8,7 +8,7 @@ public class VehicleFXStateTrigger : TriggerTR
 	public List<VFXState> _fxStates;
     public VehicleFXManager _vehicleFXManager;
 
-    #region MonoBehavoiur
+    #region MonoBehaviour
     void OnEnable()
     {
         // Without a manager the component removes itself, so it never subscribes.

@@ -62,20 +62,20 @@ public class WheelSurfaceEmitter : MonoBehaviour {
 				transform.rotation = Quaternion.FromToRotation(Vector3.forward, Quaternion.Euler(0.0f, 0.0f, -90.0f)*_wheelContact._contacts[0].normal);
 			}
 			
-			float sign = _wheelContact.rigidbody.angularVelocity.z;
+			float spin = _wheelContact.rigidbody.angularVelocity.z;
 			
-			if(sign > 0.0f) {
+			if(spin > 0.0f) {
 				transform.rotation =  Quaternion.Euler(0.0f, 0.0f, _coneAngle) * transform.rotation;
 			}
 			
-			if(sign < 0.0f) {
+			if(spin < 0.0f) {
 				transform.rotation =  Quaternion.Euler(0.0f, 0.0f, -_coneAngle) * transform.rotation;
 			}
 			
 			// Speed is lerped by spin above the threshold, e.g. spin 20 with min 17 and max 50
 			// gives about 9% of the way from _minVelocity to _maxVelocity, signed by the spin
 			// direction.
-			particleSystem.startSpeed = sign/Mathf.Abs(sign) * Mathf.Lerp(_minVelocity, _maxVelocity, (Mathf.Abs(sign) - _minAngularVelocity)/(_wheelContact.rigidbody.maxAngularVelocity - _minAngularVelocity));
+			particleSystem.startSpeed = spin/Mathf.Abs(spin) * Mathf.Lerp(_minVelocity, _maxVelocity, (Mathf.Abs(spin) - _minAngularVelocity)/(_wheelContact.rigidbody.maxAngularVelocity - _minAngularVelocity));
 		}
 	}
 	
