@@ -17,16 +17,16 @@ public class ControlDependantActiveState : MonoBehaviour {
 	
 	private void OnControlChanged (InputManager.InputMode mode)
 	{
-		bool condition = false;
+		bool available = false;
 		foreach(InputManager.InputMode inputMode in availableForControls)
 		{
 			if (inputMode == mode)
 			{
-				condition = true;
+				available = true;
 			}
 		}
 		
-		gameObject.SetActive(condition);
+		gameObject.SetActive(available);
 	}
 	
 	private void OnDestroy()

@@ -175,7 +175,7 @@ public class InputManager : MonoBehaviour
 		
         // Last frame's jump and direction must be captured before the reset below; the jump edges
         // and the rolling check need them.
-        bool jumpStart = myJump;
+        bool previousJump = myJump;
         float previousInput = myInput;
 
         // Every value is rebuilt each frame, so a mode that writes nothing yields neutral input.
@@ -404,8 +404,8 @@ public class InputManager : MonoBehaviour
         }
 
         Debugger.Inspect("Input :", myInput);
-        myJumpDown = (myJump && !jumpStart);
-        myJumpUp = (!myJump && jumpStart);
+        myJumpDown = (myJump && !previousJump);
+        myJumpUp = (!myJump && previousJump);
 
         // A held axis fires once, then repeats every _sensitivityTimeDirection (0.5 s). The 0.1
         // threshold ignores stick noise. _lastDirectionDown is shared by all four directions, so
@@ -435,15 +435,15 @@ public class InputManager : MonoBehaviour
         {
 
             //Waouh over complicated. I'm proud of it ('.')
-            bool _jumpOnSwipeCondition = true;
+            bool jumpOnSwipeCondition = true;
             // In Analog and Buttons only swipes starting in buttonRight count, which leaves the
             // left area for movement.
             if (_currentMode == InputMode.Analog || _currentMode == InputMode.Buttons)
             {
-                _jumpOnSwipeCondition = buttonRight.Contains(start);
+                jumpOnSwipeCondition = buttonRight.Contains(start);
             }
 
-            if (_jumpOnSwipeCondition
+            if (jumpOnSwipeCondition
                 && direction == FingerGestures.SwipeDirection.Up
                 && velocity > _minSwipeVelocity)
             {

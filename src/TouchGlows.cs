@@ -25,8 +25,7 @@ public class TouchGlows : MonoBehaviour {
 			// E.g. delay 0.7 and maxAlpha 0.8: 0.35s after touch, alpha is 0.4.
 			glow1.alpha = MathUtilsTR.ratio(Time.time, glow1Start, glow1Start + delay, 0, maxAlpha, true);
 			
-			Vector2 p = InputManager.Instance.consideredFinger1;
-			glow1.transform.localPosition = p;
+			glow1.transform.localPosition = InputManager.Instance.consideredFinger1;
 		}
 		else{
 			glow1.gameObject.SetActive(false);
@@ -40,8 +39,7 @@ public class TouchGlows : MonoBehaviour {
 			
 			glow2.alpha = MathUtilsTR.ratio(Time.time, glow2Start, glow2Start + delay, 0, maxAlpha, true);
 			
-			Vector2 p = InputManager.Instance.consideredFinger2;
-			glow2.transform.localPosition = p;
+			glow2.transform.localPosition = InputManager.Instance.consideredFinger2;
 		}
 		else{
 			glow2.gameObject.SetActive(false);
