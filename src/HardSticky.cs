@@ -36,21 +36,21 @@ public class HardSticky : MonoBehaviour
 			if(Time.timeSinceLevelLoad - _lastJumpTime > _minTimeAfterJumpToStick
 			&& collision.collider.gameObject.layer == LayerMask.NameToLayer("Vehicle"))
 			{
-				FixedJoint j = collision.collider.gameObject.AddComponent<FixedJoint>();
-				j.connectedBody = rigidbody;
+				FixedJoint joint = collision.collider.gameObject.AddComponent<FixedJoint>();
+				joint.connectedBody = rigidbody;
 
 				// Only one vehicle joint is tracked at a time; the older one is destroyed.
 				if(_joint != null)
 				{
 					Destroy(_joint);
 				}
-				_joint = j;
+				_joint = joint;
 			}
 			else if(collision.collider.gameObject.layer != LayerMask.NameToLayer("Vehicle"))
 			{
 				// Joints for non-vehicle bodies are not tracked, so jumping never releases them.
-				FixedJoint j = collision.collider.gameObject.AddComponent<FixedJoint>();
-				j.connectedBody = rigidbody;
+				FixedJoint joint = collision.collider.gameObject.AddComponent<FixedJoint>();
+				joint.connectedBody = rigidbody;
 			}
 		}
 	}

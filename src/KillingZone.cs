@@ -54,15 +54,15 @@ public class KillingZone : Triggerable {
 		foreach(TriggerTR t in triggers){
 			Gizmos.matrix = t.transform.localToWorldMatrix;
 			Gizmos.DrawIcon(t.transform.position, "KillingIcon.png");
-			BoxCollider bC = t.collider as BoxCollider;
-			if(bC != null){
-				Gizmos.DrawCube(bC.center, bC.size);
+			BoxCollider box = t.collider as BoxCollider;
+			if(box != null){
+				Gizmos.DrawCube(box.center, box.size);
 				break;
 			}
 			
-			SphereCollider sC = t.collider as SphereCollider;
-			if(sC != null){
-				Gizmos.DrawSphere(sC.center, sC.radius);
+			SphereCollider sphere = t.collider as SphereCollider;
+			if(sphere != null){
+				Gizmos.DrawSphere(sphere.center, sphere.radius);
 				break;
 			}
 		}

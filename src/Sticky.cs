@@ -6,18 +6,18 @@ using UnityEngine;
 /// </summary>
 public class Sticky : MonoBehaviour {
 	
-	private bool trigged;
+	private bool triggered;
 	private Rigidbody perso;
 	private bool create=true;
 	private bool yekhdem=true;
 	
-	void OnCollisionEnter( Collision perso)
+	void OnCollisionEnter( Collision collision)
 	{
 		
-		if(perso.gameObject.tag == "Player")
+		if(collision.gameObject.tag == "Player")
 		{
-			trigged=true;		
-			this.perso = perso.rigidbody;
+			triggered=true;		
+			perso = collision.rigidbody;
 		} 
 		
 		
@@ -25,11 +25,11 @@ public class Sticky : MonoBehaviour {
 	
 	void Update()
 	{
-		keybo();
+		CheckKeyboard();
 
 		// create is never reset, so the joint is added at most once; after space, the player does
 		// not stick again.
-		if (trigged==true && create==true && yekhdem==true)
+		if (triggered==true && create==true && yekhdem==true)
 		{
 			Debug.Log("Hello");
 			FixedJoint  joint = gameObject.AddComponent <FixedJoint>();
@@ -39,7 +39,7 @@ public class Sticky : MonoBehaviour {
 	
 	}
 
-	void keybo()
+	void CheckKeyboard()
 	{
 		
 		if (Input.GetKeyDown("space") && GetComponent<FixedJoint>() )
