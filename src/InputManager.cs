@@ -186,7 +186,7 @@ public class InputManager : MonoBehaviour
         _consideredFinger1 = NULL_POSITION;
         _consideredFinger2 = NULL_POSITION;
 
-        //AccelerÃ¡
+        //Accelerá
         if (_currentMode != InputMode.Keyboard
             && _currentMode != InputMode.Pad && _currentMode != InputMode.Accelerometer)
         {
