@@ -52,8 +52,8 @@ public class VehicleMotor : MonoBehaviour {
 	}
 	
 	void FixedUpdate(){
-		// Rotates a vector by +90 degrees about z, so a ground normal becomes the tangent along
-		// the surface; (0,1,0) maps to (-1,0,0).
+		// Rotates a vector by -90 degrees about z, so a ground normal becomes the tangent along
+		// the surface; (0,1,0) maps to (1,0,0).
 		Quaternion normalToTangent = Quaternion.FromToRotation(Vector3.up, Vector3.right);
 		
 		// On a monorail the lower wheel has its drive reversed so both wheels push the same way
