@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Loads content bundles and atlas textures one at a time and raises RequierementIsReady once every
+/// Loads content bundles and atlas textures one at a time and raises RequirementIsReady once every
 /// bundle listed in _neededBundles has loaded.
 /// </summary>
 public class GameStream : MonoBehaviour
@@ -30,13 +30,13 @@ public class GameStream : MonoBehaviour
 	private bool _readyToLoad = true;
 	private bool _readyToLoadAtlas = true;
 
-	private bool _requierementReady = false;
-	public bool RequierementReady
+	private bool _requirementReady = false;
+	public bool RequirementReady
 	{
-		get { return _requierementReady; }
+		get { return _requirementReady; }
 	}
 
-	public static event System.Action RequierementIsReady;
+	public static event System.Action RequirementIsReady;
 
 	private static GameStream _instance;
 	/// <summary>
@@ -147,17 +147,17 @@ public class GameStream : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Fires RequierementIsReady at most once, on the first successful load that completes the set
+	/// Fires RequirementIsReady at most once, on the first successful load that completes the set
 	/// of needed bundles.
 	/// </summary>
 	void OnBundleLoaded(string bundle, bool success)
 	{
-		if(success && !_requierementReady && IsAllNeededBundleLoaded())
+		if(success && !_requirementReady && IsAllNeededBundleLoaded())
 		{
-			_requierementReady = true;
-			if(RequierementIsReady != null)
+			_requirementReady = true;
+			if(RequirementIsReady != null)
 			{
-				RequierementIsReady();
+				RequirementIsReady();
 			}
 		}
 	}

@@ -145,7 +145,7 @@ public class LevelLoader : MonoBehaviour
         yield return null;
 
         // The needed bundles come first; then the queued level's own bundle is asked for.
-        while (!GameStream.Instance.RequierementReady)
+        while (!GameStream.Instance.RequirementReady)
         {
             yield return null;
         }

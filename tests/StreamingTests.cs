@@ -75,13 +75,13 @@ public class StreamingTests
 		string folder = Directory.GetCurrentDirectory();
 		int ready = 0;
 		Action onReady = () => ready++;
-		GameStream.RequierementIsReady += onReady;
+		GameStream.RequirementIsReady += onReady;
 		try
 		{
 			Directory.SetCurrentDirectory(onDisk ? Streamed("Common.unity3d", "Origins.unity3d", "Gothic.unity3d", "Atlas_GOTHIC.png") : Streamed("Common.unity3d", "Origins.unity3d"));
 			Host.Boot();
 			LevelsManager.Instance.LoadChapter("01_GOTHIC");
-			StepUntil(() => GameStream.Instance.RequierementReady);
+			StepUntil(() => GameStream.Instance.RequirementReady);
 			bool? sceneReady = null, atlasReady = null;
 			Texture atlas = null;
 			GameStream.Instance.DownloadScene("01_GOTHIC_1_TAB1", (name, ok) => sceneReady = ok);
@@ -98,7 +98,7 @@ public class StreamingTests
 		}
 		finally
 		{
-			GameStream.RequierementIsReady -= onReady;
+			GameStream.RequirementIsReady -= onReady;
 			Directory.SetCurrentDirectory(folder);
 		}
 	}
@@ -141,11 +141,11 @@ public class StreamingTests
 			Directory.SetCurrentDirectory(streamed);
 			Host.Boot();
 			Engine.Step(10);
-			Assert.False(GameStream.Instance.RequierementReady);
+			Assert.False(GameStream.Instance.RequirementReady);
 			File.WriteAllText(Path.Combine(streamed, "Common.unity3d"), "");
 			StepUntil(() => GameStream.Instance.IsLoadedScene("01_GOTHIC_1_TAB1"));
 
-			Assert.True(GameStream.Instance.RequierementReady);
+			Assert.True(GameStream.Instance.RequirementReady);
 			Assert.True(GameStream.Instance.IsLoadedScene("01_GOTHIC_1_TAB1"));
 			Assert.Empty(Engine.exceptions);
 		}
@@ -166,7 +166,7 @@ public class StreamingTests
 			File.WriteAllText(Path.Combine(streamed, "GameStreamData.xml"), Manifest.Replace("Valley.unity", "Vallée.unity"));
 			Directory.SetCurrentDirectory(streamed);
 			Host.Boot();
-			StepUntil(() => GameStream.Instance.RequierementReady);
+			StepUntil(() => GameStream.Instance.RequirementReady);
 
 			Assert.Equal("Common", GameStream.Instance.GetBundle("Vallée"));
 			Assert.True(GameStream.Instance.IsLoadedScene("Vallée"));
