@@ -335,7 +335,7 @@ public class GameStream : MonoBehaviour
 		return bundle;
 	}
 
-	public void DownloadAtlasInside2(string atlas, System.Action<Texture, bool> callback)
+	public void DownloadAtlasInside(string atlas, System.Action<Texture, bool> callback)
 	{
 		if(_loadedAtlas.ContainsKey(atlas))
 		{
@@ -346,7 +346,7 @@ public class GameStream : MonoBehaviour
 		}
 		else
 		{
-			StartCoroutine(LoadAtlas2(atlas, callback));
+			StartCoroutine(LoadAtlas(atlas, callback));
 		}
 	}
 
@@ -354,7 +354,7 @@ public class GameStream : MonoBehaviour
 	/// Atlases follow the same one-at-a-time scheme as bundles, with a half-second real-time wait
 	/// before each new request.
 	/// </summary>
-	private IEnumerator LoadAtlas2(string atlas, System.Action<Texture, bool> callback)
+	private IEnumerator LoadAtlas(string atlas, System.Action<Texture, bool> callback)
 	{
 		if(_loadingAtlas.ContainsKey(atlas))
 		{
@@ -473,7 +473,7 @@ public class GameStream : MonoBehaviour
 			if(_readyToLoadAtlas)
 			{
 				string atlas = NextAtlas();
-				StartCoroutine(LoadAtlas2(atlas, null));
+				StartCoroutine(LoadAtlas(atlas, null));
 			}
 			yield return new WaitForEndOfFrame();
 		}

@@ -79,7 +79,7 @@ public class LevelLoader : MonoBehaviour
                 QualityManager.instance.quality = _targetQuality;
             }
 
-            StartCoroutine(LoadAsync2());
+            StartCoroutine(LoadAsync());
 	    }
 
 		if (_playButton != null)
@@ -140,7 +140,7 @@ public class LevelLoader : MonoBehaviour
         _operation.allowSceneActivation = true;
 	}
 
-    IEnumerator LoadAsync2()
+    IEnumerator LoadAsync()
     {
         yield return null;
 

@@ -85,7 +85,7 @@ public class StreamingTests
 			bool? sceneReady = null, atlasReady = null;
 			Texture atlas = null;
 			GameStream.Instance.DownloadScene("01_GOTHIC_1_TAB1", (name, ok) => sceneReady = ok);
-			GameStream.Instance.DownloadAtlasInside2("Atlas_GOTHIC.png", (texture, ok) => { atlas = texture; atlasReady = ok; });
+			GameStream.Instance.DownloadAtlasInside("Atlas_GOTHIC.png", (texture, ok) => { atlas = texture; atlasReady = ok; });
 			Engine.Step(120);
 
 			Assert.Equal(1, ready);
