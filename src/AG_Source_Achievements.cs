@@ -15,14 +15,14 @@ public class AG_Source_Achievements : AG_Source {
 		base.OnEnable();
 
         // Subscribes on each enable and unsubscribes on each disable.
-        SocialManager.instance.AchivementUnlocked += achievementUnlocked;
+        SocialManager.instance.AchievementUnlocked += achievementUnlocked;
 	}
 
     public override void OnDisable()
     {
         base.OnDisable();
 
-        SocialManager.instance.AchivementUnlocked -= achievementUnlocked;
+        SocialManager.instance.AchievementUnlocked -= achievementUnlocked;
     }
 
 

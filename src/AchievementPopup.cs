@@ -19,7 +19,7 @@ public class AchievementPopup : MonoBehaviour
 		// otherwise.
 		if(Steamworks.SteamInterface == null)
 		{
-			SocialManager.instance.AchivementUnlocked += OnAchievementUnlocked;
+			SocialManager.instance.AchievementUnlocked += OnAchievementUnlocked;
 		}
 		// The popup starts hidden until an unlock arrives.
 		ClosePopup();

@@ -194,7 +194,7 @@ public class Savegame : MonoBehaviour
     void OnLevelComplete(string name)
     {
         CompleteChapter(name);
-        CheckAchievemnt();
+        CheckAchievements();
     }
 
     public void CompleteChapter(string name) 
@@ -371,7 +371,7 @@ public class Savegame : MonoBehaviour
     /// <summary>
     /// Checks every achievement again from the saved data.
     /// </summary>
-    public void CheckAchievemnt()
+    public void CheckAchievements()
     {
         CheckCollectibleAchievement();
         

@@ -5,13 +5,13 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Lazy singleton in front of Social: picks Steam when it runs, else the offline TypeRiderSocial,
-/// loads what is unlocked, and unlocks achievements, telling AchivementUnlocked once per id.
+/// loads what is unlocked, and unlocks achievements, telling AchievementUnlocked once per id.
 /// </summary>
 public class SocialManager : MonoBehaviour
 {
 	private static SocialManager _instance;
 
-	public event Action<string> AchivementUnlocked;
+	public event Action<string> AchievementUnlocked;
 
 	private List<string> _unlockedAchievement = new List<string>();
 	private bool _platformReady;
@@ -107,7 +107,7 @@ public class SocialManager : MonoBehaviour
 			return;
 
 		_unlockedAchievement.Add(id);
-		if (AchivementUnlocked != null)
-			AchivementUnlocked(id);
+		if (AchievementUnlocked != null)
+			AchievementUnlocked(id);
 	}
 }

@@ -49,7 +49,7 @@ public class SteamSocial :  ISocialPlatform
 		IAchievementDescription[] achievements = new SteamAchievementDescription[12];
 		
 		for(int i = 0, max = 12; i < max; ++i){
-			achievements[i] = GetAchivementDescription("com.melvifen.ACHIEVEMENT_" + i.ToString("D2"));		
+			achievements[i] = GetAchievementDescription("com.melvifen.ACHIEVEMENT_" + i.ToString("D2"));		
 		}
 		
 		if (callback != null)
@@ -71,7 +71,7 @@ public class SteamSocial :  ISocialPlatform
 		callback(completed);
 	}
 	
-	public SteamAchievementDescription GetAchivementDescription (string id)
+	public SteamAchievementDescription GetAchievementDescription (string id)
 	{
 		SteamAchievementDescription achievement = new SteamAchievementDescription(id);
 		return achievement;

@@ -87,7 +87,7 @@ public class TypeRiderSocial : ISocialPlatform {
 		SaveAchievements ();
 	}
 
-	public TypeRiderAchievementDescription GetAchivementDescription(string id){
+	public TypeRiderAchievementDescription GetAchievementDescription(string id){
 		foreach(TypeRiderAchievementDescription achievement in _achievements){
 			if(achievement.id == id){
 				return achievement;

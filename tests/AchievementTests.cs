@@ -30,7 +30,7 @@ public class AchievementTests
 		Host.Make<SocialButton>("Social").SendMessage("OnClick");
 		Engine.Step();
 		List<string> told = new List<string>();
-		SocialManager.instance.AchivementUnlocked += told.Add;
+		SocialManager.instance.AchievementUnlocked += told.Add;
 		Collider car = ProgressScene.Car();
 		ProgressScene.CatchLetter(car, 27);             // the bonus letter
 		ProgressScene.CatchLetter(car, 27);
@@ -49,7 +49,7 @@ public class AchievementTests
 		Assert.Empty(Engine.exceptions);
 
 		ProgressScene.NewStart();
-		SocialManager.instance.AchivementUnlocked += told.Add;
+		SocialManager.instance.AchievementUnlocked += told.Add;
 		Host.Play("00_ORIGINS");
 		ProgressScene.CatchLetter(ProgressScene.Car(), 27);
 		Assert.Equal(new[] { Id + "01" }, told);

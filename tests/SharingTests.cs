@@ -18,7 +18,7 @@ public class SharingTests
 		site.url = "http://www.media.example/";
 		Engine.Step();
 		List<string> told = new List<string>();
-		SocialManager.instance.AchivementUnlocked += told.Add;
+		SocialManager.instance.AchievementUnlocked += told.Add;
 
 		string[] opened = Opened(delegate
 		{
