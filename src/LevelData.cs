@@ -38,15 +38,15 @@ public class LevelData
     public void Complete(string tab)
     {
         StatisticsManager.Instance.AddStatisticsIfEmpty(tab);
-        StatisticsManager.Instance._levelsStatiscs[tab]._time = Time.timeSinceLevelLoad;
+        StatisticsManager.Instance._levelsStatistics[tab]._time = Time.timeSinceLevelLoad;
         if (_statistics.ContainsKey(tab))
         {
-            _statistics[tab] = StatisticsManager.LevelStatistics.Best(_statistics[tab], StatisticsManager.Instance._levelsStatiscs[tab]);
+            _statistics[tab] = StatisticsManager.LevelStatistics.Best(_statistics[tab], StatisticsManager.Instance._levelsStatistics[tab]);
         }
         else
         {
             // Best of the statistics with themselves is a copy, so later runs leave the saved best as it is.
-            _statistics.Add(tab, StatisticsManager.LevelStatistics.Best(StatisticsManager.Instance._levelsStatiscs[tab], StatisticsManager.Instance._levelsStatiscs[tab]));
+            _statistics.Add(tab, StatisticsManager.LevelStatistics.Best(StatisticsManager.Instance._levelsStatistics[tab], StatisticsManager.Instance._levelsStatistics[tab]));
         }
     }
 

@@ -57,14 +57,12 @@ public class StatisticsManager : MonoBehaviour
 		/// </summary>
 		public static LevelStatistics Best(LevelStatistics l1, LevelStatistics l2){
 			
-			LevelStatistics localSave = new LevelStatistics(){
+			return new LevelStatistics(){
 				_time = Mathf.Min(l1._time, l2._time),
 				_deathCount = Mathf.Min(l1._deathCount, l2._deathCount),
 				_asteriskCount = Mathf.Max(l1._asteriskCount, l2._asteriskCount),
 				_letterCount = Mathf.Max(l1._letterCount, l2._letterCount),	
-			};		
-			
-			return localSave;
+			};
 		}
 	}
 	
@@ -101,7 +99,7 @@ public class StatisticsManager : MonoBehaviour
 	public float _totalTime = 0f;
 	
 	// Level stats per level name
-	public Dictionary<string, LevelStatistics> _levelsStatiscs = new Dictionary<string, LevelStatistics>();
+	public Dictionary<string, LevelStatistics> _levelsStatistics = new Dictionary<string, LevelStatistics>();
 	
 	/// <summary>
 	/// Frame gaps of 10 s or more, and gaps that are not positive, are dropped, so a long stall
@@ -159,7 +157,7 @@ public class StatisticsManager : MonoBehaviour
 	
 	void Clear()
 	{
-		_levelsStatiscs.Clear();			
+		_levelsStatistics.Clear();			
 	}	
 	
 	void OnSaveReady()
@@ -174,7 +172,7 @@ public class StatisticsManager : MonoBehaviour
 		{
 			AddStatisticsIfEmpty(LevelsManager.Instance.CurrentLevel._name);
 			
-			_levelsStatiscs[LevelsManager.Instance.CurrentLevel._name]._asteriskCount++;
+			_levelsStatistics[LevelsManager.Instance.CurrentLevel._name]._asteriskCount++;
 		}
 	}
 	
@@ -184,7 +182,7 @@ public class StatisticsManager : MonoBehaviour
 		{		
 			AddStatisticsIfEmpty(LevelsManager.Instance.CurrentLevel._name);
 			
-			_levelsStatiscs[LevelsManager.Instance.CurrentLevel._name]._letterCount++;
+			_levelsStatistics[LevelsManager.Instance.CurrentLevel._name]._letterCount++;
 		}
 	}
 	
@@ -194,7 +192,7 @@ public class StatisticsManager : MonoBehaviour
 		{
 			AddStatisticsIfEmpty(LevelsManager.Instance.CurrentLevel._name);		
 			
-			_levelsStatiscs[LevelsManager.Instance.CurrentLevel._name]._deathCount++;
+			_levelsStatistics[LevelsManager.Instance.CurrentLevel._name]._deathCount++;
 		}
 	}	
 	
@@ -206,7 +204,7 @@ public class StatisticsManager : MonoBehaviour
 			
 			// Stores seconds since the level loaded and replaces the previous value; it does not
 			// keep the best.
-			_levelsStatiscs[LevelsManager.Instance.CurrentLevel._name]._time = Time.timeSinceLevelLoad;
+			_levelsStatistics[LevelsManager.Instance.CurrentLevel._name]._time = Time.timeSinceLevelLoad;
 		}
 	}
 	
@@ -215,9 +213,9 @@ public class StatisticsManager : MonoBehaviour
 	/// </summary>
 	public void AddStatisticsIfEmpty(string level)
 	{
-		if (!_levelsStatiscs.ContainsKey(level))
+		if (!_levelsStatistics.ContainsKey(level))
 		{
-			_levelsStatiscs.Add(level, new LevelStatistics());
+			_levelsStatistics.Add(level, new LevelStatistics());
 		}
 	}
 	
@@ -233,7 +231,7 @@ public class StatisticsManager : MonoBehaviour
 			
 			if (level != null) // Reserved for editor
 			{
-				if (!_levelsStatiscs.TryGetValue(level._name, out res))
+				if (!_levelsStatistics.TryGetValue(level._name, out res))
 				{
 					return null;
 				}

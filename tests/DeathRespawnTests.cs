@@ -32,7 +32,7 @@ public class DeathRespawnTests
 		pit.SendMessage("OnTriggerEnter", v._wheel1.collider);
 
 		Assert.Equal(new[] { Death.Fall }, died);
-		Assert.Equal(1, stats._levelsStatiscs[LevelsManager.Instance.CurrentLevel._name]._deathCount);
+		Assert.Equal(1, stats._levelsStatistics[LevelsManager.Instance.CurrentLevel._name]._deathCount);
 		Assert.True(v.GetComponent<VehicleDeath>().IsDead && !v.controller.enabled);
 		Assert.Equal(LayerMask.NameToLayer("VehicleDead"), v._wheel1.layer);
 		Engine.Step(2);
