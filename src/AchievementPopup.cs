@@ -29,12 +29,12 @@ public class AchievementPopup : MonoBehaviour
 	{
 		// The id needs at least two characters; "com.melvifen.ACHIEVEMENT_06" gives "06", so the
 		// title key is "TROPHY_TITLE_06".
-		string e = id.Remove(0, id.Length - 2);
+		string number = id.Remove(0, id.Length - 2);
 		// Strips the prefix by length only, so "com.melvifen.ACHIEVEMENT_06" gives the sprite name
 		// "ACHIEVEMENT_06".
 		_achievementSprite.spriteName = id.Remove(0, "com.melvifen.".Length);
 		_achievementSprite.MarkAsChanged();
-		_achievementTitle.key = "TROPHY_TITLE_" + e;
+		_achievementTitle.key = "TROPHY_TITLE_" + number;
 		_achievementTitle.Localize();
 		
 		OpenPopup();

@@ -57,10 +57,10 @@ public class AchievementUI : MonoBehaviour
 	{
 		bool found = false;
 		Debug.Log("All UNLOCKED achievements ");
-		foreach (string description in achievements)
+		foreach (string achievementId in achievements)
 		{
-			Debug.Log("UNLOCKED achievement " + description);
-			if (description == _achievementID)
+			Debug.Log("UNLOCKED achievement " + achievementId);
+			if (achievementId == _achievementID)
 			{
 				// Unlock
 				found = true;

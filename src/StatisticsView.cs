@@ -39,8 +39,8 @@ public class StatisticsView : MonoBehaviour
 	void AchievementsLoaded (IAchievement[] achievementsLoaded)
 	{
 		int achievementsUnlocked = 0;
-		foreach(IAchievement achievementsLocal in achievementsLoaded){
-			if(achievementsLocal.completed)
+		foreach(IAchievement achievement in achievementsLoaded){
+			if(achievement.completed)
 				achievementsUnlocked ++;
 		}
 		

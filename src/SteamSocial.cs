@@ -73,8 +73,7 @@ public class SteamSocial :  ISocialPlatform
 	
 	public SteamAchievementDescription GetAchievementDescription (string id)
 	{
-		SteamAchievementDescription achievement = new SteamAchievementDescription(id);
-		return achievement;
+		return new SteamAchievementDescription(id);
 	}
 	
 	/// <summary>

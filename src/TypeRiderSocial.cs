@@ -38,7 +38,7 @@ public class TypeRiderSocial : ISocialPlatform {
 	{
 		_achievements = AchievementManager.Instance._achievements;
 		if(callback != null){
-			callback((IAchievementDescription[])_achievements.ToArray());
+			callback(_achievements.ToArray());
 		}
 		
 	}
@@ -49,9 +49,9 @@ public class TypeRiderSocial : ISocialPlatform {
 		if(_achievementData != null){
 			TypeRiderAchievement achievement = null;
 
-			foreach(TypeRiderAchievement _achievement in _achievementData._achievementsUnlock){
-				if(_achievement.id == achievementID){
-					achievement = _achievement;
+			foreach(TypeRiderAchievement unlocked in _achievementData._achievementsUnlock){
+				if(unlocked.id == achievementID){
+					achievement = unlocked;
 					break;
 				}
 			}
@@ -104,7 +104,7 @@ public class TypeRiderSocial : ISocialPlatform {
 			_achievementData = new AchievementData ();
 		}
 
-        callback((IAchievement[])_achievementData._achievementsUnlock.ToArray());
+        callback(_achievementData._achievementsUnlock.ToArray());
     }
 	
 	public void ReportScore (long score, string board, Action<bool> callback)
