@@ -10,7 +10,7 @@ public class InterfaceDisableOnShortcuts : MonoBehaviour
         _gameObject = gameObject;
         GameStateManager.OnPause += HandleGameStateManagerOnPause;
         PlayLevelButton.OnChapterChangeAsked += HandlePlayLevelButtonOnChapterChangeAsked;
-        SocialMenuKeyboard.OnCenter += HandeSocialOnCenter;
+        SocialMenuKeyboard.OnCenter += HandleSocialOnCenter;
         _gameObject.SetActive(true);
     }
 
@@ -18,14 +18,14 @@ public class InterfaceDisableOnShortcuts : MonoBehaviour
     {
         GameStateManager.OnPause -= HandleGameStateManagerOnPause;
         PlayLevelButton.OnChapterChangeAsked -= HandlePlayLevelButtonOnChapterChangeAsked;
-        SocialMenuKeyboard.OnCenter -= HandeSocialOnCenter;
+        SocialMenuKeyboard.OnCenter -= HandleSocialOnCenter;
         Book.OnBookClosed -= HandleBookOnBookClosed;
     }
 
     /// <summary>
     /// The interface is hidden while the social menu is centred.
     /// </summary>
-    void HandeSocialOnCenter(bool center)
+    void HandleSocialOnCenter(bool center)
     {
         _gameObject.SetActive(!center);
     }

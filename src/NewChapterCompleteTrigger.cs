@@ -26,8 +26,8 @@ public class NewChapterCompleteTrigger : TriggerTR
 	{
 		if ( LevelsManager.Instance.NewChapterComplete )
 		{
-			string chapteName = GetComponent<ChapterComponent>().chapter;
-			int completedNeeded = LevelsManager.Instance.GetChapterInfo( chapteName )._nbNeededToUnlock;
+			string chapterName = GetComponent<ChapterComponent>().chapter;
+			int completedNeeded = LevelsManager.Instance.GetChapterInfo( chapterName )._nbNeededToUnlock;
 			
 			int nbChapterComplete = 0;
 			foreach(LevelsManager.ChapterInfo chapter in LevelsManager.Instance._chaptersList)

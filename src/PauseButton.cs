@@ -111,8 +111,8 @@ public class PauseButton : MonoBehaviour
         LevelsManager.ChapterInfo currentChap = LevelsManager.Instance.CurrentChapter; 
         if (currentChap != null)
         {
-            Book b = Book.GetBookForChapter(currentChap._name);
-            b._chapter.PutOnCenter(null, 0);
+            Book book = Book.GetBookForChapter(currentChap._name);
+            book._chapter.PutOnCenter(null, 0);
         }
 
         _prevTimeScale = Time.timeScale;

@@ -11,11 +11,11 @@ public class RestartChapterButton : MonoBehaviour
         EventRaiserButton button = GetComponent<EventRaiserButton>();
         if (button != null)
         {
-            button.OnClickEvent += new EventRaiserButton.OnClickHandler(OnClic);
+            button.OnClickEvent += new EventRaiserButton.OnClickHandler(OnButtonClick);
         }
     }
 
-    void OnClic()
+    void OnButtonClick()
     {
         LevelsManager.Instance.LoadChapter(LevelsManager.Instance.CurrentChapter._name);
     }

@@ -131,7 +131,7 @@ public class SerializationUtils
 
     public static void SaveXML<T>(string filename, T obj, string encryptionKey = "ENCRYPTION_KEY")
     {
-        var Serializer = new XmlSerializer(typeof(T));
+        var serializer = new XmlSerializer(typeof(T));
 
         // Encrypt
         DESCryptoServiceProvider des = new DESCryptoServiceProvider();
@@ -140,13 +140,13 @@ public class SerializationUtils
         using (var fs = File.Open(GetSaveDirectory() + filename, FileMode.Create))
         using (CryptoStream outputStream = new CryptoStream(fs, desencrypt, CryptoStreamMode.Write))
         {
-            Serializer.Serialize(outputStream, obj);
+            serializer.Serialize(outputStream, obj);
         }
     }
 
     public static T LoadXML<T>(string filename, string encryptionKey = "ENCRYPTION_KEY")
     {
-        var Serializer = new XmlSerializer(typeof(T));
+        var serializer = new XmlSerializer(typeof(T));
 
         // Decrypt
         DESCryptoServiceProvider des = new DESCryptoServiceProvider();
@@ -155,7 +155,7 @@ public class SerializationUtils
         using (var fs = File.Open(GetSaveDirectory() + filename, FileMode.Open))
         using (CryptoStream cs = new CryptoStream(fs, desdecrypt, CryptoStreamMode.Read))
         {
-            return (T)Serializer.Deserialize(cs);
+            return (T)serializer.Deserialize(cs);
         }
     }
 }

@@ -18,7 +18,7 @@ public class TwitterButton : MonoBehaviour
 	{
 	}
 
-	void OnClic ()
+	void OnButtonClick ()
 	{
 	}
 	

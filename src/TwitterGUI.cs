@@ -72,14 +72,14 @@ public class TwitterGUI : MonoBehaviour
     {
     }
 
-    private void OnLoginSucess()
+    private void OnLoginSuccess()
     {
         _previouslyLogIn = true;
 
         StartCoroutine(SwitchPanel(_postPanel));
     }
 
-    private void OnLoginSucess(string message)
+    private void OnLoginSuccess(string message)
     {
         _previouslyLogIn = true;
 
