@@ -248,15 +248,15 @@ public class GameStream : MonoBehaviour
 		}
 
 		int index = 0;
-		string lastLevel = string.Empty;
+		string lastBundle = string.Empty;
 		if(_loadedBundle.Count > 0)
 		{
-			lastLevel = _loadedBundle[_loadedBundle.Count - 1];
+			lastBundle = _loadedBundle[_loadedBundle.Count - 1];
 		}
 
 		for(index = 0; index < _bundlesToLoad.Length ; ++index)
 		{
-			if(_bundlesToLoad[index] == lastLevel)
+			if(_bundlesToLoad[index] == lastBundle)
 			{
 				break;
 			}
