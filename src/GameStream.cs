@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Loads content bundles and atlas textures one at a time and raises RequierementIsReady once every
+/// Loads content bundles and atlas textures one at a time and raises RequirementIsReady once every
 /// bundle listed in _neededBundles has loaded.
 /// </summary>
 public class GameStream : MonoBehaviour
@@ -30,13 +30,13 @@ public class GameStream : MonoBehaviour
 	private bool _readyToLoad = true;
 	private bool _readyToLoadAtlas = true;
 
-	private bool _requierementReady = false;
-	public bool RequierementReady
+	private bool _requirementReady = false;
+	public bool RequirementReady
 	{
-		get { return _requierementReady; }
+		get { return _requirementReady; }
 	}
 
-	public static event System.Action RequierementIsReady;
+	public static event System.Action RequirementIsReady;
 
 	private static GameStream _instance;
 	/// <summary>
@@ -147,17 +147,17 @@ public class GameStream : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Fires RequierementIsReady at most once, on the first successful load that completes the set
+	/// Fires RequirementIsReady at most once, on the first successful load that completes the set
 	/// of needed bundles.
 	/// </summary>
 	void OnBundleLoaded(string bundle, bool success)
 	{
-		if(success && !_requierementReady && IsAllNeededBundleLoaded())
+		if(success && !_requirementReady && IsAllNeededBundleLoaded())
 		{
-			_requierementReady = true;
-			if(RequierementIsReady != null)
+			_requirementReady = true;
+			if(RequirementIsReady != null)
 			{
-				RequierementIsReady();
+				RequirementIsReady();
 			}
 		}
 	}
@@ -248,15 +248,15 @@ public class GameStream : MonoBehaviour
 		}
 
 		int index = 0;
-		string lastLevel = string.Empty;
+		string lastBundle = string.Empty;
 		if(_loadedBundle.Count > 0)
 		{
-			lastLevel = _loadedBundle[_loadedBundle.Count - 1];
+			lastBundle = _loadedBundle[_loadedBundle.Count - 1];
 		}
 
 		for(index = 0; index < _bundlesToLoad.Length ; ++index)
 		{
-			if(_bundlesToLoad[index] == lastLevel)
+			if(_bundlesToLoad[index] == lastBundle)
 			{
 				break;
 			}
@@ -335,7 +335,7 @@ public class GameStream : MonoBehaviour
 		return bundle;
 	}
 
-	public void DownloadAtlasInside2(string atlas, System.Action<Texture, bool> callback)
+	public void DownloadAtlasInside(string atlas, System.Action<Texture, bool> callback)
 	{
 		if(_loadedAtlas.ContainsKey(atlas))
 		{
@@ -346,7 +346,7 @@ public class GameStream : MonoBehaviour
 		}
 		else
 		{
-			StartCoroutine(LoadAtlas2(atlas, callback));
+			StartCoroutine(LoadAtlas(atlas, callback));
 		}
 	}
 
@@ -354,7 +354,7 @@ public class GameStream : MonoBehaviour
 	/// Atlases follow the same one-at-a-time scheme as bundles, with a half-second real-time wait
 	/// before each new request.
 	/// </summary>
-	private IEnumerator LoadAtlas2(string atlas, System.Action<Texture, bool> callback)
+	private IEnumerator LoadAtlas(string atlas, System.Action<Texture, bool> callback)
 	{
 		if(_loadingAtlas.ContainsKey(atlas))
 		{
@@ -473,7 +473,7 @@ public class GameStream : MonoBehaviour
 			if(_readyToLoadAtlas)
 			{
 				string atlas = NextAtlas();
-				StartCoroutine(LoadAtlas2(atlas, null));
+				StartCoroutine(LoadAtlas(atlas, null));
 			}
 			yield return new WaitForEndOfFrame();
 		}

@@ -79,7 +79,7 @@ public class LevelLoader : MonoBehaviour
                 QualityManager.instance.quality = _targetQuality;
             }
 
-            StartCoroutine(LoadAsync2());
+            StartCoroutine(LoadAsync());
 	    }
 
 		if (_playButton != null)
@@ -140,12 +140,12 @@ public class LevelLoader : MonoBehaviour
         _operation.allowSceneActivation = true;
 	}
 
-    IEnumerator LoadAsync2()
+    IEnumerator LoadAsync()
     {
         yield return null;
 
         // The needed bundles come first; then the queued level's own bundle is asked for.
-        while (!GameStream.Instance.RequierementReady)
+        while (!GameStream.Instance.RequirementReady)
         {
             yield return null;
         }
