@@ -119,15 +119,15 @@ public class KeyboardManager : MonoBehaviour
                     // during a scroll does nothing.
                     if (Book.openedBook == null && ResumeButton.instance != null && ResumeButton.instance.gameObject.activeInHierarchy && !_lockBookNavigation)
                     {
-                        Transform __closest = BookSetting.bookDraggablePanel.GetClosest(MyDraggablePanel.KindOfClosest.ClosestAbsolute);
-                        if (__closest != null)
+                        Transform closest = BookSetting.bookDraggablePanel.GetClosest(MyDraggablePanel.KindOfClosest.ClosestAbsolute);
+                        if (closest != null)
                         {
-                            BookSetting __bookSetting = __closest.GetComponent<BookSetting>();
-                            if (__bookSetting != null)
+                            BookSetting bookSetting = closest.GetComponent<BookSetting>();
+                            if (bookSetting != null)
                             {
-                                if (__bookSetting.IsOnCenter())
+                                if (bookSetting.IsOnCenter())
                                 {
-                                    __bookSetting.book.OnClick();
+                                    bookSetting.book.OnClick();
                                 }
                             }
                         }
