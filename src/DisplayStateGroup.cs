@@ -90,42 +90,42 @@ public class DisplayStateGroup : MonoBehaviour {
 		else
 		{
 			//check up/down inputs
-			int tmpState = state;
+			int nextState = state;
 			if (MenuInputManager.Instance._upButtonDown)
 			{
-				tmpState = state - 1;
+				nextState = state - 1;
 			}
 			if (MenuInputManager.Instance._downButtonDown)
 			{
-				tmpState = state + 1;
+				nextState = state + 1;
 			}
-			if (tmpState != state)
+			if (nextState != state)
 			{
 				// Moving past either end wraps when loopSelection is set, and otherwise clamps to
 				// the end.
-				if (tmpState > maxIndex)
+				if (nextState > maxIndex)
 				{
 					if (loopSelection)
 					{
-						tmpState = minIndex;
+						nextState = minIndex;
 					}
 					else
 					{
-						tmpState = maxIndex;
+						nextState = maxIndex;
 					}
 				}
-				else if (tmpState < minIndex)
+				else if (nextState < minIndex)
 				{
 					if (loopSelection)
 					{
-						tmpState = maxIndex;
+						nextState = maxIndex;
 					}
 					else
 					{
-						tmpState = minIndex;
+						nextState = minIndex;
 					}
 				}
-				state = tmpState;
+				state = nextState;
 			}
 			if (Input.GetButtonDown("Validate"))
 			{

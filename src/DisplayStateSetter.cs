@@ -49,16 +49,16 @@ public class DisplayStateSetter : MonoBehaviour {
 	{
 		if(displayStateGroup.state == setToState)
 		{
-			foreach(UIWidget widg in _widgets)
+			foreach(UIWidget widget in _widgets)
 			{
-				widg.alpha = displayStateGroup.alphaChecked;
+				widget.alpha = displayStateGroup.alphaChecked;
 			}
 		}
 		else
 		{
-			foreach(UIWidget widg in _widgets)
+			foreach(UIWidget widget in _widgets)
 			{
-				widg.alpha = displayStateGroup.alphaUnchecked;
+				widget.alpha = displayStateGroup.alphaUnchecked;
 			}
 		}
 	}
@@ -68,9 +68,9 @@ public class DisplayStateSetter : MonoBehaviour {
 	/// </summary>
 	private void OnUnselect()
 	{
-		foreach(UIWidget widg in _widgets)
+		foreach(UIWidget widget in _widgets)
 		{
-			widg.alpha = displayStateGroup.alphaChecked;
+			widget.alpha = displayStateGroup.alphaChecked;
 		}
 	}
 

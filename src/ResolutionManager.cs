@@ -85,10 +85,10 @@ public class ResolutionManager : MonoBehaviour
             for (int i = 0; i < Screen.resolutions.Length && i < _items.Length; i++)
             {
                 Transform item = _items[i].transform;
-                float a = _notHoverAlpha;
+                float alpha = _notHoverAlpha;
                 if (item.gameObject == sender)
                 {
-                    a = _hoverAlpha;
+                    alpha = _hoverAlpha;
                     _currentIndex = i;
                 }
 
@@ -96,7 +96,7 @@ public class ResolutionManager : MonoBehaviour
                 {
                     if (widget.alpha != 0)
                     {
-                        widget.alpha = a;
+                        widget.alpha = alpha;
                     }
                 }
             }
