@@ -281,9 +281,8 @@ public class Book : MonoBehaviour
         if (ConfirmationPopup.instance.gameObject.activeSelf)
             return;
 
-        // This flag is true in portrait mode, so in that mode vertical swipes turn pages, mapped
-        // by device rotation.
-        bool landscape = MenuInputManager.Instance.orientation == MenuInputManager.Orientation.Portrait;
+        // In portrait mode vertical swipes turn pages, mapped by device rotation.
+        bool portrait = MenuInputManager.Instance.orientation == MenuInputManager.Orientation.Portrait;
         bool left = false, right = false, top = false, bottom = false;
 
         switch (direction)
@@ -321,13 +320,13 @@ public class Book : MonoBehaviour
 
         // LandscapeLeft treats a down swipe as next, LandscapeRight treats an up swipe as next;
         // otherwise a left swipe is next and a right swipe is previous.
-        if (landscape && (portraitGoNext && bottom || portraitGoPrev && top))
+        if (portrait && (portraitGoNext && bottom || portraitGoPrev && top))
             NextPage();
-        else if (landscape && (portraitGoNext && top || portraitGoPrev && bottom))
+        else if (portrait && (portraitGoNext && top || portraitGoPrev && bottom))
             PreviousPage();
-        else if (!landscape && left)
+        else if (!portrait && left)
             NextPage();
-        else if (!landscape && right)
+        else if (!portrait && right)
             PreviousPage();
     }
     #endregion
