@@ -43,7 +43,7 @@ public class PortraitPage : MonoBehaviour
         Book.OnLastPageHalfFlip += HandleBookOnLastPageHalfFlip;
         Book.OnFirstPageHalfFlip += HandleBookOnFirstPageHalfFlip;
         int screenMinSize = Mathf.Min(Screen.height, Screen.width);
-        OFFSET_FLIP = (float)screenMinSize;
+        OFFSET_FLIP = screenMinSize;
         // Example: a margin of 85 on a retina device gives 85*2*4 = 680 pixels taken off the line
         // width.
         int totalMargin = margin * 2 * (DeviceUtils.isRetina ? 4 : 1);
@@ -125,17 +125,17 @@ public class PortraitPage : MonoBehaviour
             bool flipRight = page > previousPage;
 
             _draggablePanel.enabled = false;
-            Hashtable hashMoveOutX = new Hashtable();
-            hashMoveOutX.Add("y", OFFSET_FLIP * (flipRight ? 1 : -1));
-            hashMoveOutX.Add("time", timePageChange / 2f);
-            hashMoveOutX.Add("islocal", true);
+            Hashtable hashMoveOutY = new Hashtable();
+            hashMoveOutY.Add("y", OFFSET_FLIP * (flipRight ? 1 : -1));
+            hashMoveOutY.Add("time", timePageChange / 2f);
+            hashMoveOutY.Add("islocal", true);
             // iTween passes only one oncomplete parameter, so the direction is carried by choosing
             // a different callback name.
-            hashMoveOutX.Add("oncomplete", flipRight ? "OnMoveOutCompleteRight" : "OnMoveOutCompleteLeft");
-            hashMoveOutX.Add("oncompleteparams", page);
-            hashMoveOutX.Add("easetype", iTween.EaseType.easeInQuad);
-            hashMoveOutX.Add("ignoretimescale", true);
-            iTween.MoveTo(gameObject, hashMoveOutX);
+            hashMoveOutY.Add("oncomplete", flipRight ? "OnMoveOutCompleteRight" : "OnMoveOutCompleteLeft");
+            hashMoveOutY.Add("oncompleteparams", page);
+            hashMoveOutY.Add("easetype", iTween.EaseType.easeInQuad);
+            hashMoveOutY.Add("ignoretimescale", true);
+            iTween.MoveTo(gameObject, hashMoveOutY);
         }
     }
 
