@@ -48,28 +48,28 @@ public class StaticButtonKeyboard : MonoBehaviour
 				// button gaining focus fades up. Books has no button, so nothing fades for it.
 				if (oldValue == State.Quit)
 				{
-					iTween.ValueTo(_quitButton, iTween.Hash("from", 1f, "to", ALPHA_HOVER_OFF, "time", 0.2f, "ignoretimescale", true, "onupdate", "UpdateAlpha"));
+					iTween.ValueTo(_quitButton, iTween.Hash("from", ALPHA_HOVER_ON, "to", ALPHA_HOVER_OFF, "time", 0.2f, "ignoretimescale", true, "onupdate", "UpdateAlpha"));
 				}
 				else if (oldValue == State.Restart)
 				{
-					iTween.ValueTo(_restartButton, iTween.Hash("from", 1f, "to", ALPHA_HOVER_OFF, "time", 0.2f, "ignoretimescale", true, "onupdate", "UpdateAlpha"));
+					iTween.ValueTo(_restartButton, iTween.Hash("from", ALPHA_HOVER_ON, "to", ALPHA_HOVER_OFF, "time", 0.2f, "ignoretimescale", true, "onupdate", "UpdateAlpha"));
 				}
 				else if (oldValue == State.Resume)
 				{
-					iTween.ValueTo(_resumeButton, iTween.Hash("from", 1f, "to", ALPHA_HOVER_OFF, "time", 0.2f, "ignoretimescale", true, "onupdate", "UpdateAlpha"));
+					iTween.ValueTo(_resumeButton, iTween.Hash("from", ALPHA_HOVER_ON, "to", ALPHA_HOVER_OFF, "time", 0.2f, "ignoretimescale", true, "onupdate", "UpdateAlpha"));
 				}
 				
 				if (value == State.Quit)
 				{
-					iTween.ValueTo(_quitButton, iTween.Hash("from", ALPHA_HOVER_OFF, "to", 1f, "time", 0.2f, "ignoretimescale", true, "onupdate", "UpdateAlpha"));
+					iTween.ValueTo(_quitButton, iTween.Hash("from", ALPHA_HOVER_OFF, "to", ALPHA_HOVER_ON, "time", 0.2f, "ignoretimescale", true, "onupdate", "UpdateAlpha"));
 				}
 				else if (value == State.Restart)
 				{
-					iTween.ValueTo(_restartButton, iTween.Hash("from", ALPHA_HOVER_OFF, "to", 1f, "time", 0.2f, "ignoretimescale", true, "onupdate", "UpdateAlpha"));
+					iTween.ValueTo(_restartButton, iTween.Hash("from", ALPHA_HOVER_OFF, "to", ALPHA_HOVER_ON, "time", 0.2f, "ignoretimescale", true, "onupdate", "UpdateAlpha"));
 				}
 				else if (value == State.Resume)
 				{
-					iTween.ValueTo(_resumeButton, iTween.Hash("from", ALPHA_HOVER_OFF, "to", 1f, "time", 0.2f, "ignoretimescale", true, "onupdate", "UpdateAlpha"));
+					iTween.ValueTo(_resumeButton, iTween.Hash("from", ALPHA_HOVER_OFF, "to", ALPHA_HOVER_ON, "time", 0.2f, "ignoretimescale", true, "onupdate", "UpdateAlpha"));
 				}
 			}
 		}
