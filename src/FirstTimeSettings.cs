@@ -33,9 +33,6 @@ public class FirstTimeSettings : MonoBehaviour
     {
         if (Settings.instance.FirstSettings)
         {
-        	RuntimePlatform platform = Application.platform;	
-			QualityManager.Quality device_quality = QualityManager.Quality.Good;
-			
             // On a first run the popup's confirmation raises SettingsReady.
             _popup.Init("QUALITY_POPUP_TITLE", "QUALITY_WARNING", OnConfirm, null, true);
         }
@@ -68,7 +65,7 @@ public class FirstTimeSettings : MonoBehaviour
         }
     }
 	
-	void OnCancelQualiy()
+	void OnCancelQuality()
 	{
 
 	}
