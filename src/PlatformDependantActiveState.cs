@@ -68,8 +68,8 @@ public class PlatformDependantActiveState : MonoBehaviour {
         // Each activation re-checks all siblings, so gamepad-dependent objects update when a
         // controller is plugged in or removed. This includes inactive ones and this object itself.
         PlatformDependantActiveState[] siblings = transform.parent.GetComponentsInChildren<PlatformDependantActiveState>(true);
-        foreach (PlatformDependantActiveState siblingAD in siblings) {
-            siblingAD.UpdateActiveState();
+        foreach (PlatformDependantActiveState sibling in siblings) {
+            sibling.UpdateActiveState();
         }
     }
 }

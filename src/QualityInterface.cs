@@ -57,12 +57,12 @@ public class QualityInterface : MonoBehaviour
     /// </summary>
     private IEnumerator WaitAndChangeQuality(QualityManager.Quality quality) 
     {
-        DateTime timeToShowNextElement1 = DateTime.Now.AddSeconds(0.2f);
+        DateTime qualityChangeTime = DateTime.Now.AddSeconds(0.2f);
         loading.SetActive(true);
-        while (System.DateTime.Now < timeToShowNextElement1) yield return new WaitForEndOfFrame();
+        while (System.DateTime.Now < qualityChangeTime) yield return new WaitForEndOfFrame();
         QualityManager.instance.quality = quality;
-        DateTime timeToShowNextElement2 = DateTime.Now.AddSeconds(0.1f);
-        while (System.DateTime.Now < timeToShowNextElement2) yield return new WaitForEndOfFrame();
+        DateTime loadingHideTime = DateTime.Now.AddSeconds(0.1f);
+        while (System.DateTime.Now < loadingHideTime) yield return new WaitForEndOfFrame();
         loading.SetActive(false);     
     }
 }
