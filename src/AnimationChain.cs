@@ -21,8 +21,8 @@ public class AnimationChain : MonoBehaviour {
 			index = 0;
 		}
 		
-		iTweenEvent e = iTweenEvent.GetEvent(gameObject, animations[index]);
-		e.Play();
+		iTweenEvent tweenEvent = iTweenEvent.GetEvent(gameObject, animations[index]);
+		tweenEvent.Play();
 		
 		index++;
 	}

@@ -7,7 +7,7 @@ public class LSDEffect : MonoBehaviour
     public float effectMinValue = 10f;
     public float effectMaxValue = 20f;
     public float effectLoopTime = 4f;
-    private System.Collections.Hashtable _tweenTable;
+    private Hashtable _tweenTable;
     private LSDImageEffect _imgEffect;
 
     void Awake()

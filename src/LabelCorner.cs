@@ -12,7 +12,7 @@ public class LabelCorner : MonoBehaviour {
 	/// <summary>
 	/// Waits until the end of the frame so the label has been laid out before its size is read.
 	/// </summary>
-	System.Collections.IEnumerator PositionLabel()
+	IEnumerator PositionLabel()
 	{
 		yield return new WaitForEndOfFrame();
 		
