@@ -111,7 +111,7 @@ public class DraggableLabel : MonoBehaviour
 			{
 				_wheelScrolling = true;
 	            // A wheel step of 0.1 gives a velocity of -300 units per second.
-	            _velocityAsked = Input.GetAxis ("Mouse ScrollWheel") * -3000;
+	            _velocityAsked = wheel * -3000;
 			}
 			else if(_wheelScrolling == true)
 			{
