@@ -81,7 +81,7 @@ public class TutorialMenu : MonoBehaviour
 		// The tutorial is marked active as soon as the book is awaited, before anything becomes
 		// visible.
 		isTutorialActive = true;
-		//Shorterning text size if needed
+		//Shortening text size if needed
 		if (textToShorten != null)
 		{
 			// The original height is kept so validation can tween it back.
