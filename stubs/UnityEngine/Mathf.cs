@@ -49,8 +49,8 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random rng = new System.Random(0);
-        static int s;
-        public static int seed { get => s; set { s = value; rng = new System.Random(value); } }
+        static int seedValue;
+        public static int seed { get => seedValue; set { seedValue = value; rng = new System.Random(value); } }
         public static float value => (float)rng.NextDouble();
         public static float Range(float min, float max) => min + (max - min) * value;
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);

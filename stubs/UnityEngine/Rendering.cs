@@ -9,35 +9,35 @@ namespace UnityEngine
         public bool enabled = true;
         Material[] _shared = new Material[0];
         int _instancedFor = int.MinValue;
-        bool _instanced { get => _instancedFor == GetInstanceID(); set => _instancedFor = value ? GetInstanceID() : int.MinValue; }
+        bool Instanced { get => _instancedFor == GetInstanceID(); set => _instancedFor = value ? GetInstanceID() : int.MinValue; }
 
         public Material sharedMaterial
         {
             get => _shared.Length > 0 ? _shared[0] : null;
-            set { _shared = new[] { value }; _instanced = false; }
+            set { _shared = new[] { value }; Instanced = false; }
         }
         public Material[] sharedMaterials
         {
             get => (Material[])_shared.Clone();
-            set { _shared = (Material[])value.Clone(); _instanced = false; }
+            set { _shared = (Material[])value.Clone(); Instanced = false; }
         }
         public Material material
         {
             get => materials.FirstOrDefault();
-            set { sharedMaterial = value; _instanced = true; }
+            set { sharedMaterial = value; Instanced = true; }
         }
         public Material[] materials
         {
             get
             {
-                if (!_instanced)
+                if (!Instanced)
                 {
                     _shared = _shared.Select(m => m == null ? null : new Material(m) { name = m.name + " (Instance)" }).ToArray();
-                    _instanced = true;
+                    Instanced = true;
                 }
                 return (Material[])_shared.Clone();
             }
-            set { sharedMaterials = value; _instanced = true; }
+            set { sharedMaterials = value; Instanced = true; }
         }
     }
 

@@ -82,9 +82,9 @@ public class iTween : MonoBehaviour
         h = h == null ? new Hashtable() : (Hashtable)h.Clone();
         t.args = h; t.type = type; t.method = method;
         t._name = h["name"] as string;
-        t.time = h.Contains("time") ? F(h["time"]) : 1f;
-        if (h.Contains("speed")) t.speed = F(h["speed"]);
-        t.delay = h.Contains("delay") ? F(h["delay"]) : 0f;
+        t.time = h.Contains("time") ? ToFloat(h["time"]) : 1f;
+        if (h.Contains("speed")) t.speed = ToFloat(h["speed"]);
+        t.delay = h.Contains("delay") ? ToFloat(h["delay"]) : 0f;
         t.ease = Parse(h["easetype"], EaseType.easeOutExpo);
         t.loop = Parse(h["looptype"], LoopType.none);
         t.isLocal = h["islocal"] is bool l && l;
@@ -100,17 +100,17 @@ public class iTween : MonoBehaviour
         return o is string s && Enum.TryParse(s, true, out T r) ? r : fallback;
     }
 
-    static float F(object o) { return Convert.ToSingle(o); }
+    static float ToFloat(object o) { return Convert.ToSingle(o); }
 
-    static float[] Arr(object o)
+    static float[] ToFloats(object o)
     {
         if (o is Vector3 v) return new[] { v.x, v.y, v.z };
         if (o is Vector2 w) return new[] { w.x, w.y };
         if (o is Color c) return new[] { c.r, c.g, c.b, c.a };
-        return new[] { F(o) };
+        return new[] { ToFloat(o) };
     }
 
-    static Vector3 V(float[] a) { return new Vector3(a[0], a[1], a[2]); }
+    static Vector3 ToVector3(float[] a) { return new Vector3(a[0], a[1], a[2]); }
 
     Vector3 Mix(Vector3 v, float[] c)
     {
@@ -140,9 +140,9 @@ public class iTween : MonoBehaviour
     {
         if (args[whole] is Vector3 w) v = w;
         if (args[whole] is Transform tr && whole == "position") v = tr.position;
-        if (args.Contains("x")) v.x = F(args["x"]);
-        if (args.Contains("y")) v.y = F(args["y"]);
-        if (args.Contains("z")) v.z = F(args["z"]);
+        if (args.Contains("x")) v.x = ToFloat(args["x"]);
+        if (args.Contains("y")) v.y = ToFloat(args["y"]);
+        if (args.Contains("z")) v.z = ToFloat(args["z"]);
         return v;
     }
 
@@ -155,7 +155,7 @@ public class iTween : MonoBehaviour
         if (type == "value")
         {
             valueKind = args["from"];
-            from = Arr(args["from"]); to = Arr(args["to"]);
+            from = ToFloats(args["from"]); to = ToFloats(args["to"]);
             distance = 0;
             for (int i = 0; i < from.Length; i++) distance += (to[i] - from[i]) * (to[i] - from[i]);
             distance = Mathf.Sqrt(distance);
@@ -164,14 +164,14 @@ public class iTween : MonoBehaviour
         {
             Renderer r = GetComponentInChildren<Renderer>();
             from = new[] { r != null && r.material != null ? r.material.color.a : 1f };
-            to = new[] { F(args.Contains("alpha") ? args["alpha"] : args["amount"]) };
+            to = new[] { ToFloat(args.Contains("alpha") ? args["alpha"] : args["amount"]) };
             distance = Mathf.Abs(to[0] - from[0]);
         }
         else if (type == "shake")
         {
             origin = current;
-            from = new float[3]; to = Arr(Override(Vector3.zero, "amount"));
-            distance = V(to).magnitude;
+            from = new float[3]; to = ToFloats(Override(Vector3.zero, "amount"));
+            distance = ToVector3(to).magnitude;
         }
         else if (type == "move" && args["path"] is Vector3[] nodes)
         {
@@ -185,7 +185,7 @@ public class iTween : MonoBehaviour
             Vector3 k = args["amount"] is Vector3 m ? m : Vector3.one;
             if (method == "by") target = new Vector3(current.x * k.x, current.y * k.y, current.z * k.z);
             else target = Override(current, type == "move" ? "position" : type == "scale" ? "scale" : "rotation");
-            float[] a = Arr(current), b = Arr(target);
+            float[] a = ToFloats(current), b = ToFloats(target);
             if (type == "rotate")
                 for (int i = 0; i < 3; i++) b[i] = a[i] + ((b[i] - a[i]) % 360f + 540f) % 360f - 180f;
             if (method == "from") { from = b; to = a; }
@@ -252,7 +252,7 @@ public class iTween : MonoBehaviour
                     if (r.material != null) { Color c = r.material.color; c.a = cur[0]; r.material.color = c; }
                 break;
             case "value":
-                if (valueKind is Vector3) return V(cur);
+                if (valueKind is Vector3) return ToVector3(cur);
                 if (valueKind is Vector2) return new Vector2(cur[0], cur[1]);
                 if (valueKind is Color) return new Color(cur[0], cur[1], cur[2], cur[3]);
                 return cur[0];
