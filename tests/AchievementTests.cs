@@ -155,9 +155,9 @@ public class AchievementTests
 		rules.AddComponent<DontDestroyOnLoad>();
 		Component component = rules.AddComponent(typeof(Savegame).Assembly.GetType(rule));
 		component.GetType().GetField("_chapter").SetValue(component, "00_ORIGINS");
-		if (component is TimeAttackAchievement)
+		if (component is TimeAttackAchievement timeAttack)
 		{
-			(component as TimeAttackAchievement)._timeToUnlock = limit;
+			timeAttack._timeToUnlock = limit;
 		}
 		rules.SetActive(true);
 		Engine.Step();

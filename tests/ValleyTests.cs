@@ -47,9 +47,9 @@ public class ValleyTests
 	static T Valley<T>(ValleyState state, System.Action<T> set = null) where T : MonoBehaviour
 	{
 		T part = Host.Make<T>(typeof(T).Name + state, false);
-		if (part is ChangeOnValleyState)
+		if (part is ChangeOnValleyState change)
 		{
-			(part as ChangeOnValleyState).activeOnState = state;
+			change.activeOnState = state;
 		}
 		if (set != null)
 		{
