@@ -1,6 +1,5 @@
 // The start: plays the engine player's part. It creates what the game's boot scene would hold,
 // lets the game load its first chapter through its own level loading, and runs the player loop.
-using System;
 using UnityEngine;
 
 public static class Program

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Rigidbody, ForceMode and ConstantForce: keeps velocities, applies forces to them and moves by them each fixed step.
-using System;
 
 namespace UnityEngine
 {
