@@ -10,7 +10,7 @@ public class CameraTests
 		Assert.Equal(1f, FadeUtils.instance.alpha);
 		CameraAnimator effects = director.GetComponent<CameraAnimator>();
 		director.animation.clip = new AnimationClip("Shake", 0.5f);
-		VehicleStructure v = Kit.Vehicle(new Vector3(10, 5, 0));
+		Kit.Vehicle(new Vector3(10, 5, 0));
 		director.ChangeCameraState(State(), 0f);
 		Engine.Step(2);
 		Vector3 first = director.transform.position;
@@ -70,7 +70,7 @@ public class CameraTests
 	public void TheSafeZoneBoundsTheViewAndTheVehicleIsKeptOnScreen(bool safeZone, float x)
 	{
 		CameraDirector director = Director();
-		VehicleStructure v = Kit.Vehicle(Vector3.zero);
+		Kit.Vehicle(Vector3.zero);
 		director.ChangeCameraState(State(), 0f);
 		Engine.Step(2);
 		CameraState far = State(0f, new Vector3(50, 0, 0));

@@ -49,7 +49,6 @@ public class DebugToolsTests
 			Assert.False(_hud.activeSelf);
 
 			Debugger.Log("hello");
-			StatisticsManager statistics = StatisticsManager.Instance;
 			Engine.Step(2);
 			Assert.EndsWith("Log : hello", _logs.text);
 			Assert.StartsWith("Total Time: : ", _inspector.text);
