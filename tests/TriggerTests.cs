@@ -268,7 +268,7 @@ public class TriggerTests
 		TriggerEnterExit a = Zone<TriggerEnterExit>("A", t => t._useCount = false);
 		TriggerEnterExit b = Zone<TriggerEnterExit>("B", t => t._useCount = false);
 		TriggerTR logic = and
-			? (TriggerTR)Zone<LogicAndBinaryTrigger>("Logic", t => { t.triggerA = a; t.triggerB = b; t._onOneCollider = true; })
+			? Zone<LogicAndBinaryTrigger>("Logic", t => { t.triggerA = a; t.triggerB = b; t._onOneCollider = true; })
 			: Zone<LogicOrBinaryTrigger>("Logic", t => { t.triggerA = a; t.triggerB = b; t._onOneCollider = true; });
 		Engine.Step();
 		Collider body = Body("Body");
