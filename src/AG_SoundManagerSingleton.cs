@@ -29,7 +29,7 @@ public class AG_SoundManagerSingleton : MonoBehaviour
         // an AG_AudioEngine in its children.
         if (Instance == null)
         {
-            GameObject go = Instantiate((Resources.Load("Audio/PrefabAudio/SND_AlwaysLoaded")) as GameObject) as GameObject;
+            GameObject go = Instantiate(Resources.Load("Audio/PrefabAudio/SND_AlwaysLoaded")) as GameObject;
 			go.name = "SND_AlwaysLoaded";
             Instance = go.GetComponentInChildren<AG_AudioEngine>();
         }
