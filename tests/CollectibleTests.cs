@@ -68,13 +68,7 @@ public class CollectibleTests
 		Host.Boot();
 		Host.Play("00_ORIGINS");
 		GameObject hud = new GameObject("Hud");
-		ActivableOnAsteriskCollect accent = Host.Make<ActivableOnAsteriskCollect>("Accent", false);
-		accent.hideObjects = new[] { hud };
-		accent.arrow = new GameObject("Arrow");
-		accent.bookAsterisk = Host.Make<UISprite>("BookAsterisk");
-		accent.bookAnim = accent.bookAsterisk.gameObject.AddComponent<UISpriteAnimation>();
-		accent.gameObject.SetActive(true);
-		Engine.Step();
+		ActivableOnAsteriskCollect accent = Accent(hud);
 		Assert.False(accent.gameObject.activeSelf);
 
 		ProgressScene.CatchStar(ProgressScene.Car(), 1);
@@ -114,14 +108,8 @@ public class CollectibleTests
 	{
 		Host.Boot();
 		Host.Play("00_ORIGINS");
-		ActivableOnAsteriskCollect accent = Host.Make<ActivableOnAsteriskCollect>("Accent", false);
 		GameObject hud = new GameObject("Hud");
-		accent.hideObjects = new[] { hud };
-		accent.arrow = new GameObject("Arrow");
-		accent.bookAsterisk = Host.Make<UISprite>("BookAsterisk");
-		accent.bookAnim = accent.bookAsterisk.gameObject.AddComponent<UISpriteAnimation>();
-		accent.gameObject.SetActive(true);
-		Engine.Step();
+		ActivableOnAsteriskCollect accent = Accent(hud);
 
 		ProgressScene.CatchStar(ProgressScene.Car(), 1);
 		Assert.True(accent.gameObject.activeSelf);
@@ -133,6 +121,19 @@ public class CollectibleTests
 		// No handler of the destroyed accent shows what it hid.
 		Assert.False(hud.activeSelf);
 		Assert.Empty(Engine.exceptions);
+	}
+
+	// The star accent that hides the HUD while it shows, set going for one frame.
+	static ActivableOnAsteriskCollect Accent(GameObject hud)
+	{
+		ActivableOnAsteriskCollect accent = Host.Make<ActivableOnAsteriskCollect>("Accent", false);
+		accent.hideObjects = new[] { hud };
+		accent.arrow = new GameObject("Arrow");
+		accent.bookAsterisk = Host.Make<UISprite>("BookAsterisk");
+		accent.bookAnim = accent.bookAsterisk.gameObject.AddComponent<UISpriteAnimation>();
+		accent.gameObject.SetActive(true);
+		Engine.Step();
+		return accent;
 	}
 
 	static Asterisk Star(int number)
